@@ -1,0 +1,116 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Adds a click sound and a press scale effect to a button, toggle or event trigger on the same
+/// object.
+/// </summary>
+public class ClickSound : MonoBehaviour {
+
+    private Button btn = null;
+    private Toggle tgl = null;
+    private EventTrigger trig = null;
+    private Vector3 originalScale;
+    private Vector3 pressedScale;
+
+    public void OnEnable()
+    {
+        btn = GetComponent<Button>();
+        // Controls not interactable at enable time get no sound and no stored scale.
+        if (btn != null && btn.interactable) { 
+            btn.onClick.AddListener(PlaySound);
+            originalScale = btn.gameObject.transform.localScale;
+            // Pressed scale is 90% of the scale at enable time.
+            pressedScale = btn.gameObject.transform.localScale * 0.9f;
+        }
+
+        tgl = GetComponent<Toggle>();
+        if (tgl != null && tgl.interactable)
+        {
+            tgl.onValueChanged .AddListener(PlaySoundToogle);
+            originalScale = tgl.gameObject.transform.localScale;
+            pressedScale = tgl.gameObject.transform.localScale * 0.9f;
+        }
+        
+		trig = GetComponent<EventTrigger> ();
+		if (trig != null) {
+			
+			EventTrigger.Entry ptrEnter = new EventTrigger.Entry();
+            ptrEnter.eventID = EventTriggerType.PointerDown;
+			ptrEnter.callback = new EventTrigger.TriggerEvent ();
+			UnityEngine.Events.UnityAction<BaseEventData> callbackEnter = new UnityEngine.Events.UnityAction<BaseEventData> (PointerDown);
+			ptrEnter.callback.AddListener (callbackEnter);
+			// Adds pointer down and up entries every enable; OnDisable clears all triggers,
+			// including ones set elsewhere.
+			trig.triggers.Add (ptrEnter);
+			
+			EventTrigger.Entry ptrExit = new EventTrigger.Entry();
+                ptrExit.eventID = EventTriggerType.PointerUp;
+			ptrExit.callback = new EventTrigger.TriggerEvent ();
+			UnityEngine.Events.UnityAction<BaseEventData> callbackExit = new UnityEngine.Events.UnityAction<BaseEventData> (PointerUp);
+                ptrExit.callback.AddListener(callbackExit);
+			trig.triggers.Add (ptrExit);
+		}
+        
+    }
+
+    public void OnDisable()
+    {
+        btn = GetComponent<Button>();
+        if (btn != null)
+        {
+            btn.onClick.RemoveListener(PlaySound);
+        }
+
+        tgl = GetComponent<Toggle>(); 
+        if (tgl != null)
+        {
+            tgl.onValueChanged.RemoveListener(PlaySoundToogle);
+        }
+
+		trig = GetComponent<EventTrigger> ();
+		if (trig != null) {
+			trig.triggers.Clear();
+		}
+        
+    }
+
+    void PlaySound()
+    {
+        // Sound index 7 is played for both buttons and toggles.
+        Singleton<SfxManager>.Instance.Play(7);
+    }
+
+    void PlaySoundToogle(bool state)
+    {
+        Singleton<SfxManager>.Instance.Play(7);
+    }
+    
+
+	/**
+	 * This is used to add a press effect when the button is held down
+	 */
+	public void PointerDown(BaseEventData baseEvent){
+		if (btn != null && btn.interactable) { 
+            btn.gameObject.transform.localScale = pressedScale;
+		}
+
+        if (tgl != null && tgl.interactable)
+        {
+            tgl.gameObject.transform.localScale = pressedScale;
+        }
+	}
+
+	public void PointerUp(BaseEventData baseEvent){
+        if (btn != null && btn.interactable)
+        {
+            btn.gameObject.transform.localScale = originalScale;
+        }
+
+        if (tgl != null && tgl.interactable)
+        {
+            tgl.gameObject.transform.localScale = originalScale;
+        }
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Each member's position fixes its int value, so new kinds go at the end.
+/// </summary>
+public enum CoinKinds
+{
+	Normal,
+	Big,
+	HorizontalMovement,
+}

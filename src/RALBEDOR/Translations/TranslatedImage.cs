@@ -1,0 +1,79 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace RALBEDOR.Translations
+{
+    /// <summary>
+    /// Basic structure for a Image that can change on a runtime change of languages. It's not optmized, you shouldn't use it on a object that you don't use a lot.
+    /// </summary>
+    [ExecuteInEditMode]
+    [RequireComponent(typeof(Image))]
+    public class TranslatedImage : MonoBehaviour
+    {
+        /// <summary>
+        /// One sprite per language, indexed by the language number.
+        /// </summary>
+        public Sprite[] sprites;
+        Image spriteRenderer;
+
+        private void Awake()
+        {
+            TranslationsLanguages.LanguageChanged += SetValue;
+            spriteRenderer = GetComponent<Image>();
+            // With no sprite for the active language, the current sprite is left unchanged.
+            if (sprites.Length > TranslationsLanguages.ActiveLanguage)
+            {
+                spriteRenderer.sprite = sprites[TranslationsLanguages.ActiveLanguage];
+            }
+        }
+
+        private void OnDestroy()
+        {
+            TranslationsLanguages.LanguageChanged -= SetValue;
+        }
+
+        /// <summary>
+        /// Runs in the editor. It sizes the array to LanguagesCount and puts the current sprite in
+        /// every slot, so all slots hold the same Sprite object.
+        /// </summary>
+        void Reset()
+        {
+            spriteRenderer = GetComponent<Image>();
+            sprites = new Sprite[TranslationsLanguages.LanguagesCount];
+            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            if (spriteRenderer.sprite)
+            {
+                for (int i = 0; i < array.Length; i++)
+                {
+                    sprites[i] = spriteRenderer.sprite;
+                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Labels each sprite as "&lt;language&gt; &lt;texture&gt;". Every slot up to the number of
+        /// enum names must hold a sprite.
+        /// </summary>
+        private void OnValidate()
+        {
+            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            for (int i = 0; i < array.Length; i++)
+            {
+                sprites[i].name = array[i] + " " + sprites[i].texture.name;
+            }
+        }
+
+        /// <summary>
+        /// The argument is ignored. The active language is read directly.
+        /// </summary>
+        void SetValue(int value)
+        {
+            if (sprites.Length > TranslationsLanguages.ActiveLanguage)
+            {
+                spriteRenderer.sprite = sprites[TranslationsLanguages.ActiveLanguage];
+            }
+        }
+
+    }
+}

@@ -1,0 +1,242 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+using System.Linq;
+
+/// <summary>
+/// Daily discounted offer popup; shows the item chosen by the server, its old and new price, and
+/// the discount percent.
+/// </summary>
+public class SalePopUp : MonoBehaviour, IShopCallbacks {
+	[SerializeField] private Text percentage;
+    [SerializeField] private Text oldPriceText;
+    [SerializeField] private Text newPriceText;
+    [SerializeField] private Button CloseBtn;
+
+    [SerializeField] private ShopItemListing shopListing;
+    [SerializeField] private Canvas confirmPrefab;
+    [SerializeField] private Canvas coinBundlePrefab;
+    
+    private float price;
+
+    [SerializeField] private Image itemIcon;
+    [SerializeField] private Button buyButton;
+    private ShopItem IOTDHolder;
+
+    [SerializeField] private GameObject coinIcon;
+    [SerializeField] private GameObject coinIconBtn;
+
+    private bool maxedOut;
+
+    /// <summary>
+    /// Contents are rebuilt on every enable so prices reflect the current upgrade level and server
+    /// data.
+    /// </summary>
+    void OnEnable(){
+        SetupBoxContents();
+
+        CloseBtn.onClick.AddListener(() => {
+            StartCoroutine(DismissPopup());
+        });
+
+		StartCoroutine(Auto.MoveTo(transform, Vector3.zero, 0.8f, EaseType.ElasticOut));
+	}
+
+    void OnDisable() {
+        CloseBtn.onClick.RemoveAllListeners();
+        buyButton.onClick.RemoveAllListeners();
+    }
+
+    /// <summary>
+    /// Hides the parent canvas rather than this object, and drops listeners first so they are not
+    /// stacked on the next enable.
+    /// </summary>
+    public IEnumerator DismissPopup() {
+        GoogleAnalyticsV3.instance.LogScreen("MAIN MENU");
+        OnDisable();
+        transform.parent.gameObject.SetActive(false);
+        yield return null;
+    }
+    
+    /// <summary>
+    /// Finds the offered item by server id, prices it and wires the buy button. Leaves the popup
+    /// unfilled when the id is -1 or not in any listing.
+    /// </summary>
+    private void SetupBoxContents() {
+        ShopItem IOTD = null;
+        int index = -1;
+        int serverID = ApplicationModel.RalbedorData.IOTD_ID;
+        int tabId = EvaluateShopTab(serverID);
+        if (serverID != -1 && tabId != -1) {
+            string str = string.Empty;
+            // Tab ids: 0 power-up, 1 character, 2 special item, 3 coin bundle.
+            switch (tabId) {
+            case 0:
+                index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
+                IOTD = shopListing.PowerupItens[index];
+                str = "PowerUp";
+                break;
+            case 1:
+                index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
+                IOTD = shopListing.CharacterItens[index];
+                str = "Character";
+                break;
+            case 3:
+                index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
+                IOTD = shopListing.CoinBundleItens[index];
+                str = "Coin Bundle";
+                break;
+            case 2:
+                index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
+                IOTD = shopListing.SpecialItens[index];
+                str = "Special Item";
+                break;
+            }
+            
+            if (IOTD == null) {
+                return;
+            }
+            
+            itemIcon.sprite = IOTD.itemIcon;
+
+            // SetPrice must run before reading the prices, since it fills them from server data.
+            IOTD.SetPrice();
+
+            float oldPrice = IOTD.standardItemPrice;
+            float newPrice = IOTD.discountItemPrice;
+            
+            //Go through and calculate the price multiplier for the power up
+            if (tabId == 0) {
+                PowerUpShopItem pu = IOTD as PowerUpShopItem;
+                PowerUpLevel level = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault(x => x.powerUpID == pu.powerUpID);
+                // Level 6 is the cap; a maxed power-up hides the buy button below.
+                if (level.upgradeLevel >= 6) {
+                    maxedOut = true;
+                }
+                int tempStandard = (int)IOTD.standardItemPrice;
+                int tempDiscount = (int)IOTD.discountItemPrice;
+                oldPrice = tempStandard * ((level.upgradeLevel + 1) * 1f);
+                newPrice = tempDiscount * ((level.upgradeLevel + 1) * 1f);
+            }
+
+            // Rounds the discount up: old 300, new 200 gives 33.3, shown as 34%.
+            int percent = Mathf.CeilToInt((1f - (newPrice / oldPrice)) * 100);
+            percentage.text = percent.ToString() + "%";
+
+            price = newPrice;
+            newPriceText.text = newPrice.ToString();
+            oldPriceText.text = oldPrice.ToString();
+            if (price <= 0) {
+                newPriceText.text = RALBEDOR.Translations.ResourcesManager.GetString(37);
+            }
+            // Coin bundles are paid with real money, so the coin icons are hidden and the price is
+            // shown as currency.
+            if (tabId == 3) {
+                coinIcon.gameObject.SetActive(false);
+                coinIconBtn.gameObject.SetActive(false);
+                newPriceText.text = string.Format("{0:C}", newPrice);
+            }
+
+            // Writes the scaled prices back onto the shared item so the confirm popup charges the
+            // same amount that is shown.
+            IOTD.standardItemPrice = oldPrice;
+            IOTD.discountItemPrice = newPrice;
+
+            buyButton.onClick.AddListener (() => {
+                ShowConfirmation(IOTD);
+            });
+
+            IOTDHolder = IOTD;
+            GoogleAnalyticsV3.instance.LogEvent("Special Offer Discount", str, RALBEDOR.Translations.ResourcesManager.GetTerm(IOTD.itemNameID), (long)percent);
+
+            if (maxedOut) {
+                buyButton.gameObject.SetActive(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Opens the confirm popup when the player has enough coins, otherwise the coin bundle popup.
+    /// </summary>
+    private void ShowConfirmation (ShopItem item) {
+        if (price <= ApplicationModel.SaveData.Coins) {
+            Canvas newCanvas = Instantiate(confirmPrefab);
+            GameObject popup = newCanvas.transform.FindChild("CONFIRM POPUP").gameObject;
+            ConfirmPopUp gp = popup.GetComponent<ConfirmPopUp>();
+            gp.itemToPurchase = item;
+            gp.tab = 0;
+            gp.salePopupCallback = this;
+
+            gp.SetupStrings();
+        } else {
+            ShowCoinBundlePopUp();
+        }
+    }
+
+    public void ConfirmationCallback() {
+        StartCoroutine(DismissPopup());
+    }
+
+    public void CancellationCallback() {
+    }
+
+    private void ShowCoinBundlePopUp() {
+        GameObject newCanvas = GameObject.Find("COIN POPUP");
+        CoinBundlePopUp cp = newCanvas.GetComponent <CoinBundlePopUp> ();
+        cp.salePopupCallback = this;
+        cp.OpenPopup();
+    }
+
+    /// <summary>
+    /// Called after an in-app coin purchase; reopens the confirmation only if the coins now cover
+    /// the price.
+    /// </summary>
+    public void InAppCallback () {
+        if (price <= ApplicationModel.SaveData.Coins) {
+            ShowConfirmation (IOTDHolder);
+        }
+    }
+
+    /// <summary>
+    /// Searches only the listings that fit the server's in-app flag: power-ups, characters and
+    /// specials for coin items, specials and coin bundles for in-app items. The first match wins.
+    /// Returns -1 when nothing matches.
+    /// </summary>
+    private int EvaluateShopTab(int serverID) {
+        int index;
+        if (!ApplicationModel.RalbedorData.IOTD_isInApp) {
+            index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
+            if (index > -1) {
+                return 0;
+            }
+            index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
+            if (index > -1) {
+                return 1;
+            }
+            index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
+            if (index > -1) {
+                return 2;
+            }
+        } else {
+            index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
+            if (index > -1) {
+                return 2;
+            }
+            index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
+            if (index > -1) {
+                return 3;
+            }
+        }
+        return -1;
+    }
+
+    void Update() {
+        if (Input.GetKeyDown(KeyCode.Escape)) {
+            // Escape closes this popup only when no other popup tagged Popup is open over it.
+            GameObject pop = GameObject.FindWithTag("Popup");
+            if (!pop) {
+                CloseBtn.onClick.Invoke();
+            }
+        }
+    }
+}

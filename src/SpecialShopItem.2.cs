@@ -1,0 +1,70 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SpecialShopItem : ShopItem, IInAppProduct {
+	#region ISINGAPPPRODUCT
+
+	public string inAppId = string.Empty;
+	#endregion
+
+	#region IINAPPPRODUCT
+
+	/// <summary>
+	/// The interface properties read and write the inherited fields directly, so prices set through
+	/// either path stay the same values.
+	/// </summary>
+	public string InAppId {
+		get { return inAppId; }
+		set { inAppId = value; }
+	}
+
+	public float DiscountItemPrice {
+		get { return discountItemPrice; }
+		set { discountItemPrice = value; }
+	}
+
+	public int ItemNameID {
+		get { return itemNameID; }
+		set { itemNameID = value; }
+	}
+
+	public int ServerID {
+		get { return serverID; }
+		set { serverID = value; }	
+	}
+
+	public float StandardItemPrice {
+		get { return standardItemPrice; }
+		set { standardItemPrice = value; }	
+	}
+	#endregion
+
+	#region GLOBALS
+
+	public int specialID;
+	public int quantity;
+	#endregion
+
+	#region UTILS
+
+	/// <summary>
+	/// With an inAppId, prices are real-money values from InAppDataList; otherwise the coin prices
+	/// are used.
+	/// </summary>
+	public override void SetPrice() {
+		if (inAppId != string.Empty) {
+			InAppData i = ApplicationModel.RalbedorData.InAppDataList.Find(x => x.Id == this.serverID);
+			this.discountItemPrice = i.MoneyDiscPrice;
+			this.standardItemPrice = i.MoneyPrice;
+			if (i.MoneyDiscPrice > (-1f)) {
+				RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
+			} else {
+				RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
+			}
+		} else {
+			base.SetPrice();
+		}
+
+	}
+	#endregion
+}

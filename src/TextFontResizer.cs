@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[ExecuteInEditMode]
+[RequireComponent (typeof (Text))]
+public class TextFontResizer : UpdateResolution
+{
+	[SerializeField]
+	int defaultSize = 20;
+
+	public override void Resize (float scale)
+	{
+		base.Resize (scale);
+		Text text = GetComponent<Text> ();
+		text.fontSize = (int)(defaultSize * scale);
+	}
+}

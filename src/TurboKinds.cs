@@ -1,0 +1,8 @@
+/// <summary>
+/// Each member's position fixes its int value, so new kinds go at the end.
+/// </summary>
+public enum TurboKinds
+{
+	Rocket,
+	Balloon,
+}
