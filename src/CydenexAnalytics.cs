@@ -1,5 +1,3 @@
-using TouchScript.Hit;
-using TouchScript.InputSources;
 using UnityEngine;
 using System.Collections;
 using System.Linq;

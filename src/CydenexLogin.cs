@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
-using UnityStandardAssets.ImageEffects;
 
 public class CydenexLogin : MonoBehaviour {
 	string extIP;

@@ -99,7 +99,7 @@ public class FBRanking : MonoBehaviour
 					// Only the first entry of a friend's score data is used. A missing "scores"
 					// key counts as height 0.
 					Dictionary<string, object> score = ((fd ["scores"] as Dictionary<string, object>) ["data"] as List<object>) [0] as Dictionary<string, object>;
-					friendScore.height = Int32.Parse (score ["score"].ToString ());
+					friendScore.height = System.Int32.Parse (score ["score"].ToString ());
 				} 
 				else 
 				{

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Facebook.Unity;
 using GameCenter.Facebook;
-using GameCenter.Invitation;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;

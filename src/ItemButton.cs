@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DarkTonic.MasterAudio;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Cydenex.Responsibility;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SceneManagement;
 using GameCenter.Facebook;
 using RALBEDOR.Translations;
 using Heyzap;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using RALBEDOR.Translations;
 
 public class MotivationalTextManager : MonoBehaviour

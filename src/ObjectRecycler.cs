@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using System;
-using UpToyAchievements;
 
 public class ObjectRecycler : MonoBehaviour {
 

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using RALBEDOR.Translations;
-using RALBEDOR.UI;
-using RALBEDOR.Utilities;
 
 /// <summary>
 /// Drives the jumping character: caps vertical speed, applies one power-up at a time, handles enemy

@@ -103,7 +103,7 @@ public class ShopBox : MonoBehaviour {
                 timerGauge.fillAmount = 1f;
                 buyBtn.gameObject.SetActive(false);
 
-                SollaRiaAchievementManager.UnlockGearedUp();
+                UpToyAchievementManager.UnlockGearedUp();
             }
         } else {
             timerGauge.transform.parent.gameObject.SetActive(false);

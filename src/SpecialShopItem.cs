@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class SpecialShopItem : ShopItem, IInAppProduct {
-    public string inAppId;
+    public string inAppId = string.Empty;
     public string InAppId {
         get {
             return inAppId;
@@ -46,5 +46,28 @@ public class SpecialShopItem : ShopItem, IInAppProduct {
         set {
             standardItemPrice = value;
         }
+    }
+
+    public int specialID;
+    public int quantity;
+
+    /// <summary>
+    /// With an inAppId, prices are real-money values from InAppDataList; otherwise the coin prices
+    /// are used.
+    /// </summary>
+    public override void SetPrice() {
+        if (inAppId != string.Empty) {
+            InAppData i = ApplicationModel.RalbedorData.InAppDataList.Find(x => x.Id == this.serverID);
+            this.discountItemPrice = i.MoneyDiscPrice;
+            this.standardItemPrice = i.MoneyPrice;
+            if (i.MoneyDiscPrice > (-1f)) {
+                RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
+            } else {
+                RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
+            }
+        } else {
+            base.SetPrice();
+        }
+
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TouchScript.Gestures;
-using TouchScript.Gestures.TransformGestures;
 
 public class TutorialScreen : MonoBehaviour
 {

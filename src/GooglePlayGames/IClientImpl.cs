@@ -1,12 +1,8 @@
 using GooglePlayGames.BasicApi;
-using GooglePlayGames.BasicApi.SavedGame;
-using GooglePlayGames.BasicApi.Nearby;
 using GooglePlayGames.BasicApi.Events;
 using GooglePlayGames.BasicApi.Multiplayer;
-using GooglePlayGames.BasicApi.Video;
 using System;
 using UnityEngine;
-using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames
 {

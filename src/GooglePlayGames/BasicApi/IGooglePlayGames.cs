@@ -1,5 +1,3 @@
-using GooglePlayGames.BasicApi.Nearby;
-using GooglePlayGames.BasicApi.Video;
 using UnityEngine;
 
 namespace GooglePlayGames.BasicApi

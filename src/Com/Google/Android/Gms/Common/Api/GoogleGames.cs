@@ -1,8 +1,6 @@
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Multiplayer;
-using GooglePlayGames.Native.Cwrapper;
-using Types = GooglePlayGames.Native.Cwrapper.Types;
 using UnityEngine;
 
 /// <summary>

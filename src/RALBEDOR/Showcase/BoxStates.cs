@@ -1,0 +1,10 @@
+namespace RALBEDOR.Showcase
+{
+    public enum BoxStates
+    {
+        Shrinked,
+        Expanding,
+        Expanded,
+        Shrinking,
+    }
+}

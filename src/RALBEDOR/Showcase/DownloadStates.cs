@@ -1,0 +1,12 @@
+namespace RALBEDOR.Showcase
+{
+    public enum DownloadStates
+    {
+        NotStarted,
+        Downloading,
+        Parsing,
+        Nothing,
+        Error,
+        Done,
+    }
+}
