@@ -33,7 +33,7 @@ public class CydenexLogin : MonoBehaviour {
 	void FBEnd() {
 		fbEnded = true;
 		if (FBRanking.instance) {
-			FBRanking.instance.LoadPlayerInfo ();
+			StartCoroutine (FBRanking.instance.LoadPlayerInfo ());
 		}
 	}
 
@@ -119,7 +119,7 @@ public class CydenexLogin : MonoBehaviour {
 	bool NetworkConnection() {
 		try {
 			using (var client = new System.Net.WebClient()) {
-				using (var stream = client.OpenRead("http://www.google.com")) {
+				using (var stream = client.OpenRead(((RALBEDORConfig)Resources.Load("RALBEDOR/config")).URL)) {
 					Debug.LogWarning("Connected!");
 					return true;
 				}

@@ -19,9 +19,7 @@ public class FBRanking : MonoBehaviour
 	void OnEnable()
 	{
 		instance = this;
-		// LoadPlayerInfo is an iterator, so calling it without StartCoroutine runs none of its
-		// body.
-		LoadPlayerInfo();
+		StartCoroutine(LoadPlayerInfo());
 		StartRanking();
 	}
 

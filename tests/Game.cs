@@ -12,12 +12,31 @@ using Xunit;
 /// </summary>
 public static class Game
 {
-    static readonly IDisposable server;
+    static IDisposable server;
 
     static Game()
     {
         server = ServerStandIn.Start();
         Scenes.Register(false);
+    }
+
+    /// <summary>Restarts the server stand-in on a copy of its data file changed by the test.</summary>
+    public static void ServerData(Func<string, string> change)
+    {
+        server.Dispose();
+        var path = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N") + ".json");
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, change(File.ReadAllText(ServerStandIn.DefaultDataPath)));
+        server = ServerStandIn.Start(ServerStandIn.DefaultConfigPath, path);
+    }
+
+    /// <summary>Scene 0 loaded and run until the boot has loaded scene 1.</summary>
+    public static void Boot()
+    {
+        Fresh();
+        Engine.LoadScene(0);
+        for (int i = 0; i < 2000 && Application.loadedLevel == 0; i++) Engine.Step();
+        Engine.Step();
     }
 
     /// <summary>An empty engine, a new save folder and the game's static state as at launch.</summary>

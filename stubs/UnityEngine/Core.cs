@@ -170,6 +170,12 @@ namespace UnityEngine
             return cache[key] = result;
         }
 
+        /// <summary>Every object of the type in the scene, inactive ones included.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Engine.SceneObjects(true).SelectMany(g => g.components.OfType<T>().Concat(new[] { g as T })).Where(o => o != null).ToArray();
+        }
+
         /// <summary>A blank asset (sprite, texture, clip, ...) standing for missing art.</summary>
         internal static Object Placeholder(Type type, string name)
         {

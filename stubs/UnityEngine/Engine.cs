@@ -196,7 +196,15 @@ namespace UnityEngine
         {
             if (!(c is Behaviour b) || suspended || building) return;
             if (!b.awoken) { b.awoken = true; Send(b, "Awake"); }
-            if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) Send(b, "OnEnable");
+            if (b.enabled && !b.destroyed && b.gameObject.activeInHierarchy) SetEnabledState(b, true);
+        }
+
+        /// <summary>OnEnable or OnDisable, each only once per change of state.</summary>
+        internal static void SetEnabledState(Behaviour b, bool enabled)
+        {
+            if (b.onEnableSent == enabled) return;
+            b.onEnableSent = enabled;
+            Send(b, enabled ? "OnEnable" : "OnDisable");
         }
 
         /// <summary>An object became active or inactive in the hierarchy: its subtree gets the messages.</summary>
@@ -212,7 +220,7 @@ namespace UnityEngine
             {
                 foreach (var b in go.components.OfType<Behaviour>().ToList())
                 {
-                    if (b.awoken && b.enabled) Send(b, "OnDisable");
+                    if (b.awoken) SetEnabledState(b, false);
                     if (b is MonoBehaviour mb) foreach (var co in mb.coroutines) co.done = true;
                 }
             }
@@ -298,7 +306,7 @@ namespace UnityEngine
             {
                 if (c is Behaviour b && b.awoken)
                 {
-                    if (b.enabled && c.gameObject.activeInHierarchy) Send(b, "OnDisable");
+                    SetEnabledState(b, false);
                     Send(b, "OnDestroy");
                 }
                 c.destroyed = true;

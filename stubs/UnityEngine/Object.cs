@@ -180,7 +180,7 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledValue = true;
-        internal bool awoken, started;
+        internal bool awoken, started, onEnableSent;
 
         public bool enabled
         {
@@ -189,7 +189,7 @@ namespace UnityEngine
             {
                 if (enabledValue == value) return;
                 enabledValue = value;
-                if (awoken && go.activeInHierarchy) Engine.Send(this, value ? "OnEnable" : "OnDisable");
+                if (awoken && go.activeInHierarchy) Engine.SetEnabledState(this, value);
             }
         }
         public bool isActiveAndEnabled { get { return enabledValue && go.activeInHierarchy; } }

@@ -45,7 +45,7 @@ public class FbHelper
         if (FBRanking.instance)
         {
             // Load the player data.
-            FBRanking.instance.LoadPlayerInfo();
+            FBRanking.instance.StartCoroutine(FBRanking.instance.LoadPlayerInfo());
         }
         
         // Get the friends FB scores too.

@@ -31,7 +31,7 @@ namespace RALBEDOR.Showcase
                 return;
             }
 
-            var data = new SaveGame<RALBEDORData>(new RALBEDORData(), "RALBEDORData").Load();
+            var data = new SaveGame<RALBEDORData>(new RALBEDORData(), "RalbedorData").Load();
             facebookID = data.facebookUserId;
             googleID = data.googleUserId;
             appleID = data.appleUserId;

@@ -1,0 +1,47 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BootTests
+{
+    [Fact]
+    public void LoginSceneSavesTheServersPricesAndLoadsTheMenu()
+    {
+        Game.Boot();
+
+        Assert.Equal("MainMenu", Application.loadedLevelName);
+        Assert.True(GameObject.Find("MainMenu").activeInHierarchy);
+        Game.Static(typeof(ApplicationModel), "ralbedorData", null);
+        var saved = ApplicationModel.RalbedorData;
+        Assert.True(saved.PricesReceived);
+        Assert.Equal(2500, saved.ItemDataList.First(i => i.Id == 0).CoinPrice);
+        Assert.True(saved.InAppDataList.Count > 0);
+        Assert.False(Scenes.Named("RatePopup").activeSelf);
+    }
+
+    [Fact]
+    public void FourthLoginShowsTheRatePopup()
+    {
+        Game.ServerData(json => json.Replace("\"loginCount\": 1", "\"loginCount\": 4"));
+        try
+        {
+            Game.Boot();
+            Assert.Equal(4, ApplicationModel.RalbedorData.LoginCount);
+            Assert.True(Scenes.Named("RatePopup").activeSelf);
+        }
+        finally { Game.ServerData(json => json); }
+    }
+
+    [Fact]
+    public void InitializerBootReachesTheMenu()
+    {
+        Scenes.Register(true);
+        try
+        {
+            Game.Boot();
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+            Assert.True(GameCenterManager.SignedIn);
+        }
+        finally { Scenes.Register(false); }
+    }
+}
