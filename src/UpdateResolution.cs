@@ -2,6 +2,25 @@ using UnityEngine;
 
 public class UpdateResolution : MonoBehaviour 
 {
+	/// <summary>
+	/// The screen's height-to-width ratio against that of the 1024×768 default: 1 on a 768×1024
+	/// screen, more on a taller one.
+	/// </summary>
+	static float ScreenScale
+	{
+		get { return ((float)Screen.height / Screen.width) / (1024f / 768f); }
+	}
+
+	void Awake ()
+	{
+		EarlyResize (ScreenScale);
+	}
+
+	void Start ()
+	{
+		Resize (ScreenScale);
+	}
+
 	public virtual void EarlyResize (float scale)
 	{
 

@@ -18,6 +18,8 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        /// <summary>The fixed argument the editor gives a call (bool, int, float or string), or null for the event's own.</summary>
+        public object argument;
     }
 
     [Serializable]
@@ -39,9 +41,10 @@ namespace UnityEngine.Events
             foreach (var call in persistentCalls.ToList())
             {
                 if (!call.target) continue;
+                var callArgs = call.argument != null ? new[] { call.argument } : args;
                 var method = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .First(m => m.Name == call.methodName && m.GetParameters().Length <= args.Length);
-                try { method.Invoke(call.target, args.Take(method.GetParameters().Length).ToArray()); }
+                    .First(m => m.Name == call.methodName && m.GetParameters().Length <= callArgs.Length);
+                try { method.Invoke(call.target, callArgs.Take(method.GetParameters().Length).ToArray()); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             }
             foreach (var listener in listeners.ToList())
