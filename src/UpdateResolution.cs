@@ -8,7 +8,7 @@ public class UpdateResolution : MonoBehaviour
 	/// </summary>
 	static float ScreenScale
 	{
-		get { return ((float)Screen.height / Screen.width) / (1024f / 768f); }
+		get { return (Screen.height * 768f) / (Screen.width * 1024f); }
 	}
 
 	void Awake ()

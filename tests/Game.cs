@@ -48,6 +48,7 @@ public static class Game
         foreach (var name in new[] { "saveData", "ralbedorData" }) Static(typeof(ApplicationModel), name, null);
         ApplicationModel.retrying = ApplicationModel.showMiniShop = ApplicationModel.rateSeen = false;
         ApplicationModel.miniShopShown = 0;
+        Static(typeof(RALBEDOR.Translations.TranslationsLanguages), "activeLanguage", -1);
         return folder;
     }
 

@@ -1,0 +1,181 @@
+using System.Linq;
+using LongLaserGame.Input;
+using TouchScript.Gestures;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class SettingsTests
+{
+    const string Popup = "SETTINGS POPUP/SettingsPopUp/";
+
+    static void Run(params string[] commands)
+    {
+        foreach (var command in commands) Commands.Run(command);
+    }
+
+    static void OpenSettings(string panelButton = null)
+    {
+        Run("click MainMenu/btnSettings");
+        if (panelButton != null) Run("click " + Popup + "Main/" + panelButton);
+    }
+
+    /// <summary>A new launch on the same save folder: the engine emptied, the save read again, scene 1 built.</summary>
+    static void Relaunch()
+    {
+        Engine.Reset();
+        Game.Static(typeof(ApplicationModel), "saveData", null);
+        Game.Static(typeof(RALBEDOR.Translations.TranslationsLanguages), "activeLanguage", -1);
+        Engine.LoadScene(1);
+        Engine.Step();
+    }
+
+    static bool Active(string path)
+    {
+        return Scenes.Named(path).activeInHierarchy;
+    }
+
+    [Fact]
+    public void MusicAndSoundTogglesSetTheVolumesAndAreKeptAfterARelaunch()
+    {
+        Game.Menu();
+        OpenSettings();
+        Run("click " + Popup + "Main/musicTgl", "click " + Popup + "Main/sfxTgl");
+        Assert.Equal(0f, Singleton<MusicManager>.Instance.Volume);
+        Assert.Equal(0f, Singleton<SfxManager>.Instance.Volume);
+
+        Relaunch();
+        Assert.Equal(0f, Singleton<MusicManager>.Instance.Volume);
+        Assert.Equal(0f, Singleton<SfxManager>.Instance.Volume);
+        OpenSettings();
+        Assert.False(Scenes.Named(Popup + "Main/musicTgl").GetComponent<Toggle>().isOn);
+    }
+
+    [Fact]
+    public void ControlTogglesChangeTheSaveAndTheirTranslatedLabels()
+    {
+        Game.Menu();
+        OpenSettings("btnControls");
+        Run("click " + Popup + "Controls/controlsTgl", "click " + Popup + "Controls/vibrateTgl", "click " + Popup + "Controls/everyplayTgl");
+
+        var save = ApplicationModel.SaveData;
+        Assert.False(save.UsingTouchInput);
+        Assert.False(save.UsingVibrate);
+        Assert.True(save.UsingEveryplay);
+        var texts = Commands.Texts(Popup + "Controls");
+        Assert.Contains(Popup + "Controls/controlsTgl/Label: Controls: tilt", texts);
+        Assert.Contains(Popup + "Controls/vibrateTgl/Label: Vibration: off", texts);
+    }
+
+    [Fact]
+    public void ChosenLanguageChangesTheMenuAtOnceAndIsKept()
+    {
+        Game.Menu();
+        OpenSettings("btnLanguages");
+        Run("click " + Popup + "Languages/Spanish");
+
+        Assert.Contains("MainMenu/btnPlay/Text: Jugar", Commands.Texts("MainMenu"));
+        Assert.Contains("MainMenu/Subtitle: ¡Salta lo más alto que puedas!", Commands.Texts("MainMenu"));
+        Assert.Equal("logo_es", Scenes.Named("MainMenu/Logo").GetComponent<Image>().sprite.name);
+        Assert.Contains(Popup + "title: Idiomas", Commands.Texts("SETTINGS POPUP"));
+        Assert.True(Scenes.Named(Popup + "Languages/Spanish/yellowBG").activeSelf);
+
+        Relaunch();
+        Assert.Contains("MainMenu/btnSettings/Text: Opciones", Commands.Texts("MainMenu"));
+    }
+
+    [Fact]
+    public void RatePopupYesRecordsTheGameAsRated()
+    {
+        Game.Fresh();
+        ApplicationModel.RalbedorData.LoginCount = 4;
+        Engine.LoadScene(1);
+        Engine.Step();
+
+        Run("click RatePopup/popChild/yesBtn");
+        Game.Static(typeof(ApplicationModel), "ralbedorData", null);
+        Assert.True(ApplicationModel.RalbedorData.GameRated);
+        Assert.False(Active("RatePopup/popChild"));
+    }
+
+    [Fact]
+    public void CreditsHelpAndTutorialScreensOpenAndClose()
+    {
+        Game.Menu();
+        var menuGroup = Scenes.Named("MainMenu").GetComponent<CanvasGroup>();
+        OpenSettings("btnCredits");
+        Assert.True(Active("CREDITS SCREEN"));
+        Assert.False(Active("SETTINGS POPUP"));
+        Assert.Equal(0f, menuGroup.alpha);
+        Run("tap CREDITS SCREEN/btnClose");
+        Assert.False(Active("CREDITS SCREEN"));
+        Assert.Equal(1f, menuGroup.alpha);
+
+        OpenSettings("btnHelp");
+        Run("wait 1.2", "tap HELP SCREEN/btnNext", "wait 0.5");
+        Assert.Equal(new[] { "Page2" }, new[] { "Page1", "Page2", "Page3" }.Where(p => Active("HELP SCREEN/" + p)));
+        Run("tap HELP SCREEN/btnClose", "wait 1.2");
+        Assert.False(Active("HELP SCREEN"));
+
+        OpenSettings("btnTutorial");
+        Run("tap TUTORIAL SCREEN/btnNext", "tap TUTORIAL SCREEN/btnNext");
+        Assert.Equal(-10f, Scenes.Named("TUTORIAL SCREEN/Pages").transform.position.x);
+        Run("tap TUTORIAL SCREEN/btnNext");
+        Assert.False(Active("TUTORIAL SCREEN"));
+        Assert.True(Active("MainMenu"));
+    }
+
+    [Fact]
+    public void SpriteSubMenusGrowOnATapAndRetractTheirPartner()
+    {
+        Game.Menu();
+        Run("tap MainMenu/btnMore", "wait 1");
+        Assert.Equal(Vector3.one, Scenes.Named("MainMenu/btnMore/SubMenu/Item1").transform.localScale);
+        Assert.True(Scenes.Named("MainMenu/btnMore/SubMenu/Item1/btnWebsite").GetComponent<ReleaseGesture>().enabled);
+
+        Run("tap MainMenu/btnSocial", "wait 1");
+        Assert.Equal(Vector3.one, Scenes.Named("MainMenu/btnSocial/SubMenu").transform.localScale);
+        Assert.Equal(Vector3.zero, Scenes.Named("MainMenu/btnMore/SubMenu").transform.localScale);
+    }
+
+    [Fact]
+    public void PanMovesAdvancedSideWithinItsBoundsAndTapFlipsAStateButton()
+    {
+        Game.Menu();
+        OpenSettings("btnCredits");
+        var names = Scenes.Named("CREDITS SCREEN/Names");
+        names.GetComponent<PanGesture>().Pan(new Vector3(0f, 4f, 0f));
+        Run("wait 1");
+        Assert.Equal(1f, names.transform.localPosition.y, 2);
+        names.GetComponent<PanGesture>().Pan(new Vector3(0f, 20f, 0f));
+        Run("wait 1");
+        Assert.Equal(6f, names.transform.localPosition.y, 2);
+        names.GetComponent<PanGesture>().Pan(new Vector3(0f, -50f, 0f));
+        Run("wait 1");
+        Assert.Equal(-3f, names.transform.localPosition.y, 2);
+
+        Run("tap CREDITS SCREEN/btnClose");
+        var state = Scenes.Named("MainMenu/btnMore/SubMenu/Item0/btnSound").GetComponent<StateButton>();
+        int clicks = 0;
+        state.OnClick += (sender, e) => clicks++;
+        Run("tap MainMenu/btnMore/SubMenu/Item0/btnSound");
+        Assert.True(state.IsActive);
+        Assert.Equal("sound_on", state.GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void ResizersScaleWithATallerScreen()
+    {
+        Screen.height = 1280;
+        try
+        {
+            Game.Menu();
+            OpenSettings();
+            Assert.Equal(960f, Scenes.Named("SETTINGS POPUP").GetComponent<CanvasScaler>().referenceResolution.y, 2);
+            Assert.Equal(1125f, Scenes.Named("SETTINGS POPUP/SettingsPopUp").GetComponent<RectTransform>().sizeDelta.y, 2);
+            Assert.Equal(50, Scenes.Named(Popup + "title").GetComponent<Text>().fontSize);
+        }
+        finally { Screen.height = 1024; }
+    }
+}
