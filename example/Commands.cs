@@ -31,6 +31,12 @@ public static class Commands
                 var tapped = Find(arg);
                 if (tapped != null) foreach (var tap in tapped.GetComponents<TouchScript.Gestures.TapGesture>()) tap.Tap();
                 break;
+            case "pan":
+                var words = arg.Split(' ');
+                var panned = Find(string.Join(" ", words.Take(words.Length - 2)));
+                var delta = new Vector3(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture), 0f);
+                if (panned != null) foreach (var pan in panned.GetComponents<TouchScript.Gestures.PanGesture>()) pan.Pan(delta);
+                break;
             case "touch":
                 Input.touches = arg == "none" ? new Touch[0]
                     : new[] { new Touch { position = new Vector2(arg == "left" ? Screen.width * 0.25f : Screen.width * 0.75f, Screen.height * 0.5f) } };

@@ -144,14 +144,11 @@ public class SettingsTests
         Game.Menu();
         OpenSettings("btnCredits");
         var names = Scenes.Named("CREDITS SCREEN/Names");
-        names.GetComponent<PanGesture>().Pan(new Vector3(0f, 4f, 0f));
-        Run("wait 1");
+        Run("pan CREDITS SCREEN/Names 0 4", "wait 1");
         Assert.Equal(1f, names.transform.localPosition.y, 2);
-        names.GetComponent<PanGesture>().Pan(new Vector3(0f, 20f, 0f));
-        Run("wait 1");
+        Run("pan CREDITS SCREEN/Names 0 20", "wait 1");
         Assert.Equal(6f, names.transform.localPosition.y, 2);
-        names.GetComponent<PanGesture>().Pan(new Vector3(0f, -50f, 0f));
-        Run("wait 1");
+        Run("pan CREDITS SCREEN/Names 0 -50", "wait 1");
         Assert.Equal(-3f, names.transform.localPosition.y, 2);
 
         Run("tap CREDITS SCREEN/btnClose");
