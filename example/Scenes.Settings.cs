@@ -179,8 +179,8 @@ public static partial class Scenes
     }
 
     /// <summary>On the main menu: the settings button's listeners, click sounds, the buttons held
-    /// during the shop and character tutorials, the shop tutorial's message, the translated logo and
-    /// subtitle, and the two sprite sub-menus of links.</summary>
+    /// during the shop and character tutorials, the translated logo and subtitle, and the two sprite
+    /// sub-menus of links.</summary>
     static void BuildMenuExtras()
     {
         var btnPlay = Get<Button>(menu, "btnPlay");
@@ -195,9 +195,6 @@ public static partial class Scenes
         var saleGuard = Add<TutorialButtonDisabler>(Get<Button>(menu, "IOTDButton").gameObject);
         Set(saleGuard, "disabledDuringShop", true);
         Set(saleGuard, "isIOTD", true);
-        var shopMessage = Obj("Samson Tutorial Message", menu.transform);
-        Set(Add<TutorialGOEnabler>(shopMessage), "enableDuringShop", true);
-        Label(shopMessage, 420);
 
         Set(Add<ResourceImage>(Obj("Logo", menu.transform)), "id", 430);
         var subtitle = Obj("Subtitle", menu.transform);
