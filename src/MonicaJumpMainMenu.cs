@@ -185,7 +185,7 @@ public class MonicaJumpMainMenu : MainMenuManager
   /// <summary>
   /// Raises the play button click event.
   /// </summary>
-  public new void btnPlay_Click()
+  protected override void btnPlay_Click()
   {
     GoogleAnalyticsV3.instance.LogEvent("MAIN MENU",
                       "Button",
