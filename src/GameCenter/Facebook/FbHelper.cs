@@ -423,7 +423,7 @@ public class FbHelper
     /// </summary>
     public static void GetMyInfo()
     {
-        // This flag is set here, and only the catch below resets it.
+        // This flag is set here and cleared as soon as the answer comes.
         loadingPlayerScore = true ; 
         Debug.Log("Getting player Information from Facebook") ;
         FB.API("me?fields=id,email,gender,name,birthday,score{score}", HttpMethod.GET, UpdatePlayerInfo);
@@ -436,6 +436,7 @@ public class FbHelper
     private static void UpdatePlayerInfo(IGraphResult playerResult)
     {
         Debug.Log("UpdatePlayerInfo") ;  
+        loadingPlayerScore = false ; 
         if (!String.IsNullOrEmpty(playerResult.Error))
         {
             Debug.LogError(playerResult.Error);

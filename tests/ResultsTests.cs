@@ -1,0 +1,154 @@
+using System.Linq;
+using Facebook.Unity;
+using GameCenter.Facebook;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ResultsTests
+{
+    static GameObject Results { get { return Scenes.Named("RESULTS SCREEN"); } }
+
+    static string Shown(string path)
+    {
+        return GameObject.Find(path).GetComponent<Text>().text;
+    }
+
+    /// <summary>A run past its first Save Me (no bunnies, no tutorial) to the results.</summary>
+    static void RunToResults(System.Action<SaveData> save = null)
+    {
+        Run.Start(data =>
+        {
+            data.ShowSaveTutorial = false;
+            data.CurrentBunnies = 0;
+            if (save != null) save(data);
+        });
+        Assert.True(Run.Until(() => Results.activeSelf, 300f));
+    }
+
+    [Fact]
+    public void SavingWithABunnyContinuesTheRunWithARescueRocket()
+    {
+        Run.Start();
+        Assert.True(Run.Until(() => Run.SaveMe != null));
+        Commands.Run("wait 1");
+        Commands.Run("click SAVE ME CANVAS(Clone)/SaveMePopUp/SaveBtn");
+        Commands.Run("wait 0.5");
+
+        Assert.Null(Run.SaveMe);
+        Assert.True(Run.Player.sansaoBoost && Run.Player.GetComponent<Rigidbody2D>().velocity.y > 20f);
+        Assert.Equal(0, ApplicationModel.SaveData.CurrentBunnies);
+        Assert.Equal(2, ApplicationModel.SaveData.BunniesToSave);
+    }
+
+    [Fact]
+    public void WithoutBunniesTheShortfallIsBoughtWithCoinsOrTheCoinPopupOpens()
+    {
+        Run.Start(data => { data.CurrentBunnies = 0; data.Coins = 100; });
+        Assert.True(Run.Until(() => Run.SaveMe != null));
+        Commands.Run("wait 1");
+        Commands.Run("click SAVE ME CANVAS(Clone)/SaveMePopUp/SaveBtn");
+        Assert.Equal("500", Shown("SAVE ME CANVAS(Clone)/SaveMePopUp/bunnyBuyScreen/bunnyBuyText"));
+        Commands.Run("click SAVE ME CANVAS(Clone)/SaveMePopUp/bunnyBuyScreen/bunnyBuyBtn");
+        Assert.True(Scenes.Named("COIN POPUP/popChild").activeSelf);
+
+        ApplicationModel.SaveData.Coins = 700;
+        Commands.Run("click SAVE ME CANVAS(Clone)/SaveMePopUp/bunnyBuyScreen/bunnyBuyBtn");
+        Assert.Equal(200, ApplicationModel.SaveData.Coins);
+        Assert.Equal(2, ApplicationModel.SaveData.BunniesToSave);
+        Assert.True(Run.Player.boosting);
+    }
+
+    [Fact]
+    public void TheCountdownEndsInResultsWithTheRunAndANewHighScoreIsSaved()
+    {
+        RunToResults();
+        int height = Run.Gameplay.scoreHeight;
+
+        Assert.Equal(height + "m", Shown("RESULTS SCREEN/curScore"));
+        Assert.Equal(Run.Gameplay.CollectedCoins.ToString(), Shown("RESULTS SCREEN/coins"));
+        Assert.Equal(height + "m", Shown("RESULTS SCREEN/record"));
+        Game.Static(typeof(ApplicationModel), "saveData", null);
+        Assert.Equal(height, ApplicationModel.SaveData.HighScore);
+    }
+
+    [Fact]
+    public void ALowerHeightLeavesTheSavedHighScore()
+    {
+        RunToResults(data => data.HighScore = 100000);
+
+        Assert.Equal("100000m", Shown("RESULTS SCREEN/record"));
+        Game.Static(typeof(ApplicationModel), "saveData", null);
+        Assert.Equal(100000, ApplicationModel.SaveData.HighScore);
+    }
+
+    [Fact]
+    public void RestartStartsANewRunWithoutTheMenu()
+    {
+        RunToResults();
+        Commands.Run("click RESULTS SCREEN/btnRestart");
+        Commands.Run("wait 1");
+
+        Assert.False(Results.activeSelf);
+        Assert.False(GameObject.Find("MainMenu"));
+        Assert.True(Run.Player.gameStarted && Run.Player.transform.position.y > 0f);
+        Assert.False(ApplicationModel.retrying);
+    }
+
+    [Fact]
+    public void CloseReturnsToTheMenuAndItsPostGameRotation()
+    {
+        RunToResults();
+        Commands.Run("click RESULTS SCREEN/btnClose");
+        Commands.Run("wait 1");
+
+        Assert.True(GameObject.Find("MainMenu"));
+        Assert.False(Run.Player.gameStarted);
+        Assert.Equal(1, ApplicationModel.miniShopShown);
+        Assert.True(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndUnpauseResumesIt()
+    {
+        Run.Start();
+        Commands.Run("wait 1");
+        Commands.Run("click GAMEPLAY/HUD/pauseBtn");
+        float y = Run.Player.transform.position.y;
+        Commands.Run("wait 1");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(y, Run.Player.transform.position.y);
+
+        Commands.Run("click PAUSE CANVAS/PauseScreen/btnUnpause");
+        Assert.Equal(1f, Time.timeScale);
+        Engine.Broadcast("OnApplicationPause", true);
+        Assert.True(GameObject.Find("PAUSE CANVAS"));
+    }
+
+    [Fact]
+    public void ResultsLoadTheRankingWhenFacebookIsSignedIn()
+    {
+        var graph = System.Environment.GetEnvironmentVariable("FB_GRAPH_FILE");
+        System.Environment.SetEnvironmentVariable("FB_GRAPH_FILE", System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../stubs/Facebook/graph.json"));
+        try
+        {
+            RunToResults(data =>
+            {
+                FB.LogInWithPublishPermissions(new[] { "publish_actions" });
+                Commands.Run("wait 0.1");
+                FbHelper.GetMyInfo();
+                Commands.Run("wait 0.1");
+                data.HighScore = 100000;
+            });
+            Commands.Run("wait 2");
+
+            Assert.True(Scenes.Named("RESULTS SCREEN/leaderboardPermitedGO").activeSelf);
+            Assert.NotNull(Scenes.Named("RESULTS SCREEN/leaderboardPermitedGO/myImage").GetComponent<Image>().sprite);
+        }
+        finally
+        {
+            FB.LogOut();
+            System.Environment.SetEnvironmentVariable("FB_GRAPH_FILE", graph);
+        }
+    }
+}
