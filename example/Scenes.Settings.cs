@@ -34,6 +34,7 @@ public static partial class Scenes
         Labelled(Get<Button>(quit, "noBtn"), quitChild.transform, 415);
         quitChild.SetActive(false);
         Swap(backButton, "quitPopup", quitChild);
+        Swap(backButton, "pausePopUp", null);
 
         var enemyTutorial = Add<TutorialPopup>(Obj("ENEMY TUTORIAL OVERLAY"));
         Add<Canvas>(enemyTutorial.gameObject);
@@ -214,14 +215,22 @@ public static partial class Scenes
         Set(social, "checkPartner", more);
     }
 
-    /// <summary>The back key's references to the other parts' screens and popups, and the screens
-    /// manager's screens opened from settings.</summary>
+    /// <summary>The back key's references to the other parts' screens and popups, the screens
+    /// manager's screens opened from settings, the camera's resizer and the Save Me tutorial.</summary>
     static partial void WireSettings()
     {
         var screens = Named("ScreensManager").GetComponent<ScreensManager>();
         screens.screens = screens.screens.Concat(new[] { creditsScreen, helpScreen, tutorialScreen }).ToArray();
         Set(backButton, "requiredPopups", new[] { settingsRoot, Named("PartnerAdPopup/popChild"), creditsScreen, helpScreen, tutorialScreen });
-        Set(backButton, "controller", Resources.FindObjectsOfTypeAll<PlayerController>().FirstOrDefault());
+
+        Add<CameraResizer>(Named("Main Camera"));
+
+        // The Save Me prefab: the save tutorial's hint, and its close button held until the first save.
+        var saveMe = Resources.FindObjectsOfTypeAll<GameplayManager>().First().saveMeCanvas.GetComponentInChildren<SaveMePopUp>(true);
+        var hint = Obj("Save Tutorial Message", saveMe.transform);
+        Set(Add<TutorialGOEnabler>(hint), "enableDuringSaveMe", true);
+        Label(hint, 421);
+        Set(Add<TutorialButtonDisabler>(Get<Button>(saveMe, "closeBtn").gameObject), "disabledDuringSaveMe", true);
     }
 
     /// <summary>A toggle with its scene listener and, unless the code writes it, a translated label.</summary>

@@ -9,15 +9,15 @@ public class SettingsTests
 {
     const string Popup = "SETTINGS POPUP/SettingsPopUp/";
 
-    static void Run(params string[] commands)
+    static void Do(params string[] commands)
     {
         foreach (var command in commands) Commands.Run(command);
     }
 
     static void OpenSettings(string panelButton = null)
     {
-        Run("click MainMenu/btnSettings");
-        if (panelButton != null) Run("click " + Popup + "Main/" + panelButton);
+        Do("click MainMenu/btnSettings");
+        if (panelButton != null) Do("click " + Popup + "Main/" + panelButton);
     }
 
     /// <summary>A new launch on the same save folder: the engine emptied, the save read again, scene 1 built.</summary>
@@ -40,7 +40,7 @@ public class SettingsTests
     {
         Game.Menu();
         OpenSettings();
-        Run("click " + Popup + "Main/musicTgl", "click " + Popup + "Main/sfxTgl");
+        Do("click " + Popup + "Main/musicTgl", "click " + Popup + "Main/sfxTgl");
         Assert.Equal(0f, Singleton<MusicManager>.Instance.Volume);
         Assert.Equal(0f, Singleton<SfxManager>.Instance.Volume);
 
@@ -56,7 +56,7 @@ public class SettingsTests
     {
         Game.Menu();
         OpenSettings("btnControls");
-        Run("click " + Popup + "Controls/controlsTgl", "click " + Popup + "Controls/vibrateTgl", "click " + Popup + "Controls/everyplayTgl");
+        Do("click " + Popup + "Controls/controlsTgl", "click " + Popup + "Controls/vibrateTgl", "click " + Popup + "Controls/everyplayTgl");
 
         var save = ApplicationModel.SaveData;
         Assert.False(save.UsingTouchInput);
@@ -72,7 +72,7 @@ public class SettingsTests
     {
         Game.Menu();
         OpenSettings("btnLanguages");
-        Run("click " + Popup + "Languages/Spanish");
+        Do("click " + Popup + "Languages/Spanish");
 
         Assert.Contains("MainMenu/btnPlay/Text: Jugar", Commands.Texts("MainMenu"));
         Assert.Contains("MainMenu/Subtitle: ¡Salta lo más alto que puedas!", Commands.Texts("MainMenu"));
@@ -85,6 +85,23 @@ public class SettingsTests
     }
 
     [Fact]
+    public void BackKeyTogglesTheQuitPopupInTheMenuAndClosesSettingsOverThePause()
+    {
+        Game.Menu();
+        Do("key Escape");
+        Assert.True(Active("QUIT POPUP/popChild"));
+        Do("click QUIT POPUP/popChild/noBtn");
+        Assert.False(Active("QUIT POPUP/popChild"));
+
+        Do("click MainMenu/btnPlay", "wait 1", "key Escape", "click PAUSE CANVAS/PauseScreen/btnSettings");
+        Assert.True(Active("SETTINGS POPUP"));
+        Do("key Escape");
+        Assert.False(Active("SETTINGS POPUP"));
+        Assert.True(Active("PAUSE CANVAS"));
+        Assert.False(Active("QUIT POPUP/popChild"));
+    }
+
+    [Fact]
     public void RatePopupYesRecordsTheGameAsRated()
     {
         Game.Fresh();
@@ -92,7 +109,7 @@ public class SettingsTests
         Engine.LoadScene(1);
         Engine.Step();
 
-        Run("click RatePopup/popChild/yesBtn");
+        Do("click RatePopup/popChild/yesBtn");
         Game.Static(typeof(ApplicationModel), "ralbedorData", null);
         Assert.True(ApplicationModel.RalbedorData.GameRated);
         Assert.False(Active("RatePopup/popChild"));
@@ -107,20 +124,20 @@ public class SettingsTests
         Assert.True(Active("CREDITS SCREEN"));
         Assert.False(Active("SETTINGS POPUP"));
         Assert.Equal(0f, menuGroup.alpha);
-        Run("tap CREDITS SCREEN/btnClose");
+        Do("tap CREDITS SCREEN/btnClose");
         Assert.False(Active("CREDITS SCREEN"));
         Assert.Equal(1f, menuGroup.alpha);
 
         OpenSettings("btnHelp");
-        Run("wait 1.2", "tap HELP SCREEN/btnNext", "wait 0.5");
+        Do("wait 1.2", "tap HELP SCREEN/btnNext", "wait 0.5");
         Assert.Equal(new[] { "Page2" }, new[] { "Page1", "Page2", "Page3" }.Where(p => Active("HELP SCREEN/" + p)));
-        Run("tap HELP SCREEN/btnClose", "wait 1.2");
+        Do("tap HELP SCREEN/btnClose", "wait 1.2");
         Assert.False(Active("HELP SCREEN"));
 
         OpenSettings("btnTutorial");
-        Run("tap TUTORIAL SCREEN/btnNext", "tap TUTORIAL SCREEN/btnNext");
+        Do("tap TUTORIAL SCREEN/btnNext", "tap TUTORIAL SCREEN/btnNext");
         Assert.Equal(-10f, Scenes.Named("TUTORIAL SCREEN/Pages").transform.position.x);
-        Run("tap TUTORIAL SCREEN/btnNext");
+        Do("tap TUTORIAL SCREEN/btnNext");
         Assert.False(Active("TUTORIAL SCREEN"));
         Assert.True(Active("MainMenu"));
     }
@@ -129,11 +146,11 @@ public class SettingsTests
     public void SpriteSubMenusGrowOnATapAndRetractTheirPartner()
     {
         Game.Menu();
-        Run("tap MainMenu/btnMore", "wait 1");
+        Do("tap MainMenu/btnMore", "wait 1");
         Assert.Equal(Vector3.one, Scenes.Named("MainMenu/btnMore/SubMenu/Item1").transform.localScale);
         Assert.True(Scenes.Named("MainMenu/btnMore/SubMenu/Item1/btnWebsite").GetComponent<ReleaseGesture>().enabled);
 
-        Run("tap MainMenu/btnSocial", "wait 1");
+        Do("tap MainMenu/btnSocial", "wait 1");
         Assert.Equal(Vector3.one, Scenes.Named("MainMenu/btnSocial/SubMenu").transform.localScale);
         Assert.Equal(Vector3.zero, Scenes.Named("MainMenu/btnMore/SubMenu").transform.localScale);
     }
@@ -144,21 +161,48 @@ public class SettingsTests
         Game.Menu();
         OpenSettings("btnCredits");
         var names = Scenes.Named("CREDITS SCREEN/Names");
-        Run("pan CREDITS SCREEN/Names 0 4", "wait 1");
+        Do("pan CREDITS SCREEN/Names 0 4", "wait 1");
         Assert.Equal(1f, names.transform.localPosition.y, 2);
-        Run("pan CREDITS SCREEN/Names 0 20", "wait 1");
+        Do("pan CREDITS SCREEN/Names 0 20", "wait 1");
         Assert.Equal(6f, names.transform.localPosition.y, 2);
-        Run("pan CREDITS SCREEN/Names 0 -50", "wait 1");
+        Do("pan CREDITS SCREEN/Names 0 -50", "wait 1");
         Assert.Equal(-3f, names.transform.localPosition.y, 2);
 
-        Run("tap CREDITS SCREEN/btnClose");
+        Do("tap CREDITS SCREEN/btnClose");
         var state = Scenes.Named("MainMenu/btnMore/SubMenu/Item0/btnSound").GetComponent<StateButton>();
         int clicks = 0;
         state.OnClick += (sender, e) => clicks++;
-        Run("tap MainMenu/btnMore/SubMenu/Item0/btnSound");
+        Do("tap MainMenu/btnMore/SubMenu/Item0/btnSound");
         Assert.True(state.IsActive);
         Assert.Equal("sound_on", state.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void AFirstRunShowsTheEnemyAndSaveTutorialsAndTheyEnd()
+    {
+        Game.Boot();
+        Random.InitState(7);
+        Do("click MainMenu/btnPlay");
+        bool enemyPaused = false, closeHeld = false;
+        Assert.True(Run.Until(() =>
+        {
+            if (GameObject.Find("ENEMY TUTORIAL OVERLAY/popup"))
+            {
+                enemyPaused = Time.timeScale == 0f;
+                Do("click ENEMY TUTORIAL OVERLAY/popup/unpauseBtn");
+            }
+            if (GameObject.Find("SAVE ME CANVAS(Clone)/SaveMePopUp/Save Tutorial Message"))
+            {
+                closeHeld = !GameObject.Find("SAVE ME CANVAS(Clone)/SaveMePopUp/closeBtn").GetComponent<Button>().interactable;
+                Do("click SAVE ME CANVAS(Clone)/SaveMePopUp/SaveBtn");
+            }
+            return enemyPaused && closeHeld;
+        }, 300f));
+        Assert.Equal(1f, Time.timeScale);
+        var save = ApplicationModel.SaveData;
+        Assert.False(save.ShowEnemyTutorial || save.ShowSaveTutorial);
+        Assert.True(save.ShowShopTutorial);
     }
 
     [Fact]
@@ -172,6 +216,7 @@ public class SettingsTests
             Assert.Equal(960f, Scenes.Named("SETTINGS POPUP").GetComponent<CanvasScaler>().referenceResolution.y, 2);
             Assert.Equal(1125f, Scenes.Named("SETTINGS POPUP/SettingsPopUp").GetComponent<RectTransform>().sizeDelta.y, 2);
             Assert.Equal(50, Scenes.Named(Popup + "title").GetComponent<Text>().fontSize);
+            Assert.Equal(6.4f, Camera.main.orthographicSize, 3);
         }
         finally { Screen.height = 1024; }
     }
