@@ -95,6 +95,7 @@ public static partial class Scenes
 
         // The pause screen: the HUD's pause button opens it, its buttons call PauseScreen's handlers.
         pauseCanvas = Obj("PAUSE CANVAS");
+        pauseCanvas.tag = "Popup";
         Add<Canvas>(pauseCanvas);
         var pause = Add<PauseScreen>(Obj("PauseScreen", pauseCanvas.transform));
         Caption(pause.gameObject, "PAUSED");
@@ -125,6 +126,7 @@ public static partial class Scenes
         Add<SpriteRenderer>(go).sprite = Sprite("player");
         Add<BoxCollider2D>(go).size = new Vector2(0.8f, 1f);
         Add<Rigidbody2D>(go);
+        Add<Animator>(go);
         var pc = Add<PlayerController>(go);
         Obj("CHARS", go.transform);
         // One prefab a character, in charID order, each with its animator.
@@ -216,6 +218,7 @@ public static partial class Scenes
     static ResultsScreen BuildResults(GameplayManager gameplay)
     {
         var results = Add<ResultsScreen>(Obj("RESULTS SCREEN"));
+        results.tag = "Popup";
         Add<Canvas>(results.gameObject);
         Set(results, "gameManager", gameplay);
         foreach (var pair in new[] { "btnClose:Menu", "btnRestart:Restart", "btnFbShare:Share", "fbAlone:Share", "btnEveryplay:Replay", "btnDoubleCoins:Double coins" })
