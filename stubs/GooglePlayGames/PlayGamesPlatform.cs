@@ -54,8 +54,16 @@ namespace GooglePlayGames
         /// </summary>
         public IReadOnlyDictionary<string, long> Scores { get { return scores; } }
 
+        /// <summary>
+        /// As the plugin does: a second call is ignored, so the signed-in player stays.
+        /// </summary>
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
+            if (instance != null)
+            {
+                Print("already initialized, call ignored");
+                return;
+            }
             instance = new PlayGamesPlatform();
             Print("initialized");
         }
