@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
@@ -75,5 +76,62 @@ public class PlayGamesTests
         Assert.Equal(321, play.Scores[GPG_CONSTANTS.leaderboard_highscores]);
         Assert.Equal(100, play.AchievementProgress[GPG_CONSTANTS.achievement_to_the_moon]);
         Assert.Equal(3, play.AchievementSteps[GPG_CONSTANTS.achievement_millionaire]);
+    }
+}
+
+public class PlayGamesRunTests
+{
+    static bool ResultsShown() { return Scenes.Named("RESULTS SCREEN").activeSelf; }
+
+    static void Start()
+    {
+        Run.Start(data => { data.ShowSaveTutorial = false; data.CurrentBunnies = 0; data.heightRest = 980; data.coinRest = 95; });
+    }
+
+    /// <summary>Lifts the player, the camera and the layouts' top together, as a long climb does.</summary>
+    static void Climb(float height)
+    {
+        foreach (var t in new[] { Run.Player.transform, Camera.main.transform })
+            t.position += new Vector3(0f, height, 0f);
+        Scenes.Set(Run.Gameplay, "topY", Scenes.Get<float>(Run.Gameplay, "topY") + height);
+        Commands.Run("wait 0.1");
+    }
+
+    [Fact]
+    public void PassingEachThousandMetresUnlocksItsAchievementOncePerRun()
+    {
+        var log = new StringWriter();
+        Start();
+        Commands.Run("wait 1");
+        Debug.Output = log;
+        try
+        {
+            Climb(1000f);
+            Climb(1000f);
+            Climb(100f);
+            Assert.True(Run.Until(ResultsShown, 60f));
+            Commands.Run("click RESULTS SCREEN/btnRestart");
+            Commands.Run("wait 1");
+            Climb(1000f);
+        }
+        finally { Debug.Output = System.Console.Error; }
+        Assert.Equal(2, Regex.Matches(log.ToString(), "STRATOSPHERE_ID progress 100").Count);
+        Assert.Single(Regex.Matches(log.ToString(), "TO_THE_MOON_ID progress 100"));
+    }
+
+    [Fact]
+    public void TheRunsEndPostsTheNewHighScoreAndAdvancesDistanceAndCoinsByWholeStepsKeepingTheRests()
+    {
+        Start();
+        Assert.True(Run.Until(ResultsShown, 300f));
+        int height = Run.Gameplay.scoreHeight, coins = Run.Gameplay.CollectedCoins;
+
+        var play = PlayGamesPlatform.Instance;
+        Assert.Equal(height, play.Scores[GPG_CONSTANTS.leaderboard_highscores]);
+        Assert.Equal((height + 980) / 1000, play.AchievementSteps[GPG_CONSTANTS.achievement_around_the_world]);
+        Assert.Equal((coins + 95) / 100, play.AchievementSteps[GPG_CONSTANTS.achievement_millionaire]);
+        Game.Static(typeof(ApplicationModel), "saveData", null);
+        Assert.Equal((height + 980) % 1000, ApplicationModel.SaveData.heightRest);
+        Assert.Equal((coins + 95) % 100, ApplicationModel.SaveData.coinRest);
     }
 }
