@@ -6,7 +6,7 @@ using Xunit;
 
 public class PlayGamesTests
 {
-    static StringWriter Log()
+    internal static StringWriter Log()
     {
         var log = new StringWriter();
         Debug.Output = log;
@@ -100,10 +100,9 @@ public class PlayGamesRunTests
     [Fact]
     public void PassingEachThousandMetresUnlocksItsAchievementOncePerRun()
     {
-        var log = new StringWriter();
         Start();
         Commands.Run("wait 1");
-        Debug.Output = log;
+        var log = PlayGamesTests.Log();
         try
         {
             Climb(1000f);
