@@ -216,7 +216,8 @@ public static partial class Scenes
     }
 
     /// <summary>The back key's references to the other parts' screens and popups, the screens
-    /// manager's screens opened from settings, the camera's resizer and the Save Me tutorial.</summary>
+    /// manager's screens opened from settings, the ranking button, the camera's resizer and the Save Me
+    /// tutorial.</summary>
     static partial void WireSettings()
     {
         var screens = Named("ScreensManager").GetComponent<ScreensManager>();
@@ -224,6 +225,8 @@ public static partial class Scenes
         Set(backButton, "requiredPopups", new[] { settingsRoot, Named("PartnerAdPopup/popChild"), creditsScreen, helpScreen, tutorialScreen });
 
         Add<CameraResizer>(Named("Main Camera"));
+        var ranking = Resources.FindObjectsOfTypeAll<GameCenterButton>().FirstOrDefault();
+        if (ranking != null) Call(Named("SETTINGS POPUP/SettingsPopUp/Main/rankBtn").GetComponent<Button>(), ranking, "ButtonClicked");
 
         // The Save Me prefab: the save tutorial's hint, and its close button held until the first save.
         var saveMe = Resources.FindObjectsOfTypeAll<GameplayManager>().First().saveMeCanvas.GetComponentInChildren<SaveMePopUp>(true);
