@@ -197,6 +197,8 @@ public class SettingsTests
                 closeHeld = !GameObject.Find("SAVE ME CANVAS(Clone)/SaveMePopUp/closeBtn").GetComponent<Button>().interactable;
                 Do("click SAVE ME CANVAS(Clone)/SaveMePopUp/SaveBtn");
             }
+            // A run may end before meeting an enemy; the next one shows the tutorial then.
+            if (GameObject.Find("RESULTS SCREEN")) Do("click RESULTS SCREEN/btnRestart");
             return enemyPaused && closeHeld;
         }, 300f));
         Assert.Equal(1f, Time.timeScale);
