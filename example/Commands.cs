@@ -52,10 +52,11 @@ public static class Commands
         return true;
     }
 
-    /// <summary>The active object at a path of names, such as MainMenu/btnPlay.</summary>
+    /// <summary>The active object at a path of names, such as MainMenu/btnPlay; `name#N` is the N-th
+    /// active object of that name among its siblings, as `show` prints rows copied from one template.</summary>
     public static GameObject Find(string path)
     {
-        var found = GameObject.Find(path);
+        var found = path.Contains("#") ? FindNumbered(path) : GameObject.Find(path);
         if (found == null) Console.WriteLine("no active object at " + path);
         return found;
     }
@@ -73,6 +74,31 @@ public static class Commands
 
     public static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        var twins = Siblings(t.parent, t.name);
+        var name = twins.Length > 1 ? t.name + "#" + (Array.IndexOf(twins, t) + 1) : t.name;
+        return t.parent == null ? name : PathOf(t.parent) + "/" + name;
+    }
+
+    static GameObject FindNumbered(string path)
+    {
+        Transform found = null;
+        foreach (var part in path.Split('/'))
+        {
+            var mark = part.LastIndexOf('#');
+            int number = 1;
+            var name = mark >= 0 && int.TryParse(part.Substring(mark + 1), out number) ? part.Substring(0, mark) : part;
+            var twins = Siblings(found, name);
+            if (number < 1 || number > twins.Length) return null;
+            found = twins[number - 1];
+        }
+        return found.gameObject;
+    }
+
+    /// <summary>The active objects of a name under a parent (the scene's roots without one), in order.</summary>
+    static Transform[] Siblings(Transform parent, string name)
+    {
+        var all = parent != null ? Enumerable.Range(0, parent.childCount).Select(parent.GetChild)
+            : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        return all.Where(t => t.name == name && t.gameObject.activeInHierarchy).ToArray();
     }
 }
