@@ -45,6 +45,15 @@ public class FacebookGamesScreenManager : MonoBehaviour
 	
 	public static bool waitingToClose;
 	
+	protected void Awake()
+	{
+		// The private handlers are wired here; the scene wires only the public ones.
+		btn_signOut.onClick.AddListener(btn_signOutTapped);
+		btn_achievements.onClick.AddListener(btn_achievementsTapped);
+		btn_leaderboards.onClick.AddListener(btn_leaderboardsTapped);
+		btn_invitation.onClick.AddListener(btn_invitationTapped);
+	}
+	
 	protected void OnEnable()
 	{
 		BG.SetActive(true);
@@ -172,6 +181,7 @@ public class FacebookGamesScreenManager : MonoBehaviour
 	private void btn_leaderboardsTapped()
 	{	
 		BG.SetActive(true);
+		ShowPopup(true);
 		
 		Debug.Log("Show The Leaderboard");
 		leaderboardList.gameObject.SetActive(true);
@@ -231,6 +241,7 @@ public class FacebookGamesScreenManager : MonoBehaviour
 	private void btn_signOutTapped()
 	{	
 		FbHelper.LogOut();
+		ShowPopup(false);
 	}
 	
 	/// <summary>

@@ -93,8 +93,6 @@ public class FbAchievementList : MonoBehaviour
 	{
 		StopCoroutine("UpdateMyAchievementListEnumerator");
 		FB.API("me/achievements", HttpMethod.GET, UpdateMyAchievementList);
-		FbHelper.GetFriendsPlaying(UpdateAchievementList);
-		
 	}
 	
 	public void PrevAchievementsPage()

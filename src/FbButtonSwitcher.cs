@@ -17,8 +17,8 @@ public class FbButtonSwitcher : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		// Needs an Image on the same object; ReloadState must be called again after login or
-		// logout to update the sprite.
+		// Needs an Image on the same object; FbHelper calls ReloadState again after login and
+		// logout.
 		image = GetComponent<Image>();
 		ReloadState();
 	}

@@ -55,7 +55,7 @@ namespace Facebook.Unity
 
     internal sealed class AppRequestResult : ResultBase, IAppRequestResult
     {
-        internal AppRequestResult(string rawResult, string error = null) : base(rawResult, error)
+        internal AppRequestResult(string rawResult, string error = null, bool cancelled = false) : base(rawResult, error, cancelled)
         {
         }
 

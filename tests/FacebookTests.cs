@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using GameCenter.Facebook;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class FacebookTests : IDisposable
+{
+    readonly StringWriter log = new StringWriter();
+
+    /// <summary>The menu after the boot, logged out, on a fresh copy of the graph file, with the game's log kept.</summary>
+    public FacebookTests()
+    {
+        var source = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(source, "stubs/Facebook/graph.json"))) source = Path.GetDirectoryName(source);
+        var folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        File.Copy(Path.Combine(source, "stubs/Facebook/graph.json"), Path.Combine(folder, "graph.json"));
+        Environment.SetEnvironmentVariable("FB_GRAPH_FILE", Path.Combine(folder, "graph.json"));
+        FbHelper.LogOut();
+        Game.Boot();
+        Commands.Run("wait 1");
+        Debug.Output = log;
+    }
+
+    public void Dispose()
+    {
+        Debug.Output = Console.Error;
+    }
+
+    static void Run(params string[] commands)
+    {
+        foreach (var command in commands) Commands.Run(command);
+    }
+
+    static string[] Texts(string path)
+    {
+        return Commands.Texts(path).Select(t => t.Substring(t.LastIndexOf(": ") + 2)).ToArray();
+    }
+
+    [Fact]
+    public void ConnectPopupSignsInWithTheTranslatedTextAndSignsOut()
+    {
+        Run("click MainMenu/btnFbConnect", "click FB CONNECT/Popup/signInBtn", "wait 1");
+        Assert.Equal("Connected to Facebook", Scenes.Named("FB CONNECT/Popup/FBLoginStatus").GetComponent<Text>().text);
+        Assert.Equal(150, ApplicationModel.SaveData.HighScore);
+        Assert.Equal("fbLeaderboard", Scenes.Named("MainMenu/btnFacebook").GetComponent<Image>().sprite.name);
+
+        Run("click FB CONNECT/Popup/signOutBtn", "wait 1.5");
+        Assert.False(FB.IsLoggedIn);
+        Assert.Equal("Not connected to Facebook", Scenes.Named("FB CONNECT/Popup/FBLoginStatus").GetComponent<Text>().text);
+        Assert.Equal("fbLogin", Scenes.Named("MainMenu/btnFacebook").GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void InvitingTwoFriendsAddsTwoCoinsToTheSave()
+    {
+        int coins = ApplicationModel.SaveData.Coins;
+        Run("click MainMenu/btnInvite", "click FB CONNECT/Popup/signInBtn", "wait 1");
+        const string rows = "FB INVITE/InviteWindow/popupBase/scrollRect/Row(Clone)";
+        Run("click " + rows + "#1/inviteToggle", "click " + rows + "#2/inviteToggle", "click FB INVITE/InviteWindow/popupBase/btnSend", "wait 1");
+
+        Assert.Contains("sent to 2 friend(s)", log.ToString());
+        Game.Static(typeof(ApplicationModel), "saveData", null);
+        Assert.Equal(coins + 2, ApplicationModel.SaveData.Coins);
+        Run("click FB INVITE/InviteWindow/popupBase/confirmationPopupParent/confirmationThanks", "wait 2");
+        Assert.False(Scenes.Named("FB INVITE").activeSelf);
+    }
+
+    [Fact]
+    public void ClosedInviteDialogGivesNoCoinsAndClosesTheWindow()
+    {
+        int coins = ApplicationModel.SaveData.Coins;
+        Run("click MainMenu/btnInvite", "click FB CONNECT/Popup/signInBtn", "wait 1");
+        Assert.Equal(4, Texts("FB INVITE/InviteWindow/popupBase/scrollRect").Length);
+        FB.TestCancelNextDialog();
+        Run("click FB INVITE/InviteWindow/popupBase/btnSend", "wait 2");
+
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Equal(coins, ApplicationModel.SaveData.Coins);
+        Assert.False(Scenes.Named("FB INVITE").activeSelf);
+    }
+
+    [Fact]
+    public void LeaderboardRanksTheFriendsAndThePlayerByHeight()
+    {
+        Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3");
+
+        Assert.Equal(new[] { "1°", "540m", "Duda", "2°", "320m", "Bia", "3°", "150m", "4°", "95m", "Caio", "5°", "0m", "Enzo" },
+            Texts("FACEBOOK GAMES/LeaderboardList/friendsConteiner"));
+        Assert.Same(FbHelper.PlayerScore, FBRanking.fbScores[2]);
+        Run("click FACEBOOK GAMES/LeaderboardList/closeButton", "click FACEBOOK GAMES/loggedInPopUp/btn_signOut");
+        Assert.True(Scenes.Named("FACEBOOK GAMES/loginPopUp").activeSelf);
+    }
+
+    [Fact]
+    public void AskLivesSendsTheRequestToTheTickedFriends()
+    {
+        Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3",
+            "click FACEBOOK GAMES/LeaderboardList/closeButton", "click FACEBOOK GAMES/loggedInPopUp/btnAskLives", "wait 1",
+            "click FACEBOOK GAMES/AskLivesList/friendsConteiner/Friend(Clone)#2/toggle", "click FACEBOOK GAMES/AskLivesList/sendButton", "wait 0.1");
+
+        Assert.Contains("sent to 3 friend(s): 10002,10004,10005", log.ToString());
+    }
+
+    [Fact]
+    public void AchievementsListMarksThePlayersAchievements()
+    {
+        Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3",
+            "click FACEBOOK GAMES/LeaderboardList/closeButton", "click FACEBOOK GAMES/loggedInPopUp/btn_achievements", "wait 1");
+
+        var shown = Scenes.Named("FACEBOOK GAMES/AchievementList").GetComponentsInChildren<AchievementObject>();
+        Assert.Equal(new[] { "Jackpot", "Life Insurance", "Stratosphere", "Millionaire" }, shown.Select(a => a.Name));
+        Assert.Equal(new[] { true, false, true, false }, shown.Select(a => a.HasGot));
+    }
+
+    [Fact]
+    public void TestPanelLogsInListsFriendsAndShares()
+    {
+        Run("click MainMenu/btnFbTest", "wait 0.1", "click FB TEST PANEL/loginPanel/btnLogin", "wait 1",
+            "click FB TEST PANEL/loggedPanel/btnFriends", "click FB TEST PANEL/loggedPanel/btnShareImage", "wait 1");
+        Assert.Equal(new[] { "Bia", "Caio", "Duda", "Enzo" }, Texts("FB TEST PANEL/friendsConteiner"));
+
+        Run("click FB TEST PANEL/friendsConteiner/Friend(Clone)#1/toggle", "click FB TEST PANEL/loggedPanel/btnShare", "wait 0.1");
+        Assert.Contains("shared to 10003", log.ToString());
+    }
+}
