@@ -42,7 +42,7 @@ public class FbHelper
         {
             loginCallback(result);
         }
-        ReloadButtons();
+        foreach (FbButtonSwitcher switcher in UnityEngine.Object.FindObjectsOfType<FbButtonSwitcher>()) switcher.ReloadState();
         if (FBRanking.instance)
         {
             // Load the player data.
@@ -71,14 +71,6 @@ public class FbHelper
         // Both cached rankings are cleared so a later session does not show the previous account's
         // scores.
         FBRanking.fbScores = null ;
-        ReloadButtons();
-    }
-
-    /// <summary>
-    /// The Facebook buttons show the logo of the new login state.
-    /// </summary>
-    static void ReloadButtons()
-    {
         foreach (FbButtonSwitcher switcher in UnityEngine.Object.FindObjectsOfType<FbButtonSwitcher>()) switcher.ReloadState();
     }
 
