@@ -61,15 +61,28 @@ public static class Commands
         return found;
     }
 
-    /// <summary>"path: text" for every active text under the path (the whole scene without one).</summary>
+    /// <summary>"path: text" for every active text under the path (the whole scene without one): the UI's
+    /// texts, and the world's texts (TextMesh) within the main camera's view.</summary>
     public static string[] Texts(string path)
     {
         var root = string.IsNullOrEmpty(path) ? null : Find(path);
         if (!string.IsNullOrEmpty(path) && root == null) return new string[0];
         var texts = root != null ? root.GetComponentsInChildren<Text>()
             : UnityEngine.Object.FindObjectsOfType<Text>();
-        return texts.Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+        var onScreen = (root != null ? root.GetComponentsInChildren<TextMesh>() : UnityEngine.Object.FindObjectsOfType<TextMesh>())
+            .Where(t => InView(t.transform.position)).Select(t => new { t.transform, t.text });
+        return texts.Select(t => new { t.transform, t.text }).Concat(onScreen)
+            .Where(t => t.transform.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
             .Select(t => PathOf(t.transform) + ": " + t.text).ToArray();
+    }
+
+    /// <summary>Whether a point of the world is within the main camera's view (world texts show only there).</summary>
+    static bool InView(Vector3 point)
+    {
+        var camera = Camera.main;
+        if (camera == null) return false;
+        var offset = point - camera.transform.position;
+        return Mathf.Abs(offset.y) <= camera.orthographicSize && Mathf.Abs(offset.x) <= camera.orthographicSize * camera.aspect;
     }
 
     public static string PathOf(Transform t)

@@ -154,14 +154,7 @@ public static partial class Scenes
     /// <summary>The camera's friends ranking and height markers; the event system the invite window turns on.</summary>
     static partial void WireFacebook()
     {
-        var camera = Resources.FindObjectsOfTypeAll<PlayerMovement>().Select(p => p.gameObject).FirstOrDefault()
-            ?? Resources.FindObjectsOfTypeAll<Camera>().Select(c => c.gameObject).FirstOrDefault(c => c.tag == "MainCamera");
-        if (camera == null)
-        {
-            camera = Obj("Main Camera");
-            Add<Camera>(camera);
-            camera.tag = "MainCamera";
-        }
+        var camera = Resources.FindObjectsOfTypeAll<PlayerMovement>().First().gameObject;
         Set(Add<FBRanking>(camera), "defaultProfilePic", Resources.Load<Sprite>("defaultProfile"));
         var box = Engine.Prefab("FBPlayerBox", typeof(FBPlayerHeight)).GetComponent<FBPlayerHeight>();
         var boxTransform = Get<Transform>(box, "box");

@@ -45,6 +45,12 @@ public class FBRanking : MonoBehaviour
 				{
 					FB.API("me/friends?fields=scores,first_name,picture,id", HttpMethod.GET, GetFriendsScoreResponse);
 				}
+				else
+				{
+					// A reloaded scene rebuilds its height markers from the cached scores.
+					yield return null;
+					GetComponent<FBHeightRankManager> ().SetupPlayerBoxes ();
+				}
 			}
 		}
 		yield return null;

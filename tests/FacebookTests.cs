@@ -31,6 +31,21 @@ public class FacebookTests : IDisposable
         Debug.Output = Console.Error;
     }
 
+    /// <summary>Signs in through the leaderboard (publish permission granted), then plays a seeded run, saved
+    /// once by a bunny, to its results.</summary>
+    static void PlayToResults()
+    {
+        Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3",
+            "click FACEBOOK GAMES/LeaderboardList/closeButton", "click FACEBOOK GAMES/btnClose");
+        UnityEngine.Random.InitState(7);
+        ApplicationModel.SaveData.ShowEnemyTutorial = ApplicationModel.SaveData.ShowSaveTutorial = false;
+        ApplicationModel.SaveData.CurrentBunnies = 1;
+        Run("click MainMenu/btnPlay");
+        Assert.True(global::Run.Until(() => global::Run.SaveMe != null));
+        Run("wait 1", "click SAVE ME CANVAS(Clone)/SaveMePopUp/SaveBtn");
+        Assert.True(global::Run.Until(() => Scenes.Named("RESULTS SCREEN").activeSelf, 300f));
+    }
+
     static void Run(params string[] commands)
     {
         foreach (var command in commands) Commands.Run(command);
@@ -46,7 +61,7 @@ public class FacebookTests : IDisposable
     {
         Run("click MainMenu/btnFbConnect", "click FB CONNECT/Popup/signInBtn", "wait 1");
         Assert.Equal("Connected to Facebook", Scenes.Named("FB CONNECT/Popup/FBLoginStatus").GetComponent<Text>().text);
-        Assert.Equal(150, ApplicationModel.SaveData.HighScore);
+        Assert.Equal(60, ApplicationModel.SaveData.HighScore);
         Assert.Equal("fbLeaderboard", Scenes.Named("MainMenu/btnFacebook").GetComponent<Image>().sprite.name);
 
         Run("click FB CONNECT/Popup/signOutBtn", "wait 1.5");
@@ -89,9 +104,9 @@ public class FacebookTests : IDisposable
     {
         Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3");
 
-        Assert.Equal(new[] { "1°", "540m", "Duda", "2°", "320m", "Bia", "3°", "150m", "4°", "95m", "Caio", "5°", "0m", "Enzo" },
+        Assert.Equal(new[] { "1°", "540m", "Duda", "2°", "320m", "Bia", "3°", "95m", "Caio", "4°", "60m", "5°", "0m", "Enzo" },
             Texts("FACEBOOK GAMES/LeaderboardList/friendsConteiner"));
-        Assert.Same(FbHelper.PlayerScore, FBRanking.fbScores[2]);
+        Assert.Same(FbHelper.PlayerScore, FBRanking.fbScores[3]);
         Run("click FACEBOOK GAMES/LeaderboardList/closeButton", "click FACEBOOK GAMES/loggedInPopUp/btn_signOut");
         Assert.True(Scenes.Named("FACEBOOK GAMES/loginPopUp").activeSelf);
     }
@@ -126,5 +141,37 @@ public class FacebookTests : IDisposable
 
         Run("click FB TEST PANEL/friendsConteiner/Friend(Clone)#1/toggle", "click FB TEST PANEL/loggedPanel/btnShare", "wait 0.1");
         Assert.Contains("shared to 10003", log.ToString());
+    }
+
+    [Fact]
+    public void FriendsMarkersStandAtTheirHeightsInEachRun()
+    {
+        Run("click MainMenu/btnFbConnect", "click FB CONNECT/Popup/signInBtn", "wait 1");
+        Application.LoadLevel("MainMenu");
+        Run("wait 1", "click MainMenu/btnPlay", "wait 1");
+
+        var markers = UnityEngine.Object.FindObjectsOfType<FBPlayerHeight>().ToDictionary(m => m.FbScore.name ?? "me");
+        Assert.Equal(new[] { 540f, 320f, 95f, 60f, -30f }, new[] { "Duda", "Bia", "Caio", "me", "Enzo" }.Select(n => markers[n].transform.position.y));
+        Assert.Equal("3°", markers["Caio"].GetComponentInChildren<TextMesh>().text);
+    }
+
+    [Fact]
+    public void NewHighScoreIsPostedToTheGraph()
+    {
+        PlayToResults();
+
+        var height = global::Run.Gameplay.scoreHeight;
+        Assert.True(height > 60);
+        Assert.Contains("POST me/scores {\"score\":\"" + height + "\"}", log.ToString());
+        Assert.Equal(height, FbHelper.PlayerScore.height);
+    }
+
+    [Fact]
+    public void ResultsShareButtonSharesTheHeight()
+    {
+        PlayToResults();
+        Run("click RESULTS SCREEN/fbAlone", "wait 0.1");
+
+        Assert.Contains("shared to own feed: Up Toy I reached " + global::Run.Gameplay.scoreHeight + "m in Up Toy.", log.ToString());
     }
 }
