@@ -58,27 +58,66 @@ public static class Commands
         return true;
     }
 
-    /// <summary>The active object at a path of names, such as MainMenu/btnPlay.</summary>
+    /// <summary>The active object at a path of names, such as MainMenu/btnPlay; `name#N` is the N-th
+    /// active object of that name among its siblings, as `show` prints rows copied from one template.</summary>
     public static GameObject Find(string path)
     {
-        var found = GameObject.Find(path);
+        var found = path.Contains("#") ? FindNumbered(path) : GameObject.Find(path);
         if (found == null) Console.WriteLine("no active object at " + path);
         return found;
     }
 
-    /// <summary>"path: text" for every active text under the path (the whole scene without one).</summary>
+    /// <summary>"path: text" for every active text under the path (the whole scene without one): the UI's
+    /// texts, and the world's texts (TextMesh) within the main camera's view.</summary>
     public static string[] Texts(string path)
     {
         var root = string.IsNullOrEmpty(path) ? null : Find(path);
         if (!string.IsNullOrEmpty(path) && root == null) return new string[0];
         var texts = root != null ? root.GetComponentsInChildren<Text>()
             : UnityEngine.Object.FindObjectsOfType<Text>();
-        return texts.Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+        var onScreen = (root != null ? root.GetComponentsInChildren<TextMesh>() : UnityEngine.Object.FindObjectsOfType<TextMesh>())
+            .Where(t => InView(t.transform.position)).Select(t => new { t.transform, t.text });
+        return texts.Select(t => new { t.transform, t.text }).Concat(onScreen)
+            .Where(t => t.transform.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
             .Select(t => PathOf(t.transform) + ": " + t.text).ToArray();
+    }
+
+    /// <summary>Whether a point of the world is within the main camera's view (world texts show only there).</summary>
+    static bool InView(Vector3 point)
+    {
+        var camera = Camera.main;
+        if (camera == null) return false;
+        var offset = point - camera.transform.position;
+        return Mathf.Abs(offset.y) <= camera.orthographicSize && Mathf.Abs(offset.x) <= camera.orthographicSize * camera.aspect;
     }
 
     public static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        var twins = Siblings(t.parent, t.name);
+        var name = twins.Length > 1 ? t.name + "#" + (Array.IndexOf(twins, t) + 1) : t.name;
+        return t.parent == null ? name : PathOf(t.parent) + "/" + name;
+    }
+
+    static GameObject FindNumbered(string path)
+    {
+        Transform found = null;
+        foreach (var part in path.Split('/'))
+        {
+            var mark = part.LastIndexOf('#');
+            int number = 1;
+            var name = mark >= 0 && int.TryParse(part.Substring(mark + 1), out number) ? part.Substring(0, mark) : part;
+            var twins = Siblings(found, name);
+            if (number < 1 || number > twins.Length) return null;
+            found = twins[number - 1];
+        }
+        return found.gameObject;
+    }
+
+    /// <summary>The active objects of a name under a parent (the scene's roots without one), in order.</summary>
+    static Transform[] Siblings(Transform parent, string name)
+    {
+        var all = parent != null ? Enumerable.Range(0, parent.childCount).Select(parent.GetChild)
+            : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        return all.Where(t => t.name == name && t.gameObject.activeInHierarchy).ToArray();
     }
 }
