@@ -216,17 +216,19 @@ public static partial class Scenes
     }
 
     /// <summary>The back key's references to the other parts' screens and popups, the screens
-    /// manager's screens opened from settings, the ranking button, the camera's resizer and the Save Me
-    /// tutorial.</summary>
+    /// manager's screens opened from settings, the ranking and Facebook buttons, the camera's resizer and
+    /// the Save Me tutorial.</summary>
     static partial void WireSettings()
     {
         var screens = Named("ScreensManager").GetComponent<ScreensManager>();
         screens.screens = screens.screens.Concat(new[] { creditsScreen, helpScreen, tutorialScreen }).ToArray();
-        Set(backButton, "requiredPopups", new[] { settingsRoot, Named("PartnerAdPopup/popChild"), creditsScreen, helpScreen, tutorialScreen });
+        Set(backButton, "requiredPopups", new[] { settingsRoot, creditsScreen, helpScreen, tutorialScreen }.Concat(new[] { "PartnerAdPopup/popChild",
+            "COIN POPUP/popChild", "FB CONNECT", "FACEBOOK GAMES", "FB TEST PANEL", "GooglePlayGamesPopup" }.Select(Named)).ToArray());
 
         Add<CameraResizer>(Named("Main Camera"));
         var ranking = Resources.FindObjectsOfTypeAll<GameCenterButton>().FirstOrDefault();
         if (ranking != null) Call(Named("SETTINGS POPUP/SettingsPopUp/Main/rankBtn").GetComponent<Button>(), ranking, "ButtonClicked");
+        Call(Named("SETTINGS POPUP/SettingsPopUp/Main/fbconnectBtn").GetComponent<Button>(), Named("FB CONNECT"), "SetActive", true);
 
         // The Save Me prefab: the save tutorial's hint, and its close button held until the first save.
         var saveMe = Resources.FindObjectsOfTypeAll<GameplayManager>().First().saveMeCanvas.GetComponentInChildren<SaveMePopUp>(true);
