@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -55,9 +56,25 @@ public static class Commands
     /// <summary>The active object at a path of names, such as MainMenu/btnPlay.</summary>
     public static GameObject Find(string path)
     {
-        var found = GameObject.Find(path);
+        var found = path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
         if (found == null) Console.WriteLine("no active object at " + path);
         return found;
+    }
+
+    /// <summary>A path whose names may carry an index among active siblings of that name: Box[1] is the second Box.</summary>
+    static GameObject FindIndexed(string path)
+    {
+        var level = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        Transform found = null;
+        foreach (var part in path.Split('/'))
+        {
+            var m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
+            string name = m.Success ? m.Groups[1].Value : part;
+            found = level.Where(t => t.name == name && t.gameObject.activeInHierarchy).ElementAtOrDefault(m.Success ? int.Parse(m.Groups[2].Value) : 0);
+            if (found == null) return null;
+            level = found.Cast<Transform>();
+        }
+        return found.gameObject;
     }
 
     /// <summary>"path: text" for every active text under the path (the whole scene without one).</summary>
@@ -71,8 +88,11 @@ public static class Commands
             .Select(t => PathOf(t.transform) + ": " + t.text).ToArray();
     }
 
+    /// <summary>The path of names, with [i] after a name that i earlier active siblings share.</summary>
     public static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        if (t.parent == null) return t.name;
+        int i = t.parent.Cast<Transform>().Where(c => c.name == t.name && c.gameObject.activeSelf).ToList().IndexOf(t);
+        return PathOf(t.parent) + "/" + t.name + (i > 0 ? "[" + i + "]" : "");
     }
 }
