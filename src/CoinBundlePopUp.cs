@@ -140,6 +140,8 @@ public class CoinBundlePopUp: MonoBehaviour
             _tempBox.transform.SetParent(shopBoxContainer.transform);
             _tempBox.transform.localScale = Vector3.one;
 
+			_tempBox.SetupBox(currentShopList[i]);
+
 			if (_tempBox.thisProduct.discountItemPrice > -1f)
 			{
 				currentShopList[i].discountItemPrice = _tempBox.thisProduct.discountItemPrice;
@@ -148,8 +150,6 @@ public class CoinBundlePopUp: MonoBehaviour
 			{
 				currentShopList[i].standardItemPrice = _tempBox.thisProduct.standardItemPrice;
 			}
-
-			_tempBox.SetupBox(currentShopList[i]);
 
             if (_tempBox.thisProduct.additionalBunnies > 0)
             {

@@ -258,14 +258,14 @@ public class ScenarioController : MonoBehaviour, IShopCallbacks {
 	}
 
 	/// <summary>
-	/// Called by the confirmation popup once the purchase goes through; it saves the selection
-	/// first, then records ownership, then refreshes the button.
+	/// Called by the confirmation popup once the purchase goes through; it records ownership,
+	/// then saves the selection with it, then refreshes the button.
 	/// </summary>
 	public void ConfirmationCallback() {
 		Debug.Log("Bought Scenario " + ViewedScenario);
+		ApplicationModel.SaveData.OwnedScenario.Add(ViewedScenario);
 		Scenario = ViewedScenario;
 		scenarioIsBought = true;
-		ApplicationModel.SaveData.OwnedScenario.Add(ViewedScenario);
 		this.ChangeScenario(ViewedScenario);
 	}
 	public void CancellationCallback() {}

@@ -71,7 +71,7 @@ public class ShopScreenManager : MonoBehaviour
     /// <summary>
     /// The buy buttons.
     /// </summary>
-    private List<Button> buyButtons;
+    private List<Button> buyButtons = new List<Button>();
     /// <summary>
     /// The user coins.
     /// </summary>
@@ -538,9 +538,9 @@ public class ShopScreenManager : MonoBehaviour
                     SpecialShopBox specialBox = ObjectPoolExtensions.Spawn<SpecialShopBox>(specialShopBoxPrefab);
                     specialBox.transform.SetParent(shopBoxContainer.transform);
                     specialBox.transform.localScale = Vector3.one;
+                    specialBox.SetupSpecialBox(currentShopList[i] as SpecialShopItem);
                     currentShopList[i].discountItemPrice = specialBox.thisProduct.discountItemPrice;
                     currentShopList[i].standardItemPrice = specialBox.thisProduct.standardItemPrice;
-                    specialBox.SetupSpecialBox(currentShopList[i] as SpecialShopItem);
                     shopBoxes.Add(specialBox as ShopBox);
                     buyButtons.Add(specialBox.buyBtn);
                 }
@@ -551,10 +551,10 @@ public class ShopScreenManager : MonoBehaviour
                     CharShopBox charBox = ObjectPoolExtensions.Spawn<CharShopBox>(charShopBoxPrefab);
                     charBox.transform.SetParent(charBoxContainer.transform);
                     charBox.transform.localScale = Vector3.one;
+                    charBox.SetupCharBox(currentShopList[i] as CharacterShopItem);
                     currentShopList[i].discountItemPrice = charBox.thisProduct.discountItemPrice;
                     currentShopList[i].standardItemPrice = charBox.thisProduct.standardItemPrice;
                     
-                    charBox.SetupCharBox(currentShopList[i] as CharacterShopItem);
                     charScrollController.CharacterElements.Add(charBox);
                     shopBoxes.Add(charBox as ShopBox);
                     buyButtons.Add(charBox.buyBtn);
@@ -1124,7 +1124,7 @@ public class ShopScreenManager : MonoBehaviour
     {
         GameObject coinBundle = GameObject.Find("COIN POPUP");
         CoinBundlePopUp bundlePopUp = coinBundle.GetComponent<CoinBundlePopUp>();
-        bundlePopUp.menuCallback = this;
+        bundlePopUp.menuCallback = bundlePopUp.shopManagerCallback = this;
         bundlePopUp.OpenPopup();
         bundlePopUp.SetupForMenu();
     }
@@ -1136,7 +1136,7 @@ public class ShopScreenManager : MonoBehaviour
     {
         GameObject coinBundle = GameObject.Find("COIN POPUP");
         CoinBundlePopUp bundlePopUp = coinBundle.GetComponent<CoinBundlePopUp>();
-        bundlePopUp.menuCallback = this;
+        bundlePopUp.menuCallback = bundlePopUp.shopManagerCallback = this;
         bundlePopUp.OpenPopup();
         bundlePopUp.SetupForMiniMenu();
     }
