@@ -102,18 +102,16 @@ public class InventoryScreenManager : MonoBehaviour
 	/// </summary>
 	private void SetupEquipButtons()
 	{
-		// Button index i is used as the character ID, so this relies on owned characters being
-		// listed with IDs 0, 1, 2 and so on.
+		// Button i belongs to characterItens[i], whose item gives the character ID.
 		for(int i = 0; i < equipButtons.Count; i++)
 		{
 			if(equipButtons[i].gameObject.activeSelf)
 			{
-				// Copies i into a local so each listener keeps its own ID instead of the loop's
-				// last value.
-				int cachedID = i;
-				if(ApplicationModel.SaveData.OwnedCharacters.Contains(i))
+				// A local per button, so each listener keeps its own ID.
+				int cachedID = (characterItens[i].thisItem as CharacterShopItem).charID;
+				if(ApplicationModel.SaveData.OwnedCharacters.Contains(cachedID))
 				{
-					if(ApplicationModel.SaveData.CurrentCharacter == i)
+					if(ApplicationModel.SaveData.CurrentCharacter == cachedID)
 					{
 						equipButtons[i].enabled = false;
 						equipButtons[i].GetComponentInChildren<Text>().text = "Using";
@@ -182,9 +180,9 @@ public class InventoryScreenManager : MonoBehaviour
 		{
 			for(int j = 0; j < ApplicationModel.SaveData.PowerUpPool.Count; j++)
 			{
-				PowerUpLevel powerup = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault((x) => { return x.powerUpID == shopListing.PowerupItens[j].powerUpID;});
+				PowerUpLevel powerup = ApplicationModel.SaveData.PowerUpPool[j];
 
-				if(powerup != null)
+				if(powerup.powerUpID == powerupList[i].powerUpID)
 				{
 					powerupCount[i]++;
 				}
