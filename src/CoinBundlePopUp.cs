@@ -53,11 +53,6 @@ public class CoinBundlePopUp: MonoBehaviour
         shopBoxes = new List<CoinShopBox>();
         buyButtons = new List<Button>();
 
-        closeBtn.onClick.AddListener(() =>
-            {
-                DismissScreen();
-            });
-
         backButton.gameObject.SetActive(false);
 
         if (!ApplicationModel.RalbedorData.PricesReceived)

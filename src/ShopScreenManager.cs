@@ -1201,7 +1201,7 @@ public class ShopScreenManager : MonoBehaviour
     {
         ClearMiniShopList();
         SpawnMiniShopBoxes(currentTab);
-        SetupMiniBuyButtons(currentTab);
+        SetupMiniBuyButtons(currentTab, randomPUs[0], randomPUs[1]);
         pendingItemPurchaseID = -1;
     }
 
