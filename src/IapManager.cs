@@ -18,7 +18,7 @@ public class IapManager : UnityEngine.MonoBehaviour {
         "com.cydenex.uptoy.cebolinha",
         "com.cydenex.uptoy.cascao",
         "com.cydenex.uptoy.magali",
-        "com.cydenex.uptoy.fennotro",
+        "com.cydenex.uptoy.mauricio",
         "com.cydenex.uptoy.allcharacters"
     };
     private bool[] itemsConsumable = new bool[] { false, true, true, true, true, true, true, false, false, false, false, false };

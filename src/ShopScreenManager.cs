@@ -1252,7 +1252,7 @@ public class ShopScreenManager : MonoBehaviour
         {
             ApplicationModel.SaveData.OwnedCharacters.Add(3);
         }
-        else if (inAppID == "com.cydenex.uptoy.fennotro")
+        else if (inAppID == "com.cydenex.uptoy.mauricio")
         {
             ApplicationModel.SaveData.OwnedCharacters.Add(4);
         }
@@ -1328,7 +1328,7 @@ public class ShopScreenManager : MonoBehaviour
             {
                 ApplicationModel.SaveData.OwnedCharacters.Add(3);
             }
-            else if (currentPurchase.InAppId == "com.cydenex.uptoy.fennotro")
+            else if (currentPurchase.InAppId == "com.cydenex.uptoy.mauricio")
             {
                 ApplicationModel.SaveData.OwnedCharacters.Add(4);
             }
