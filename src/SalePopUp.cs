@@ -164,7 +164,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             GameObject popup = newCanvas.transform.FindChild("CONFIRM POPUP").gameObject;
             ConfirmPopUp gp = popup.GetComponent<ConfirmPopUp>();
             gp.itemToPurchase = item;
-            gp.tab = 0;
+            gp.tab = EvaluateShopTab(item.serverID);
             gp.salePopupCallback = this;
 
             gp.SetupStrings();

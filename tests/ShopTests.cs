@@ -1,0 +1,160 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The shop part of scene 1, played through the start's commands after the boot.</summary>
+public class ShopTests
+{
+    const string Boxes = "SHOP CANVAS/shopScroll/shopBoxContainer/";
+    const string Confirm = "CONFIRM CANVAS(Clone)/CONFIRM POPUP/";
+
+    static void Run(params string[] lines) { foreach (var line in lines) Commands.Run(line); }
+    static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
+    static SaveData Saved() { return new SaveGame<SaveData>(null).Load(); }
+    static ShopItemListing Listing() { return Resources.Load<ShopItemListing>("CebolaJumpShopListing"); }
+
+    static void Boot(int coins)
+    {
+        Game.Boot();
+        ApplicationModel.SaveData.Coins = coins;
+    }
+
+    [Fact]
+    public void ShopOpensWithTheSavesCoins()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnShop");
+        Assert.Equal("250", Text("SHOP CANVAS/userCoins"));
+    }
+
+    [Fact]
+    public void BuyingAPowerUpTakesItsPriceAndRaisesItsLevel()
+    {
+        Boot(20000);
+        int level = ApplicationModel.SaveData.PowerUpPool.First(p => p.powerUpID == 0).upgradeLevel;
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS");
+        int price = int.Parse(Text(Boxes + "PU SHOP BOX(Clone)/itemPrice"));
+        Run("click " + Boxes + "PU SHOP BOX(Clone)/buyBtn", "click " + Confirm + "BuyBtn");
+        Assert.Equal(20000 - price, Saved().Coins);
+        Assert.Equal(level + 1, Saved().PowerUpPool.First(p => p.powerUpID == 0).upgradeLevel);
+    }
+
+    [Fact]
+    public void TooFewCoinsOpenTheCoinPopupInstead()
+    {
+        Boot(10);
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS", "click " + Boxes + "PU SHOP BOX(Clone)/buyBtn");
+        Assert.NotNull(GameObject.Find("COIN POPUP/popChild"));
+        Assert.Null(GameObject.Find("CONFIRM CANVAS(Clone)"));
+    }
+
+    [Fact]
+    public void ASpecialItemAddsBunnies()
+    {
+        Boot(20000);
+        int bunnies = ApplicationModel.SaveData.CurrentBunnies;
+        var bunny = Listing().SpecialItens[0];
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnSPECIAL",
+            "click " + Boxes + "SPECIAL SHOP BOX(Clone)/buyBtn", "click " + Confirm + "BuyBtn");
+        Assert.Equal(bunnies + bunny.quantity, Saved().CurrentBunnies);
+        Assert.Equal(20000 - (int)bunny.standardItemPrice, Saved().Coins);
+    }
+
+    [Fact]
+    public void AScenarioBoughtIsOwnedAndSelectedInTheSave()
+    {
+        Boot(20000);
+        Run("click SCENARIO CAROUSEL/btnNext", "wait 0.5", "click SCENARIO CAROUSEL/buyButton", "click " + Confirm + "BuyBtn");
+        Assert.Equal(1, Saved().CurrentScenario);
+        Assert.Contains(1, Saved().OwnedScenario);
+        Assert.Null(GameObject.Find("SCENARIO CAROUSEL/buyButton"));
+    }
+
+    [Fact]
+    public void TheRewardedVideoAddsItsCoins()
+    {
+        Game.Boot();
+        int coins = ApplicationModel.SaveData.Coins;
+        Run("click MainMenu/btnFreeCoins", "click REWARD POPUP/RewardPopup/watchVideoBtn", "wait 0.2");
+        Assert.Equal(coins + ApplicationModel.VIDEO_REWARD, Saved().Coins);
+    }
+
+    [Fact]
+    public void ACoinBundleEndsUnpaidAndGrantsNothing()
+    {
+        Game.Boot();
+        int coins = ApplicationModel.SaveData.Coins;
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS",
+            "click COIN POPUP/popChild/shopBoxContainer/COIN SHOP BOX(Clone)/buyBtn", "wait 1");
+        Assert.Equal(Text("IapManager/StoreWaiter/loadingText"), Text("COIN POPUP/popChild/confirmCanvas/purchaseText"));
+        Assert.Equal(RALBEDOR.Translations.ResourcesManager.GetString(301), Text("IapManager/StoreWaiter/loadingText"));
+        Assert.Equal(coins, ApplicationModel.SaveData.Coins);
+    }
+
+    [Fact]
+    public void APaidBundleBuysThePendingItemAfterTheCoinPopupCloses()
+    {
+        Boot(10);
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS", "click " + Boxes + "PU SHOP BOX(Clone)/buyBtn");
+        OnePF.OpenIAB.TestSetNextPurchasePaid(true);
+        Run("click COIN POPUP/popChild/shopBoxContainer/COIN SHOP BOX(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
+        Assert.True(ApplicationModel.SaveData.Coins > 10);
+        Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
+    }
+
+    [Fact]
+    public void TheSalePopupSellsTheItemOfTheDayAtItsDiscount()
+    {
+        Boot(20000);
+        Run("click MainMenu/IOTDButton");
+        Assert.Equal("2500", Text("SALE POPUP/SalePopUp/oldPriceText"));
+        Assert.Equal("2450", Text("SALE POPUP/SalePopUp/newPriceText"));
+        Run("click SALE POPUP/SalePopUp/buyButton", "click " + Confirm + "BuyBtn");
+        Assert.Equal(20000 - 2450, Saved().Coins);
+        Assert.Null(GameObject.Find("SALE POPUP"));
+    }
+
+    [Fact]
+    public void ASpecialItemOnSaleIsBoughtAsASpecial()
+    {
+        Boot(20000);
+        var bunny = Listing().SpecialItens[0];
+        ApplicationModel.RalbedorData.IOTD_ID = bunny.serverID;
+        int bunnies = ApplicationModel.SaveData.CurrentBunnies;
+        Run("click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton", "click " + Confirm + "BuyBtn");
+        Assert.Equal(bunnies + bunny.quantity, Saved().CurrentBunnies);
+    }
+
+    [Fact]
+    public void ClosingTheCoinPopupAfterAPaidBundleConfirmsTheSaleOnce()
+    {
+        Boot(10);
+        Run("click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton");
+        OnePF.OpenIAB.TestSetNextPurchasePaid(true);
+        Run("click COIN POPUP/popChild/shopBoxContainer/COIN SHOP BOX(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/closeBtn");
+        Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
+    }
+
+    [Fact]
+    public void TheInventoryCountsOwnedPowerUpsAndSwitchesToAnOwnedCharacter()
+    {
+        Game.Boot();
+        ApplicationModel.SaveData.OwnedCharacters = new System.Collections.Generic.List<int> { 0, 2 };
+        Run("click MainMenu/btnInventory");
+        Assert.All(Commands.Texts("INVENTORY/powerupContainer"), t => Assert.EndsWith("x 1", t));
+        Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)[1]/equipBtn");
+        Assert.Equal(2, ApplicationModel.SaveData.CurrentCharacter);
+    }
+
+    [Fact]
+    public void TheItemShopBuysACoinItemAfterItsConfirmation()
+    {
+        Game.Boot();
+        int coins = ApplicationModel.SaveData.Coins;
+        Run("click MainMenu/btnItemShop", "click Bush");
+        Assert.Equal(coins, ApplicationModel.SaveData.Coins);
+        Run("click ITEM SHOP/ConfirmationMessage/btnYes");
+        Assert.Equal(coins - 150, Saved().Coins);
+    }
+}
