@@ -11,14 +11,13 @@ public static partial class Scenes
     static SalePopUp sale;
     static StoreWaiter itemShopWaiter;
 
-    /// <summary>The shop canvas (tabs, lists, character carousel, mini shop), its confirm popup prefab, the coin
-    /// popup when no other part made one, the sale, reward, inventory and no-money popups, the scenario carousel,
-    /// the generic item shop, and the menu's buttons that open them.</summary>
+    /// <summary>The shop canvas (tabs, lists, character carousel, mini shop), its confirm popup prefab, the sale,
+    /// reward, inventory and no-money popups, the scenario carousel, the generic item shop, and the menu's buttons
+    /// that open them. The coin popup is the gameplay part's.</summary>
     static partial void BuildShop()
     {
         var listing = Resources.Load<ShopItemListing>("CebolaJumpShopListing");
         var confirm = ConfirmPrefab(listing);
-        if (!Resources.FindObjectsOfTypeAll<CoinBundlePopUp>().Any()) CoinPopup(listing);
         shop = ShopCanvas(listing, confirm);
 
         var reward = Popup("REWARD POPUP");
@@ -33,7 +32,7 @@ public static partial class Scenes
             Get<Text>(rewardPopup, field).transform.SetParent(counters, false);
         OnClick(Obj("btnClose", reward.transform), () => reward.SetActive(false));
         Caption(Named("REWARD POPUP/btnClose"), "X");
-        Ref(menu, "rewardVideoPopup", reward);
+        Use(menu, "rewardVideoPopup", reward);
 
         var banner = Add<RewardEvents>(Obj("REWARD BANNER"));
         Add<TapGesture>(banner.gameObject);
@@ -41,7 +40,7 @@ public static partial class Scenes
         var bannerText = Add<TextMesh>(Obj("earnedCoinsTxt", banner.transform));
         bannerText.text = "+{0}";
         Set(banner, "earnedCoinsTxt", bannerText);
-        Ref(banner, "part", Obj("CoinParticles", banner.transform));
+        Use(banner, "part", Obj("CoinParticles", banner.transform));
         Get<GameObject>(banner, "part").SetActive(false);
 
         var saleRoot = Popup("SALE POPUP");
@@ -93,7 +92,7 @@ public static partial class Scenes
         OnClick(btnInventory, () => inventory.SetActive(true));
     }
 
-    /// <summary>References to objects other parts build: the coin popup (the gameplay part's when it has one).</summary>
+    /// <summary>References to objects other parts build: the coin popup (gameplay) and the store (scene 0).</summary>
     static partial void WireShop()
     {
         var coins = Resources.FindObjectsOfTypeAll<CoinBundlePopUp>().First().GetComponent<Canvas>();
@@ -135,8 +134,8 @@ public static partial class Scenes
         var carouselBuy = Get<Button>(carousel, "buyBtn").gameObject;
         Caption(carouselBuy, "");
         OnClick(carouselBuy, carousel.Buy_Click);
-        Ref(s, "charScroll", charScroll);
-        Ref(s, "charBoxContainer", content);
+        Use(s, "charScroll", charScroll);
+        Use(s, "charBoxContainer", content);
         Set(s, "charScrollController", carousel);
 
         // The back button of a list: the scene turns the lists off and the tab panel on.
@@ -191,40 +190,13 @@ public static partial class Scenes
     {
         var canvas = Engine.Prefab("CONFIRM CANVAS", typeof(Canvas)).GetComponent<Canvas>();
         var popup = Add<ConfirmPopUp>(Obj("CONFIRM POPUP", canvas.transform));
-        Ref(popup, "parentCanvas", canvas.gameObject);
+        Use(popup, "parentCanvas", canvas.gameObject);
         Set(popup, "shopListing", listing);
         Set(Add<ResourceText>(Get<Text>(popup, "success").gameObject), "id", 30);
         Caption(Get<Button>(popup, "BuyBtn").gameObject, "BUY");
         Caption(Get<Button>(popup, "CancelBtn").gameObject, "CANCEL");
         Caption(Get<Button>(popup, "OkBtn").gameObject, "OK");
         return canvas;
-    }
-
-    /// <summary>"COIN POPUP": the coin bundle list, bought through the store.</summary>
-    static void CoinPopup(ShopItemListing listing)
-    {
-        var root = Obj("COIN POPUP");
-        Add<Canvas>(root);
-        var popup = Add<CoinBundlePopUp>(root);
-        Set(popup, "shopListing", listing);
-        var box = Engine.Prefab("COIN SHOP BOX", typeof(CoinShopBox)).GetComponent<CoinShopBox>();
-        Caption(box.buyBtn.gameObject, "BUY");
-        Set(popup, "shopBoxPrefab", box);
-        var child = popup.popChild.transform;
-        foreach (var field in new[] { "closeBtn", "shopBoxContainer", "backButton", "confirmCanvas" })
-        {
-            var part = Get<Object>(popup, field);
-            (part as GameObject ?? ((Component)part).gameObject).transform.SetParent(child, false);
-        }
-        var confirm = Get<GameObject>(popup, "confirmCanvas").transform;
-        Get<Text>(popup, "purchaseText").transform.SetParent(confirm, false);
-        var ok = Get<GameObject>(popup, "OKButton");
-        ok.transform.SetParent(confirm, false);
-        Caption(ok, "OK");
-        OnClick(ok, popup.DismissScreen);
-        Caption(Get<Button>(popup, "closeBtn").gameObject, "X");
-        Caption(Get<Button>(popup, "backButton").gameObject, "");
-        popup.popChild.SetActive(false);
     }
 
     /// <summary>The scenario carousel: the six sceneries, previous and next, and the select or unlock button.</summary>
@@ -304,14 +276,5 @@ public static partial class Scenes
         Add<Canvas>(go);
         go.SetActive(false);
         return go;
-    }
-
-    /// <summary>Sets a reference field to another object, dropping the child that AddComponent made for it.</summary>
-    static void Ref(object target, string field, Object value)
-    {
-        var made = Get<Object>(target, field);
-        var go = made as GameObject ?? (made as Component)?.gameObject;
-        if (go != null && go.name == field && go != (value as GameObject ?? (value as Component)?.gameObject)) Object.DestroyImmediate(go);
-        Set(target, field, value);
     }
 }

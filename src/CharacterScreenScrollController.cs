@@ -127,7 +127,7 @@ public class CharacterScreenScrollController: ScrollController
         }
 
         scroll.horizontalNormalizedPosition = endX;
-        currentPosition = index;
+        CurrentPosition = index;
     }
 
     public void SetValues(int index)

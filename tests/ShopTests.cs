@@ -86,8 +86,8 @@ public class ShopTests
         Game.Boot();
         int coins = ApplicationModel.SaveData.Coins;
         Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS",
-            "click COIN POPUP/popChild/shopBoxContainer/COIN SHOP BOX(Clone)/buyBtn", "wait 1");
-        Assert.Equal(Text("IapManager/StoreWaiter/loadingText"), Text("COIN POPUP/popChild/confirmCanvas/purchaseText"));
+            "click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)/buyBtn", "wait 1");
+        Assert.Equal(Text("IapManager/StoreWaiter/loadingText"), Text("COIN POPUP/popChild/purchaseText"));
         Assert.Equal(RALBEDOR.Translations.ResourcesManager.GetString(301), Text("IapManager/StoreWaiter/loadingText"));
         Assert.Equal(coins, ApplicationModel.SaveData.Coins);
     }
@@ -98,7 +98,7 @@ public class ShopTests
         Boot(10);
         Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS", "click " + Boxes + "PU SHOP BOX(Clone)/buyBtn");
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
-        Run("click COIN POPUP/popChild/shopBoxContainer/COIN SHOP BOX(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
         Assert.True(ApplicationModel.SaveData.Coins > 10);
         Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
     }
@@ -132,7 +132,7 @@ public class ShopTests
         Boot(10);
         Run("click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton");
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
-        Run("click COIN POPUP/popChild/shopBoxContainer/COIN SHOP BOX(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/closeBtn");
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/closeBtn");
         Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
     }
 
