@@ -8,6 +8,8 @@ public class ShopTests
 {
     const string Boxes = "SHOP CANVAS/shopScroll/shopBoxContainer/";
     const string Confirm = "CONFIRM CANVAS(Clone)/CONFIRM POPUP/";
+    const string Carousel = "SHOP CANVAS/charScroll/";
+    const string Mini = "SHOP CANVAS/miniShopPopup/miniShopContainer/MINI SHOP BOX(Clone)";
 
     static void Run(params string[] lines) { foreach (var line in lines) Commands.Run(line); }
     static string Text(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
@@ -134,6 +136,58 @@ public class ShopTests
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
         Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/closeBtn");
         Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
+    }
+
+    [Fact]
+    public void AnOwnedCharacterSelectedChangesThePlayerAndTheBackground()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)[1]/itemIcon", "wait 1",
+            "click " + Carousel + "buyBtn", "wait 1.1");
+        Assert.Equal(1, Saved().CurrentCharacter);
+        Assert.Equal("Character1(Clone)", global::Run.Player.activeAnim.name);
+        Assert.Equal(Listing().CharacterItens[1].charColor, GameObject.Find("Main Camera/BACKGROUND").GetComponent<SpriteRenderer>().color);
+    }
+
+    [Fact]
+    public void APaidCharacterIsGrantedAndWorn()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)[4]/itemIcon", "wait 1");
+        OnePF.OpenIAB.TestSetNextPurchasePaid(true);
+        Run("click " + Carousel + "buyBtn", "wait 1");
+        Assert.Contains(4, Saved().OwnedCharacters);
+        Assert.Equal("Character4(Clone)", global::Run.Player.activeAnim.name);
+    }
+
+    [Fact]
+    public void TheMiniShopAfterAGameBuysWithoutConfirmation()
+    {
+        global::Run.Start(data => { data.ShowSaveTutorial = false; data.CurrentBunnies = 0; data.Coins = 20000; });
+        ApplicationModel.miniShopShown = 3;
+        Assert.True(global::Run.Until(() => Scenes.Named("RESULTS SCREEN").activeSelf, 300f));
+        Run("click RESULTS SCREEN/btnClose", "wait 1");
+        int coins = ApplicationModel.SaveData.Coins, price = int.Parse(Text(Mini + "/itemPrice"));
+        Run("click " + Mini + "/buyBtn");
+        Assert.Equal(coins - price, Saved().Coins);
+        Assert.False(Scenes.Named("SHOP CANVAS").activeSelf);
+        Assert.Null(GameObject.Find("CONFIRM CANVAS(Clone)"));
+    }
+
+    [Fact]
+    public void TheMiniShopKeepsItsItemsAfterThePaidCoinPopupCloses()
+    {
+        global::Run.Start(data => { data.ShowSaveTutorial = false; data.CurrentBunnies = 0; data.Coins = 0; });
+        ApplicationModel.miniShopShown = 3;
+        Assert.True(global::Run.Until(() => Scenes.Named("RESULTS SCREEN").activeSelf, 300f));
+        Run("click RESULTS SCREEN/btnClose", "wait 1", "click " + Mini + "/buyBtn");
+        OnePF.OpenIAB.TestSetNextPurchasePaid(true);
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1",
+            "click COIN POPUP/popChild/closeBtn");
+        int coins = ApplicationModel.SaveData.Coins;
+        int price = int.Parse(Text(Mini + "/itemPrice"));
+        Run("click " + Mini + "/buyBtn");
+        Assert.Equal(coins - price, Saved().Coins);
     }
 
     [Fact]
