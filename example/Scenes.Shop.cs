@@ -87,6 +87,10 @@ public static partial class Scenes
         var btnFreeCoins = Obj("btnFreeCoins", menuT);
         Caption(btnFreeCoins, "FREE COINS");
         OnClick(btnFreeCoins, () => reward.SetActive(true));
+        // The menu's message of the shop tutorial, which the tutorial's purchase hides.
+        var samson = Obj("Samson Tutorial Message", menuT);
+        Caption(samson, "Buy bunnies in the shop!");
+        Set(Add<TutorialGOEnabler>(samson), "enableDuringShop", true);
         var btnInventory = Obj("btnInventory", menuT);
         Caption(btnInventory, "INVENTORY");
         OnClick(btnInventory, () => inventory.SetActive(true));
@@ -158,11 +162,10 @@ public static partial class Scenes
 
         Get<GameObject>(s, "shopTutoArrow").name = "Special Shop Tuto Arrow";
         var tutoPopup = Get<GameObject>(s, "charTutoPopup");
+        Caption(tutoPopup, "Choose your character!");
         OnClick(tutoPopup, () => tutoPopup.SetActive(false));
         foreach (var field in new[] { "mainPanelTutoArrow", "shopTutoArrow", "charTutoArrow", "charTutoPopup" })
             Get<GameObject>(s, field).SetActive(false);
-        var samson = Obj("Samson Tutorial Message", root.transform);
-        Set(Add<TutorialGOEnabler>(samson), "enableDuringShop", true);
         root.SetActive(false);
         return s;
     }
