@@ -30,8 +30,9 @@ public static partial class Scenes
         var counters = Get<GameObject>(rewardPopup, "coinCounters").transform;
         foreach (var field in new[] { "curCoins", "earnCoins", "resultCoins" })
             Get<Text>(rewardPopup, field).transform.SetParent(counters, false);
-        OnClick(Obj("btnClose", reward.transform), () => reward.SetActive(false));
-        Caption(Named("REWARD POPUP/btnClose"), "X");
+        var closeReward = Obj("btnClose", reward.transform);
+        Caption(closeReward, "X");
+        OnClick(closeReward, () => reward.SetActive(false));
         Use(menu, "rewardVideoPopup", reward);
 
         var banner = Add<RewardEvents>(Obj("REWARD BANNER"));
@@ -59,13 +60,14 @@ public static partial class Scenes
         Add<Image>(item.equipBtn.gameObject);
         Caption(item.equipBtn.gameObject, "Use");
         Set(inv, "inventoryItemPrefab", item);
-        OnClick(Obj("btnClose", inventory.transform), () => inventory.SetActive(false));
-        Caption(Named("INVENTORY/btnClose"), "X");
+        var closeInventory = Obj("btnClose", inventory.transform);
+        Caption(closeInventory, "X");
+        OnClick(closeInventory, () => inventory.SetActive(false));
 
         var noMoney = Popup("NO MONEY POPUP");
         var close = Add<ReleaseGesture>(Obj("btnClose", noMoney.transform));
         Set(Add<NoMoneyScreen>(noMoney), "btnClose", close);
-        Label(noMoney, 301);
+        Caption(noMoney, "Not enough coins!");
 
         ScenarioCarousel(listing, confirm);
         ItemShop();
