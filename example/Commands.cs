@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -53,46 +52,66 @@ public static class Commands
         return true;
     }
 
-    /// <summary>The active object at a path of names, such as MainMenu/btnPlay.</summary>
+    /// <summary>The active object at a path of names, such as MainMenu/btnPlay; `name#N` is the N-th
+    /// active object of that name among its siblings, as `show` prints rows copied from one template.</summary>
     public static GameObject Find(string path)
     {
-        var found = path.Contains("[") ? FindIndexed(path) : GameObject.Find(path);
+        var found = path.Contains("#") ? FindNumbered(path) : GameObject.Find(path);
         if (found == null) Console.WriteLine("no active object at " + path);
         return found;
     }
 
-    /// <summary>A path whose names may carry an index among active siblings of that name: Box[1] is the second Box.</summary>
-    static GameObject FindIndexed(string path)
-    {
-        var level = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
-        Transform found = null;
-        foreach (var part in path.Split('/'))
-        {
-            var m = Regex.Match(part, @"^(.*)\[(\d+)\]$");
-            string name = m.Success ? m.Groups[1].Value : part;
-            found = level.Where(t => t.name == name && t.gameObject.activeInHierarchy).ElementAtOrDefault(m.Success ? int.Parse(m.Groups[2].Value) : 0);
-            if (found == null) return null;
-            level = found.Cast<Transform>();
-        }
-        return found.gameObject;
-    }
-
-    /// <summary>"path: text" for every active text under the path (the whole scene without one).</summary>
+    /// <summary>"path: text" for every active text under the path (the whole scene without one): the UI's
+    /// texts, and the world's texts (TextMesh) within the main camera's view.</summary>
     public static string[] Texts(string path)
     {
         var root = string.IsNullOrEmpty(path) ? null : Find(path);
         if (!string.IsNullOrEmpty(path) && root == null) return new string[0];
         var texts = root != null ? root.GetComponentsInChildren<Text>()
             : UnityEngine.Object.FindObjectsOfType<Text>();
-        return texts.Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
+        var onScreen = (root != null ? root.GetComponentsInChildren<TextMesh>() : UnityEngine.Object.FindObjectsOfType<TextMesh>())
+            .Where(t => InView(t.transform.position)).Select(t => new { t.transform, t.text });
+        return texts.Select(t => new { t.transform, t.text }).Concat(onScreen)
+            .Where(t => t.transform.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text))
             .Select(t => PathOf(t.transform) + ": " + t.text).ToArray();
     }
 
-    /// <summary>The path of names, with [i] after a name that i earlier active siblings share.</summary>
+    /// <summary>Whether a point of the world is within the main camera's view (world texts show only there).</summary>
+    static bool InView(Vector3 point)
+    {
+        var camera = Camera.main;
+        if (camera == null) return false;
+        var offset = point - camera.transform.position;
+        return Mathf.Abs(offset.y) <= camera.orthographicSize && Mathf.Abs(offset.x) <= camera.orthographicSize * camera.aspect;
+    }
+
     public static string PathOf(Transform t)
     {
-        if (t.parent == null) return t.name;
-        int i = t.parent.Cast<Transform>().Where(c => c.name == t.name && c.gameObject.activeSelf).ToList().IndexOf(t);
-        return PathOf(t.parent) + "/" + t.name + (i > 0 ? "[" + i + "]" : "");
+        var twins = Siblings(t.parent, t.name);
+        var name = twins.Length > 1 ? t.name + "#" + (Array.IndexOf(twins, t) + 1) : t.name;
+        return t.parent == null ? name : PathOf(t.parent) + "/" + name;
+    }
+
+    static GameObject FindNumbered(string path)
+    {
+        Transform found = null;
+        foreach (var part in path.Split('/'))
+        {
+            var mark = part.LastIndexOf('#');
+            int number = 1;
+            var name = mark >= 0 && int.TryParse(part.Substring(mark + 1), out number) ? part.Substring(0, mark) : part;
+            var twins = Siblings(found, name);
+            if (number < 1 || number > twins.Length) return null;
+            found = twins[number - 1];
+        }
+        return found.gameObject;
+    }
+
+    /// <summary>The active objects of a name under a parent (the scene's roots without one), in order.</summary>
+    static Transform[] Siblings(Transform parent, string name)
+    {
+        var all = parent != null ? Enumerable.Range(0, parent.childCount).Select(parent.GetChild)
+            : UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null);
+        return all.Where(t => t.name == name && t.gameObject.activeInHierarchy).ToArray();
     }
 }

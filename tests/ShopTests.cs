@@ -100,7 +100,7 @@ public class ShopTests
         Boot(10);
         Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS", "click " + Boxes + "PU SHOP BOX(Clone)/buyBtn");
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
-        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)#" + Listing().CoinBundleItens.Length + "/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
         Assert.True(ApplicationModel.SaveData.Coins > 10);
         Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
     }
@@ -134,7 +134,7 @@ public class ShopTests
         Boot(10);
         Run("click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton");
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
-        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1", "click COIN POPUP/popChild/closeBtn");
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)#" + Listing().CoinBundleItens.Length + "/buyBtn", "wait 1", "click COIN POPUP/popChild/closeBtn");
         Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
     }
 
@@ -142,7 +142,7 @@ public class ShopTests
     public void AnOwnedCharacterSelectedChangesThePlayerAndTheBackground()
     {
         Game.Boot();
-        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)[1]/itemIcon", "wait 1",
+        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#2/itemIcon", "wait 1",
             "click " + Carousel + "buyBtn", "wait 1.1");
         Assert.Equal(1, Saved().CurrentCharacter);
         Assert.Equal("Character1(Clone)", global::Run.Player.activeAnim.name);
@@ -153,7 +153,7 @@ public class ShopTests
     public void APaidCharacterIsGrantedAndWorn()
     {
         Game.Boot();
-        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)[4]/itemIcon", "wait 1");
+        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#5/itemIcon", "wait 1");
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
         Run("click " + Carousel + "buyBtn", "wait 1");
         Assert.Contains(4, Saved().OwnedCharacters);
@@ -182,7 +182,7 @@ public class ShopTests
         Assert.True(global::Run.Until(() => Scenes.Named("RESULTS SCREEN").activeSelf, 300f));
         Run("click RESULTS SCREEN/btnClose", "wait 1", "click " + Mini + "/buyBtn");
         OnePF.OpenIAB.TestSetNextPurchasePaid(true);
-        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)[" + (Listing().CoinBundleItens.Length - 1) + "]/buyBtn", "wait 1",
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)#" + Listing().CoinBundleItens.Length + "/buyBtn", "wait 1",
             "click COIN POPUP/popChild/closeBtn");
         int coins = ApplicationModel.SaveData.Coins;
         int price = int.Parse(Text(Mini + "/itemPrice"));
@@ -197,7 +197,7 @@ public class ShopTests
         ApplicationModel.SaveData.OwnedCharacters = new System.Collections.Generic.List<int> { 0, 2 };
         Run("click MainMenu/btnInventory");
         Assert.All(Commands.Texts("INVENTORY/powerupContainer"), t => Assert.EndsWith("x 1", t));
-        Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)[1]/equipBtn");
+        Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#2/equipBtn");
         Assert.Equal(2, ApplicationModel.SaveData.CurrentCharacter);
     }
 
