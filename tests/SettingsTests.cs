@@ -208,6 +208,30 @@ public class SettingsTests
     }
 
     [Fact]
+    public void ShopTutorialHoldsTheMenuUntilItsPurchaseThenTheCharacterTutorialShows()
+    {
+        Game.Boot();
+        ApplicationModel.SaveData.ShowSaveTutorial = false;
+        ApplicationModel.SaveData.ShowShopTutorial = true;
+        Engine.LoadScene(1);
+        Engine.Step();
+        var play = Scenes.Named("MainMenu/btnPlay").GetComponent<Button>();
+        Assert.True(Active("MainMenu/Samson Tutorial Message"));
+        Assert.False(play.interactable);
+        Do("key Escape");
+        Assert.False(Active("QUIT POPUP/popChild"));
+
+        Do("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnSPECIAL",
+            "click SHOP CANVAS/shopScroll/shopBoxContainer/SPECIAL SHOP BOX(Clone)/buyBtn", "click CONFIRM CANVAS(Clone)/CONFIRM POPUP/BuyBtn");
+        Assert.False(ApplicationModel.SaveData.ShowShopTutorial);
+        Assert.True(play.interactable);
+        Assert.False(Active("MainMenu/Samson Tutorial Message"));
+        Do("click MainMenu/btnCharacter");
+        Assert.True(Active("SHOP CANVAS/charTutoPopup"));
+        Assert.False(ApplicationModel.SaveData.ShowCharTutorial);
+    }
+
+    [Fact]
     public void ResizersScaleWithATallerScreen()
     {
         Screen.height = 1280;
