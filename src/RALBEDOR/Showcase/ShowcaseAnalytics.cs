@@ -126,7 +126,7 @@ namespace RALBEDOR.Showcase
                     if (downloader != null)
                     {
                         downloader.downloadState = DownloadStates.Parsing;
-                        downloader.HandleShowcaseResponse(hs_post.text, "http://devserver.example",
+                        downloader.HandleShowcaseResponse(hs_post.text, new System.Uri(config.URL).GetLeftPart(System.UriPartial.Authority),
                                                           showcaseConfig.imagePath);
                     }
                     
