@@ -55,4 +55,15 @@ public class ShowcaseTests
         }
         finally { Game.Static(typeof(TranslationsLanguages), "activeLanguage", -1); }
     }
+
+    [Fact]
+    public void BackKeyShrinksAnOpenBoxBeforeClosingTheScreen()
+    {
+        Game.Boot();
+        Run("click MainMenu/Showcase/buttonParent/featuredIconButton", "click ShowcaseScreen/List/ShowcaseBox(Clone)", "wait 1", "key Escape", "wait 1");
+        Assert.Equal(BoxStates.Shrinked, GameObject.Find("ShowcaseScreen/List/ShowcaseBox(Clone)").GetComponent<ShowcaseBox>().boxState);
+
+        Run("key Escape");
+        Assert.False(Scenes.Named("ShowcaseScreen").activeSelf);
+    }
 }
