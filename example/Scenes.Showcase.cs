@@ -6,7 +6,7 @@ public static partial class Scenes
 {
     static ShowcaseListManager showcaseScreen;
 
-    /// <summary>The partner games' showcase screen with its list and box prefab, and the analytics debugger panel.</summary>
+    /// <summary>The partner games' showcase screen with its list and box prefab, and the analytics debugger panel that a menu button opens.</summary>
     static partial void BuildShowcase()
     {
         showcaseScreen = Add<ShowcaseListManager>(Obj("ShowcaseScreen"));
@@ -38,6 +38,9 @@ public static partial class Scenes
             Caption(go, button.caption);
             OnClick(go, button.call);
         }
+        OnClick(Caption(Obj("btnClose", debugger.transform), "Close").transform.parent.gameObject, () => debugger.gameObject.SetActive(false));
+        debugger.gameObject.SetActive(false);
+        OnClick(Caption(Obj("btnAnalyticsDebug", menu.transform), "Analytics debugger").transform.parent.gameObject, () => debugger.gameObject.SetActive(true));
     }
 
     /// <summary>The menu's showcase button (the featured game's icon or the default button) that opens the screen.</summary>

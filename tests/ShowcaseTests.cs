@@ -9,15 +9,21 @@ using Xunit;
 
 public class ShowcaseTests
 {
-    /// <summary>Runs the start's commands and returns what the game and the server stand-in printed meanwhile.</summary>
-    public static string Run(params string[] commands)
+    /// <summary>What the game and the server stand-in print while the action runs.</summary>
+    public static string Printed(Action action)
     {
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(TextWriter.Synchronized(output));
-        try { foreach (var command in commands) Commands.Run(command); }
+        try { action(); }
         finally { Console.SetOut(console); }
         return output.ToString();
+    }
+
+    /// <summary>Runs the start's commands and returns what was printed meanwhile.</summary>
+    public static string Run(params string[] commands)
+    {
+        return Printed(() => { foreach (var command in commands) Commands.Run(command); });
     }
 
     [Fact]
