@@ -53,11 +53,6 @@ public class CoinBundlePopUp: MonoBehaviour
         shopBoxes = new List<CoinShopBox>();
         buyButtons = new List<Button>();
 
-        closeBtn.onClick.AddListener(() =>
-            {
-                DismissScreen();
-            });
-
         backButton.gameObject.SetActive(false);
 
         if (!ApplicationModel.RalbedorData.PricesReceived)
@@ -140,6 +135,8 @@ public class CoinBundlePopUp: MonoBehaviour
             _tempBox.transform.SetParent(shopBoxContainer.transform);
             _tempBox.transform.localScale = Vector3.one;
 
+			_tempBox.SetupBox(currentShopList[i]);
+
 			if (_tempBox.thisProduct.discountItemPrice > -1f)
 			{
 				currentShopList[i].discountItemPrice = _tempBox.thisProduct.discountItemPrice;
@@ -148,8 +145,6 @@ public class CoinBundlePopUp: MonoBehaviour
 			{
 				currentShopList[i].standardItemPrice = _tempBox.thisProduct.standardItemPrice;
 			}
-
-			_tempBox.SetupBox(currentShopList[i]);
 
             if (_tempBox.thisProduct.additionalBunnies > 0)
             {

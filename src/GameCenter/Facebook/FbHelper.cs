@@ -42,6 +42,7 @@ public class FbHelper
         {
             loginCallback(result);
         }
+        foreach (FbButtonSwitcher switcher in UnityEngine.Object.FindObjectsOfType<FbButtonSwitcher>()) switcher.ReloadState();
         if (FBRanking.instance)
         {
             // Load the player data.
@@ -70,6 +71,7 @@ public class FbHelper
         // Both cached rankings are cleared so a later session does not show the previous account's
         // scores.
         FBRanking.fbScores = null ;
+        foreach (FbButtonSwitcher switcher in UnityEngine.Object.FindObjectsOfType<FbButtonSwitcher>()) switcher.ReloadState();
     }
 
     /// <summary>
