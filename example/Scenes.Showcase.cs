@@ -11,7 +11,7 @@ public static partial class Scenes
     {
         showcaseScreen = Add<ShowcaseListManager>(Obj("ShowcaseScreen"));
         Add<Canvas>(showcaseScreen.gameObject);
-        Replace(showcaseScreen, "showcaseBoxPrefab", ShowcaseBoxPrefab());
+        Use(showcaseScreen, "showcaseBoxPrefab", ShowcaseBoxPrefab());
         Get<Transform>(showcaseScreen, "listTransform").name = "List";
         showcaseScreen.gameObject.SetActive(false);
 
@@ -43,11 +43,11 @@ public static partial class Scenes
         OnClick(Caption(Obj("btnAnalyticsDebug", menu.transform), "Analytics debugger").transform.parent.gameObject, () => debugger.gameObject.SetActive(true));
     }
 
-    /// <summary>The menu's showcase button (the featured game's icon or the default button) that opens the screen.</summary>
+    /// <summary>The menu's showcase button (the first game's icon, or the default button) that opens the screen.</summary>
     static partial void WireShowcase()
     {
         var controller = Add<ShowcaseScreenController>(Obj("Showcase", menu.transform));
-        Replace(controller, "showcaseScreen", showcaseScreen.transform);
+        Use(controller, "showcaseScreen", showcaseScreen.transform);
         var buttonParent = Get<Transform>(controller, "buttonParent");
         Add<Animator>(buttonParent.gameObject);
         foreach (var field in new[] { "defaultButton", "featuredIconButton" })
@@ -70,13 +70,5 @@ public static partial class Scenes
         Set(component, "featuredBG", Resources.Load<Sprite>("featuredBG"));
         Caption(Get<Button>(component, "downloadBtn").gameObject, "Download");
         return box;
-    }
-
-    /// <summary>Sets a reference field in place of the child that AddComponent made for it.</summary>
-    static void Replace(Component owner, string field, Object value)
-    {
-        var made = Get<Object>(owner, field);
-        Object.DestroyImmediate(made is Component c ? c.gameObject : made);
-        Set(owner, field, value);
     }
 }
