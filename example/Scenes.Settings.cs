@@ -223,7 +223,8 @@ public static partial class Scenes
         var screens = Named("ScreensManager").GetComponent<ScreensManager>();
         screens.screens = screens.screens.Concat(new[] { creditsScreen, helpScreen, tutorialScreen }).ToArray();
         Set(backButton, "requiredPopups", new[] { settingsRoot, creditsScreen, helpScreen, tutorialScreen }.Concat(new[] { "PartnerAdPopup/popChild",
-            "COIN POPUP/popChild", "FB CONNECT", "FACEBOOK GAMES", "FB TEST PANEL", "GooglePlayGamesPopup" }.Select(Named)).ToArray());
+            "COIN POPUP/popChild", "SHOP CANVAS", "REWARD POPUP", "SALE POPUP", "INVENTORY", "NO MONEY POPUP",
+            "FB CONNECT", "FACEBOOK GAMES", "FB TEST PANEL", "GooglePlayGamesPopup", "ShowcaseScreen", "AnalyticsDebugger" }.Select(Named)).ToArray());
 
         Add<CameraResizer>(Named("Main Camera"));
         var ranking = Resources.FindObjectsOfTypeAll<GameCenterButton>().FirstOrDefault();

@@ -85,12 +85,15 @@ public class SettingsTests
     }
 
     [Fact]
-    public void BackKeyTogglesTheQuitPopupInTheMenuAndClosesSettingsOverThePause()
+    public void BackKeyTogglesTheQuitPopupInTheMenuAndClosesOnlyTheScreenOnTop()
     {
         Game.Menu();
         Do("key Escape");
         Assert.True(Active("QUIT POPUP/popChild"));
         Do("click QUIT POPUP/popChild/noBtn");
+        Assert.False(Active("QUIT POPUP/popChild"));
+        Do("click MainMenu/btnShop", "key Escape");
+        Assert.False(Active("SHOP CANVAS"));
         Assert.False(Active("QUIT POPUP/popChild"));
 
         Do("click MainMenu/btnPlay", "wait 1", "key Escape", "click PAUSE CANVAS/PauseScreen/btnSettings");
