@@ -113,7 +113,7 @@ public static partial class Scenes
     }
 
     /// <summary>"SETTINGS POPUP": the popup (SettingsPopUp) over three panels, main (music, sound,
-    /// ranking, Facebook and the buttons to the other panels and screens), controls and languages.</summary>
+    /// ranking, Facebook and the buttons to the other panels), controls and languages.</summary>
     static void BuildSettingsPopup()
     {
         settingsRoot = Obj("SETTINGS POPUP");
@@ -142,15 +142,6 @@ public static partial class Scenes
         }
         Call(Nav(main.transform, "btnControls", 406), popup, "ChangeScreens", 1);
         Call(Nav(main.transform, "btnLanguages", 400), popup, "ChangeScreens", 2);
-        var btnCredits = Nav(main.transform, "btnCredits", 409);
-        Call(btnCredits, creditsScreen.GetComponent<CreditsScreen>(), "OpenMenu");
-        Call(btnCredits, popup, "CloseClicked");
-        var btnHelp = Nav(main.transform, "btnHelp", 410);
-        Call(btnHelp, Named("HelpController").GetComponent<FadeUpperSceneController>(), "set_IsActive", true);
-        Call(btnHelp, popup, "CloseClicked");
-        var btnTutorial = Nav(main.transform, "btnTutorial", 411);
-        Call(btnTutorial, tutorialScreen, "SetActive", true);
-        Call(btnTutorial, popup, "CloseClicked");
 
         var input = Add<InputSettings>(Obj("Controls", window.transform));
         Switch(Get<Toggle>(input, "controlsTgl"), input.SwitchInputMethods, -1);
@@ -179,9 +170,9 @@ public static partial class Scenes
         settingsRoot.SetActive(false);
     }
 
-    /// <summary>On the main menu: the settings button's listeners, click sounds, the buttons held
-    /// during the shop and character tutorials, the translated logo and subtitle, and the two sprite
-    /// sub-menus of links.</summary>
+    /// <summary>On the main menu: the settings button's listeners, click sounds, the buttons of the
+    /// credits, help and tutorial screens, the buttons held during the shop and character tutorials,
+    /// the translated logo and subtitle, and the two sprite sub-menus of links.</summary>
     static void BuildMenuExtras()
     {
         var btnPlay = Get<Button>(menu, "btnPlay");
@@ -189,6 +180,10 @@ public static partial class Scenes
         Call(btnSettings, settingsRoot, "SetActive", true);
         Call(btnSettings, menu, "Settings_Click");
         foreach (var button in new[] { btnPlay, btnSettings }) Add<ClickSound>(button.gameObject);
+        // The menu's screens, which return to the menu when they close.
+        Call(Nav(menu.transform, "btnCredits", 409), creditsScreen.GetComponent<CreditsScreen>(), "OpenMenu");
+        Call(Nav(menu.transform, "btnHelp", 410), Named("HelpController").GetComponent<FadeUpperSceneController>(), "set_IsActive", true);
+        Call(Nav(menu.transform, "btnTutorial", 411), tutorialScreen, "SetActive", true);
         var playGuard = Add<TutorialButtonDisabler>(btnPlay.gameObject);
         Set(playGuard, "disabledDuringShop", true);
         Set(playGuard, "disabledDuringChar", true);

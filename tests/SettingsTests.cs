@@ -123,21 +123,20 @@ public class SettingsTests
     {
         Game.Menu();
         var menuGroup = Scenes.Named("MainMenu").GetComponent<CanvasGroup>();
-        OpenSettings("btnCredits");
+        Do("click MainMenu/btnCredits");
         Assert.True(Active("CREDITS SCREEN"));
-        Assert.False(Active("SETTINGS POPUP"));
         Assert.Equal(0f, menuGroup.alpha);
         Do("tap CREDITS SCREEN/btnClose");
         Assert.False(Active("CREDITS SCREEN"));
         Assert.Equal(1f, menuGroup.alpha);
 
-        OpenSettings("btnHelp");
+        Do("click MainMenu/btnHelp");
         Do("wait 1.2", "tap HELP SCREEN/btnNext", "wait 0.5");
         Assert.Equal(new[] { "Page2" }, new[] { "Page1", "Page2", "Page3" }.Where(p => Active("HELP SCREEN/" + p)));
         Do("tap HELP SCREEN/btnClose", "wait 1.2");
         Assert.False(Active("HELP SCREEN"));
 
-        OpenSettings("btnTutorial");
+        Do("click MainMenu/btnTutorial");
         Do("tap TUTORIAL SCREEN/btnNext", "tap TUTORIAL SCREEN/btnNext");
         Assert.Equal(-10f, Scenes.Named("TUTORIAL SCREEN/Pages").transform.position.x);
         Do("tap TUTORIAL SCREEN/btnNext");
@@ -162,7 +161,7 @@ public class SettingsTests
     public void PanMovesAdvancedSideWithinItsBoundsAndTapFlipsAStateButton()
     {
         Game.Menu();
-        OpenSettings("btnCredits");
+        Do("click MainMenu/btnCredits");
         var names = Scenes.Named("CREDITS SCREEN/Names");
         Do("pan CREDITS SCREEN/Names 0 4", "wait 1");
         Assert.Equal(1f, names.transform.localPosition.y, 2);
