@@ -65,14 +65,14 @@ public static partial class Scenes
         Add<BoxCollider2D>(names).size = new Vector2(6f, 12f);
         Add<PanGesture>(names);
         Add<AdvancedSide>(names);
-        Caption(names, "Design, code and art: Cydenex");
+        Caption(names, "Game design, code and art");
         var logos = Obj("Logos", creditsScreen.transform);
         logos.transform.localPosition = new Vector3(-2f, -4f, 0f);
         Add<BoxCollider2D>(logos).size = new Vector2(10f, 1f);
         Add<PanGesture>(logos);
         Add<AdvancedSideways>(logos);
         var site = SpriteTap("btnWebsite", logos.transform);
-        Set(Add<OpenUrlOnClick>(site.gameObject), "url", "http://www.cydenex.com");
+        Set(Add<OpenUrlOnClick>(site.gameObject), "url", "https://example.com/");
         Add<TranslatedSpriteManager>(site.gameObject).sprites = Sprites("website_{0}");
         creditsScreen.SetActive(false);
 
@@ -202,9 +202,9 @@ public static partial class Scenes
         Set(Add<StateButton>(soundState), "offSprite", Resources.Load<Sprite>("sound_off"));
         Set(soundState.GetComponent<StateButton>(), "onSprite", Resources.Load<Sprite>("sound_on"));
         var social = SubMenu("btnSocial", new[] { "btnFacebookPage", "btnTwitter" });
-        var urls = new[] { ("btnMore/SubMenu/Item1/btnWebsite", "http://www.cydenex.com"),
-            ("btnSocial/SubMenu/Item0/btnFacebookPage", "https://www.facebook.com/cydenex"),
-            ("btnSocial/SubMenu/Item1/btnTwitter", "https://twitter.com/cydenex") };
+        var urls = new[] { ("btnMore/SubMenu/Item1/btnWebsite", "https://example.com/"),
+            ("btnSocial/SubMenu/Item0/btnFacebookPage", "https://example.com/facebook"),
+            ("btnSocial/SubMenu/Item1/btnTwitter", "https://example.com/twitter") };
         foreach (var (path, url) in urls) Set(Add<OpenUrlOnClick>(menu.transform.Find(path).gameObject), "url", url);
         Set(more, "checkPartner", social);
         Set(social, "checkPartner", more);
