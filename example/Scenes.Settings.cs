@@ -210,9 +210,8 @@ public static partial class Scenes
         Set(social, "checkPartner", more);
     }
 
-    /// <summary>The back key's references to the other parts' screens and popups, the screens
-    /// manager's screens opened from settings, the ranking and Facebook buttons, the camera's resizer and
-    /// the Save Me tutorial.</summary>
+    /// <summary>The screens manager's other screens, the back key's wait for the other parts' screens
+    /// and popups, the ranking and Facebook buttons, the camera's resizer and the Save Me tutorial.</summary>
     static partial void WireSettings()
     {
         var screens = Named("ScreensManager").GetComponent<ScreensManager>();
@@ -222,8 +221,7 @@ public static partial class Scenes
             "FB CONNECT", "FACEBOOK GAMES", "FB TEST PANEL", "GooglePlayGamesPopup", "ShowcaseScreen", "AnalyticsDebugger" }.Select(Named)).ToArray());
 
         Add<CameraResizer>(Named("Main Camera"));
-        var ranking = Resources.FindObjectsOfTypeAll<GameCenterButton>().FirstOrDefault();
-        if (ranking != null) Call(Named("SETTINGS POPUP/SettingsPopUp/Main/rankBtn").GetComponent<Button>(), ranking, "ButtonClicked");
+        Call(Named("SETTINGS POPUP/SettingsPopUp/Main/rankBtn").GetComponent<Button>(), Resources.FindObjectsOfTypeAll<GameCenterButton>().First(), "ButtonClicked");
         Call(Named("SETTINGS POPUP/SettingsPopUp/Main/fbconnectBtn").GetComponent<Button>(), Named("FB CONNECT"), "SetActive", true);
 
         // The Save Me prefab: the save tutorial's hint, and its close button held until the first save.
