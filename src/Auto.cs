@@ -10,16 +10,7 @@ public static class Auto
 {
 	public static IEnumerator MoveTo(Transform transform, Vector3 target, float duration, EaseType ease)
 	{
-		Easer easer = Ease.FromType(ease);
-		Vector3 start = transform.localPosition;
-		float elapsed = 0f;
-		while (elapsed < duration)
-		{
-			transform.localPosition = start + (target - start) * easer(elapsed / duration);
-			yield return null;
-			elapsed += Time.deltaTime;
-		}
-		transform.localPosition = target;
+		return Tween(transform.localPosition, target, duration, ease, v => transform.localPosition = v);
 	}
 
 	/// <summary>
@@ -34,15 +25,19 @@ public static class Auto
 
 	public static IEnumerator ScaleTo(Transform transform, Vector3 target, float duration, EaseType ease)
 	{
+		return Tween(transform.localScale, target, duration, ease, v => transform.localScale = v);
+	}
+
+	static IEnumerator Tween(Vector3 start, Vector3 target, float duration, EaseType ease, System.Action<Vector3> apply)
+	{
 		Easer easer = Ease.FromType(ease);
-		Vector3 start = transform.localScale;
 		float elapsed = 0f;
 		while (elapsed < duration)
 		{
-			transform.localScale = start + (target - start) * easer(elapsed / duration);
+			apply(start + (target - start) * easer(elapsed / duration));
 			yield return null;
 			elapsed += Time.deltaTime;
 		}
-		transform.localScale = target;
+		apply(target);
 	}
 }

@@ -28,35 +28,12 @@ namespace Heyzap
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        private static bool available;
-        private static AdDisplayListener listener;
+        private static readonly AdKind ad = new AdKind("interstitial", "show", "hide");
 
-        public static bool IsAvailable()
-        {
-            return available;
-        }
-
-        public static void Fetch()
-        {
-            available = true;
-            AdRunner.Print("interstitial fetched");
-        }
-
-        public static void Show()
-        {
-            if (!available)
-            {
-                AdRunner.Print("interstitial not shown: none fetched");
-                return;
-            }
-            available = false;
-            AdRunner.Play("interstitial", state => { if (listener != null) listener(state, AdRunner.Tag); }, "show", "hide");
-        }
-
-        public static void SetDisplayListener(AdDisplayListener displayListener)
-        {
-            listener = displayListener;
-        }
+        public static bool IsAvailable() { return ad.available; }
+        public static void Fetch() { ad.Fetch(); }
+        public static void Show() { ad.Show(); }
+        public static void SetDisplayListener(AdDisplayListener displayListener) { ad.listener = (state, tag) => displayListener(state, tag); }
     }
 
     /// <summary>
@@ -66,35 +43,45 @@ namespace Heyzap
     {
         public delegate void AdDisplayListener(string state, string tag);
 
-        private static bool available;
-        private static AdDisplayListener listener;
+        private static readonly AdKind ad = new AdKind("rewarded video", "show", "incentivized_result_complete", "hide");
 
-        public static bool IsAvailable()
+        public static bool IsAvailable() { return ad.available; }
+        public static void Fetch() { ad.Fetch(); }
+        public static void Show() { ad.Show(); }
+        public static void SetDisplayListener(AdDisplayListener displayListener) { ad.listener = (state, tag) => displayListener(state, tag); }
+    }
+
+    /// <summary>
+    /// One kind of ad: whether one is fetched, its display listener and the states a show plays.
+    /// </summary>
+    internal sealed class AdKind
+    {
+        private readonly string name;
+        private readonly string[] states;
+        internal bool available;
+        internal Action<string, string> listener;
+
+        internal AdKind(string name, params string[] states)
         {
-            return available;
+            this.name = name;
+            this.states = states;
         }
 
-        public static void Fetch()
+        internal void Fetch()
         {
             available = true;
-            AdRunner.Print("rewarded video fetched");
+            AdRunner.Print(name + " fetched");
         }
 
-        public static void Show()
+        internal void Show()
         {
             if (!available)
             {
-                AdRunner.Print("rewarded video not shown: none fetched");
+                AdRunner.Print(name + " not shown: none fetched");
                 return;
             }
             available = false;
-            AdRunner.Play("rewarded video", state => { if (listener != null) listener(state, AdRunner.Tag); },
-                "show", "incentivized_result_complete", "hide");
-        }
-
-        public static void SetDisplayListener(AdDisplayListener displayListener)
-        {
-            listener = displayListener;
+            AdRunner.Play(name, state => { if (listener != null) listener(state, AdRunner.Tag); }, states);
         }
     }
 
