@@ -109,6 +109,11 @@ public class FbPlayerExample : MonoBehaviour
     public void GetFriends()
     {
         StopCoroutine("UpdateFriendListEnumerator");
+        //hide already showned friends
+        for (int i = 0; i < friendList.Count; i++)
+        {
+            friendList[i].gameObject.SetActive(false);
+        }
         FbHelper.GetFriendsPlaying(UpdateFriendList);
     }
 
@@ -118,6 +123,11 @@ public class FbPlayerExample : MonoBehaviour
     public void GetInvitableFriends()
     {
         StopCoroutine("UpdateFriendListEnumerator");
+        //hide already showned friends
+        for (int i = 0; i < friendList.Count; i++)
+        {
+            friendList[i].gameObject.SetActive(false);
+        }
         FbHelper.GetInvitableFriends(UpdateFriendList);
     }
 

@@ -198,6 +198,7 @@ public static class GameCenterManager {
 
 	public static void SignOut()
 	{
+		PlayGamesPlatform.Instance.SignOut();
 	}
 
 	public static void SignOutGPSiOS()

@@ -172,6 +172,7 @@ public class PlayerController : MonoBehaviour {
                         gameManager.obstacleDestroyed++;
                         UpToyAchievementManager.EnemiesDestroyed++;
                         ApplicationModel.SaveData.LifetimeEnemiesDestroyed++;
+                        UpToyAchievementManager.SetDemolition(ApplicationModel.SaveData.LifetimeEnemiesDestroyed);
                     }
                 } else if (coll.gameObject.tag == "Coin") {
                     CollectCoin(coll);
@@ -541,6 +542,7 @@ public class PlayerController : MonoBehaviour {
             
             GameplaySaves++;
             ApplicationModel.SaveData.LifetimeSaves++;
+            UpToyAchievementManager.SetLifeInsurance(ApplicationModel.SaveData.LifetimeSaves);
 
             GoogleAnalyticsV3.instance.LogEvent("Save Me Height", ResourcesManager.GetTerm(BackgroundColorManager.CharactersInfo[ApplicationModel.SaveData.CurrentCharacter].itemNameID), "Count = " + GameplaySaves, (long)gameManager.scoreHeight);
             GoogleAnalyticsV3.instance.LogEvent("Save Me Coins", ResourcesManager.GetTerm(BackgroundColorManager.CharactersInfo[ApplicationModel.SaveData.CurrentCharacter].itemNameID), "Count = " + GameplaySaves, gameManager.CollectedCoins);

@@ -298,6 +298,7 @@ public class ShopScreenManager : MonoBehaviour
 
                 buttons[i].onClick.AddListener(delegate
                     {
+                        currentTab = 3;
                         ShowCoinBundlePopUp();
                     }
                 );
@@ -1369,7 +1370,7 @@ public class ShopScreenManager : MonoBehaviour
     private void CheckForVideoAd()
     {
         // If available, shows button to watch ad
-        if (HZInterstitialAd.IsAvailable())
+        if (HZIncentivizedAd.IsAvailable())
         {
             watchVideoAdBtn.gameObject.SetActive(true);
         }
@@ -1388,7 +1389,7 @@ public class ShopScreenManager : MonoBehaviour
     public void WatchVideo()
     {
 
-        if (HZInterstitialAd.IsAvailable())
+        if (HZIncentivizedAd.IsAvailable())
         {
             HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
             {

@@ -144,6 +144,14 @@ public class FacebookTests : IDisposable
     }
 
     [Fact]
+    public void TestPanelsInvitableListReplacesTheFriendsList()
+    {
+        Run("click MainMenu/btnFbTest", "wait 0.1", "click FB TEST PANEL/loginPanel/btnLogin", "wait 1",
+            "click FB TEST PANEL/loggedPanel/btnFriends", "wait 1", "click FB TEST PANEL/loggedPanel/btnInvitable", "wait 1");
+        Assert.Equal(new[] { "Fabi", "Gabi", "Hugo", "Iris" }, Texts("FB TEST PANEL/friendsConteiner"));
+    }
+
+    [Fact]
     public void FriendsMarkersStandAtTheirHeightsInEachRun()
     {
         Run("click MainMenu/btnFbConnect", "click FB CONNECT/Popup/signInBtn", "wait 1");

@@ -61,6 +61,21 @@ public class PlayGamesTests
     }
 
     [Fact]
+    public void SignOutMakesTheMenuAndTheGameCenterButtonOfferSignInAgain()
+    {
+        Game.Boot();
+        Commands.Run("click GameServices/btnGPS");
+        Commands.Run("click GameServices/GooglePlayMenu/loggedInWindow/btnSignOut");
+        Assert.False(GameCenterManager.SignedIn);
+        Commands.Run("click GameServices/GooglePlayMenu/btnBack");
+        Commands.Run("click GameServices/btnGPS");
+        Assert.True(Scenes.Named("GameServices/GooglePlayMenu/loginWindow").activeSelf);
+        Commands.Run("click MainMenu/btnGameCenter");
+        Assert.True(GameCenterManager.SignedIn);
+        Assert.False(Scenes.Named("GooglePlayGamesPopup").activeSelf);
+    }
+
+    [Fact]
     public void DebugPanelSendsTheTypedScoreAndUnlocksOrIncrementsTheTypedIndex()
     {
         Game.Boot();
@@ -116,6 +131,23 @@ public class PlayGamesRunTests
         finally { Debug.Output = System.Console.Error; }
         Assert.Equal(2, Regex.Matches(log.ToString(), "STRATOSPHERE_ID progress 100").Count);
         Assert.Single(Regex.Matches(log.ToString(), "TO_THE_MOON_ID progress 100"));
+    }
+
+    [Fact]
+    public void AnEnemyDestroyedWithAShieldAndASaveAdvanceDemolitionAndLifeInsurance()
+    {
+        Run.Start(data => { Run.Pool(11, 0); data.ShowSaveTutorial = false; data.CurrentBunnies = 1; });
+        Commands.Run("wait 1");
+        Run.Meet('?', "Shield");
+        Commands.Run("wait 0.02");
+        Run.Meet('S', "Enemy");
+        Commands.Run("wait 0.02");
+        var play = PlayGamesPlatform.Instance;
+        Assert.Equal(1, play.AchievementSteps[GPG_CONSTANTS.achievement_demolition]);
+        Assert.True(Run.Until(() => Run.SaveMe != null));
+        Commands.Run("wait 1");
+        Commands.Run("click SAVE ME CANVAS(Clone)/SaveMePopUp/SaveBtn");
+        Assert.Equal(1, play.AchievementSteps[GPG_CONSTANTS.achievement_life_insurance]);
     }
 
     [Fact]

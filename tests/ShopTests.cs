@@ -95,6 +95,29 @@ public class ShopTests
     }
 
     [Fact]
+    public void BackFromTheCoinsTabReturnsToTheTabs()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS",
+            "click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
+        Assert.Null(GameObject.Find("COIN POPUP/popChild"));
+        Assert.NotNull(GameObject.Find("SHOP CANVAS/shopTabsParent"));
+        Assert.Equal("250", Text("SHOP CANVAS/userCoins"));
+    }
+
+    [Fact]
+    public void TheShopsVideoButtonShowsOnlyWhenARewardedVideoIsFetched()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnFreeCoins", "click REWARD POPUP/RewardPopup/watchVideoBtn", "wait 0.2", "click REWARD POPUP/btnClose",
+            "click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS");
+        Assert.Null(GameObject.Find("SHOP CANVAS/watchVideoAdBtn"));
+        int coins = ApplicationModel.SaveData.Coins;
+        Run("click SHOP CANVAS/menuButton", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS", "click SHOP CANVAS/watchVideoAdBtn", "wait 0.2");
+        Assert.Equal(coins + 200, Saved().Coins);
+    }
+
+    [Fact]
     public void APaidBundleBuysThePendingItemAfterTheCoinPopupCloses()
     {
         Boot(10);

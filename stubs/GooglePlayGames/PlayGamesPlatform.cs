@@ -1,8 +1,8 @@
 // Stand-in for the Google Play Games plugin for Unity (GooglePlayGames.PlayGamesPlatform and
 // BasicApi.PlayGamesClientConfiguration): a sign-in service. Activate makes it Social.Active;
-// Authenticate signs a local player in at once; achievement progress, increments and scores
-// are kept in memory (readable for tests) and each report prints one line, as does each UI
-// that would show.
+// Authenticate signs a local player in at once, SignOut signs them out; achievement progress,
+// increments and scores are kept in memory (readable for tests) and each report prints one
+// line, as does each UI that would show.
 using System;
 using System.Collections.Generic;
 using GooglePlayGames.BasicApi;
@@ -73,6 +73,15 @@ namespace GooglePlayGames
             Social.Active = Instance;
             Print("active social platform");
             return Instance;
+        }
+
+        /// <summary>
+        /// Signs the local player out.
+        /// </summary>
+        public void SignOut()
+        {
+            user.authenticated = false;
+            Print("signed out");
         }
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
@@ -149,7 +158,7 @@ namespace GooglePlayGames
     /// </summary>
     public class PlayGamesLocalUser : ILocalUser
     {
-        public bool authenticated { get; private set; }
+        public bool authenticated { get; internal set; }
 
         public string id { get { return authenticated ? "local-player" : string.Empty; } }
 
