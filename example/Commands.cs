@@ -37,6 +37,22 @@ public static class Commands
                 var delta = new Vector3(float.Parse(words[words.Length - 2], CultureInfo.InvariantCulture), float.Parse(words[words.Length - 1], CultureInfo.InvariantCulture), 0f);
                 if (panned != null) foreach (var pan in panned.GetComponents<TouchScript.Gestures.PanGesture>()) pan.Pan(delta);
                 break;
+            case "type":
+                var typed = arg.Split(' ');
+                InputField input = null;
+                int pathWords = 0;
+                while (input == null && ++pathWords < typed.Length)
+                {
+                    var at = Lookup(string.Join(" ", typed.Take(pathWords)));
+                    if (at != null) input = at.GetComponent<InputField>();
+                }
+                if (input != null) input.text = string.Join(" ", typed.Skip(pathWords));
+                else Console.WriteLine("no input field at " + arg);
+                break;
+            case "background":
+            case "foreground":
+                Engine.Broadcast("OnApplicationPause", parts[0] == "background");
+                break;
             case "touch":
                 Input.touches = arg == "none" ? new Touch[0]
                     : new[] { new Touch { position = new Vector2(arg == "left" ? Screen.width * 0.25f : Screen.width * 0.75f, Screen.height * 0.5f) } };
@@ -62,9 +78,14 @@ public static class Commands
     /// active object of that name among its siblings, as `show` prints rows copied from one template.</summary>
     public static GameObject Find(string path)
     {
-        var found = path.Contains("#") ? FindNumbered(path) : GameObject.Find(path);
+        var found = Lookup(path);
         if (found == null) Console.WriteLine("no active object at " + path);
         return found;
+    }
+
+    static GameObject Lookup(string path)
+    {
+        return path.Contains("#") ? FindNumbered(path) : GameObject.Find(path);
     }
 
     /// <summary>"path: text" for every active text under the path (the whole scene without one): the UI's

@@ -25,8 +25,8 @@ public static partial class Scenes
         Caption(rateChild.gameObject, "Enjoying the game? Rate it!");
         Caption(Get<Button>(rate, "yesBtn").gameObject, "Yes").transform.parent.SetParent(rateChild, false);
         Caption(Get<Button>(rate, "noBtn").gameObject, "No").transform.parent.SetParent(rateChild, false);
-        rate.gameObject.SetActive(false);
-        Set(menu, "ratePopup", rate.gameObject);
+        rateChild.gameObject.SetActive(false);
+        Set(menu, "ratePopup", rateChild.gameObject);
 
         var partner = Add<PartnerAdPopup>(Obj("PartnerAdPopup"));
         Add<Canvas>(partner.gameObject);

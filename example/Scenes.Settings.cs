@@ -216,7 +216,7 @@ public static partial class Scenes
     {
         var screens = Named("ScreensManager").GetComponent<ScreensManager>();
         screens.screens = screens.screens.Concat(new[] { creditsScreen, helpScreen, tutorialScreen }).ToArray();
-        Set(backButton, "requiredPopups", new[] { settingsRoot, creditsScreen, helpScreen, tutorialScreen }.Concat(new[] { "PartnerAdPopup/popChild",
+        Set(backButton, "requiredPopups", new[] { settingsRoot, creditsScreen, helpScreen, tutorialScreen }.Concat(new[] { "RatePopup/popChild", "PartnerAdPopup/popChild",
             "COIN POPUP/popChild", "SHOP CANVAS", "REWARD POPUP", "SALE POPUP", "INVENTORY", "NO MONEY POPUP",
             "FB CONNECT", "FACEBOOK GAMES", "FB TEST PANEL", "GooglePlayGamesPopup", "ShowcaseScreen", "AnalyticsDebugger" }.Select(Named)).ToArray());
 

@@ -16,7 +16,7 @@ public class BootTests
         Assert.True(saved.PricesReceived);
         Assert.Equal(2500, saved.ItemDataList.First(i => i.Id == 0).CoinPrice);
         Assert.True(saved.InAppDataList.Count > 0);
-        Assert.False(Scenes.Named("RatePopup").activeSelf);
+        Assert.False(Scenes.Named("RatePopup/popChild").activeSelf);
     }
 
     [Fact]
@@ -27,7 +27,7 @@ public class BootTests
         {
             Game.Boot();
             Assert.Equal(4, ApplicationModel.RalbedorData.LoginCount);
-            Assert.True(Scenes.Named("RatePopup").activeSelf);
+            Assert.True(Scenes.Named("RatePopup/popChild").activeSelf);
         }
         finally { Game.ServerData(json => json); }
     }

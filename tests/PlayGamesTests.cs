@@ -80,15 +80,14 @@ public class PlayGamesTests
     {
         Game.Boot();
         Commands.Run("click GameServices/btnGPS");
-        var debug = Scenes.Named("GameServices/GooglePlayMenu/debugWindow").GetComponent<GooglePlayDebug>();
-        Scenes.Get<UnityEngine.UI.InputField>(debug, "scoreField").text = "321";
-        Scenes.Get<UnityEngine.UI.InputField>(debug, "achID").text = "1";
-        Scenes.Get<UnityEngine.UI.InputField>(debug, "steps").text = "3";
+        Commands.Run("type GameServices/GooglePlayMenu/debugWindow/scoreField 4321");
+        Commands.Run("type GameServices/GooglePlayMenu/debugWindow/achID 1");
+        Commands.Run("type GameServices/GooglePlayMenu/debugWindow/steps 3");
         Commands.Run("click GameServices/GooglePlayMenu/debugWindow/btnSendScore");
         Commands.Run("click GameServices/GooglePlayMenu/debugWindow/btnUnlock");
         Commands.Run("click GameServices/GooglePlayMenu/debugWindow/btnIncrement");
         var play = PlayGamesPlatform.Instance;
-        Assert.Equal(321, play.Scores[GPG_CONSTANTS.leaderboard_highscores]);
+        Assert.Equal(4321, play.Scores[GPG_CONSTANTS.leaderboard_highscores]);
         Assert.Equal(100, play.AchievementProgress[GPG_CONSTANTS.achievement_to_the_moon]);
         Assert.Equal(3, play.AchievementSteps[GPG_CONSTANTS.achievement_millionaire]);
     }

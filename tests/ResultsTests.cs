@@ -121,8 +121,25 @@ public class ResultsTests
 
         Commands.Run("click PAUSE CANVAS/PauseScreen/btnUnpause");
         Assert.Equal(1f, Time.timeScale);
-        Engine.Broadcast("OnApplicationPause", true);
+    }
+
+    [Fact]
+    public void GoingToTheBackgroundPausesTheRunUnlessAPopupIsOpen()
+    {
+        Run.Start();
+        Commands.Run("wait 1");
+        Commands.Run("background");
+        var meters = GameObject.Find("GAMEPLAY/HUD/HUDMeters").GetComponent<Text>();
+        string height = meters.text;
+        Commands.Run("wait 1");
         Assert.True(GameObject.Find("PAUSE CANVAS"));
+        Assert.Equal(height, meters.text);
+
+        Commands.Run("foreground");
+        Commands.Run("click PAUSE CANVAS/PauseScreen/btnUnpause");
+        Assert.True(Run.Until(() => Run.SaveMe != null));
+        Commands.Run("background");
+        Assert.False(GameObject.Find("PAUSE CANVAS"));
     }
 
     [Fact]

@@ -52,6 +52,23 @@ public class SettingsTests
     }
 
     [Fact]
+    public void TheStartThemeGivesWayToTheGameThemeAndAClickPlaysItsSound()
+    {
+        var log = PlayGamesTests.Log();
+        try
+        {
+            Game.Boot();
+            Assert.Contains("[Audio] play startTheme" + System.Environment.NewLine, log.ToString());
+            Do("wait 30");
+            Assert.Contains("[Audio] play gameTheme, looping", log.ToString());
+            log.GetStringBuilder().Clear();
+            Do("click MainMenu/btnSettings");
+            Assert.Contains("[Audio] play once sfx7", log.ToString());
+        }
+        finally { Debug.Output = System.Console.Error; }
+    }
+
+    [Fact]
     public void ControlTogglesChangeTheSaveAndTheirTranslatedLabels()
     {
         Game.Menu();
@@ -104,13 +121,29 @@ public class SettingsTests
         Assert.False(Active("QUIT POPUP/popChild"));
     }
 
-    [Fact]
-    public void RatePopupYesRecordsTheGameAsRated()
+    static void FourthLogin()
     {
         Game.Fresh();
         ApplicationModel.RalbedorData.LoginCount = 4;
         Engine.LoadScene(1);
         Engine.Step();
+    }
+
+    [Fact]
+    public void BackKeyOverTheRatePopupOnlyClosesIt()
+    {
+        FourthLogin();
+        Do("key Escape");
+        Assert.False(Active("RatePopup/popChild"));
+        Assert.False(Active("QUIT POPUP/popChild"));
+        Do("key Escape");
+        Assert.True(Active("QUIT POPUP/popChild"));
+    }
+
+    [Fact]
+    public void RatePopupYesRecordsTheGameAsRated()
+    {
+        FourthLogin();
 
         Do("click RatePopup/popChild/yesBtn");
         Game.Static(typeof(ApplicationModel), "ralbedorData", null);

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): renderers, cameras, sprites, textures, animators,
-// audio and particles, as plain state. Nothing is drawn and no sound is played.
+// audio and particles, as plain state. Nothing is drawn and no sound is played; each sound
+// started prints one line.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,7 +32,8 @@ namespace UnityEngine
 
     public class Material : Object { public Color color { get; set; } = Color.white; }
     public class Font : Object { }
-    public class AudioClip : Object { public float length { get; set; } }
+    /// <summary>A clip; a placeholder is 30 s of silence.</summary>
+    public class AudioClip : Object { public float length { get; set; } = 30f; }
 
     public class Renderer : Component
     {
@@ -131,11 +133,16 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip; }
-        public void Stop() { isPlaying = false; }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        float playingUntil = -1f;
+        /// <summary>A clip plays in real time until it is stopped or, without loop, its length has passed.</summary>
+        public bool isPlaying { get { return playingUntil >= 0f && (loop || Time.unscaledTime < playingUntil); } }
+        public void Play()
+        {
+            playingUntil = clip ? Time.unscaledTime + clip.length : -1f;
+            if (clip) Debug.Log("[Audio] play " + clip.name + (loop ? ", looping" : ""));
+        }
+        public void Stop() { playingUntil = -1f; }
+        public void PlayOneShot(AudioClip clip) { Debug.Log("[Audio] play once " + clip.name); }
     }
 
     public sealed class ParticleSystem : Component
