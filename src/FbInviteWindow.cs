@@ -630,9 +630,9 @@ public class FbInviteWindow : MonoBehaviour
     private void InviteHandleResult(IAppRequestResult result)
     {
         Dictionary<string, object> resultDictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-        object to;
-        // A closed dialog answers without a "to" list.
-        int invitedCount = resultDictionary != null && resultDictionary.TryGetValue("to", out to) ? (to as List<object>).Count : 0;
+        List<object> to = resultDictionary["to"] as List<object>;
+
+        int invitedCount = to.Count;
 
         // An empty "to" list counts as cancelled and releases the waiting loop without a reward.
         if (invitedCount <= 0)

@@ -32,9 +32,6 @@ public class SfxManager : Singleton<SfxManager>
 
     public void Play(int index)
     {
-        // An index outside soundBase, or an empty slot, plays nothing.
-        if (soundBase == null || index < 0 || index >= soundBase.Length || !soundBase[index])
-            return;
         GetComponent<AudioSource>().PlayOneShot(soundBase[index]);
     }
 }

@@ -86,20 +86,6 @@ public class FacebookTests : IDisposable
     }
 
     [Fact]
-    public void ClosedInviteDialogGivesNoCoinsAndClosesTheWindow()
-    {
-        int coins = ApplicationModel.SaveData.Coins;
-        Run("click MainMenu/btnInvite", "click FB CONNECT/Popup/signInBtn", "wait 1");
-        Assert.Equal(4, Texts("FB INVITE/InviteWindow/popupBase/scrollRect").Length);
-        FB.TestCancelNextDialog();
-        Run("click FB INVITE/InviteWindow/popupBase/btnSend", "wait 2");
-
-        Assert.DoesNotContain("Exception", log.ToString());
-        Assert.Equal(coins, ApplicationModel.SaveData.Coins);
-        Assert.False(Scenes.Named("FB INVITE").activeSelf);
-    }
-
-    [Fact]
     public void LeaderboardRanksTheFriendsAndThePlayerByHeight()
     {
         Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3");

@@ -34,6 +34,12 @@ public static class Game
     public static void Boot()
     {
         Fresh();
+        Launch();
+    }
+
+    /// <summary>Scene 0 loaded on the current save folder and run until the boot has loaded scene 1.</summary>
+    public static void Launch()
+    {
         Engine.LoadScene(0);
         for (int i = 0; i < 2000 && Application.loadedLevel == 0; i++) Engine.Step();
         Engine.Step();

@@ -20,14 +20,13 @@ public class SettingsTests
         if (panelButton != null) Do("click " + Popup + "Main/" + panelButton);
     }
 
-    /// <summary>A new launch on the same save folder: the engine emptied, the save read again, scene 1 built.</summary>
+    /// <summary>A new launch on the same save folder: the engine emptied, the save read again, the boot run.</summary>
     static void Relaunch()
     {
         Engine.Reset();
         Game.Static(typeof(ApplicationModel), "saveData", null);
         Game.Static(typeof(RALBEDOR.Translations.TranslationsLanguages), "activeLanguage", -1);
-        Engine.LoadScene(1);
-        Engine.Step();
+        Game.Launch();
     }
 
     static bool Active(string path)
@@ -38,7 +37,7 @@ public class SettingsTests
     [Fact]
     public void MusicAndSoundTogglesSetTheVolumesAndAreKeptAfterARelaunch()
     {
-        Game.Menu();
+        Game.Boot();
         OpenSettings();
         Do("click " + Popup + "Main/musicTgl", "click " + Popup + "Main/sfxTgl");
         Assert.Equal(0f, Singleton<MusicManager>.Instance.Volume);
@@ -71,7 +70,7 @@ public class SettingsTests
     [Fact]
     public void ControlTogglesChangeTheSaveAndTheirTranslatedLabels()
     {
-        Game.Menu();
+        Game.Boot();
         OpenSettings("btnControls");
         Do("click " + Popup + "Controls/controlsTgl", "click " + Popup + "Controls/vibrateTgl", "click " + Popup + "Controls/everyplayTgl");
 
@@ -87,7 +86,7 @@ public class SettingsTests
     [Fact]
     public void ChosenLanguageChangesTheMenuAtOnceAndIsKept()
     {
-        Game.Menu();
+        Game.Boot();
         OpenSettings("btnLanguages");
         Do("click " + Popup + "Languages/Spanish");
 
@@ -104,7 +103,7 @@ public class SettingsTests
     [Fact]
     public void BackKeyTogglesTheQuitPopupInTheMenuAndClosesOnlyTheScreenOnTop()
     {
-        Game.Menu();
+        Game.Boot();
         Do("key Escape");
         Assert.True(Active("QUIT POPUP/popChild"));
         Do("click QUIT POPUP/popChild/noBtn");
@@ -154,7 +153,7 @@ public class SettingsTests
     [Fact]
     public void CreditsHelpAndTutorialScreensOpenAndClose()
     {
-        Game.Menu();
+        Game.Boot();
         var menuGroup = Scenes.Named("MainMenu").GetComponent<CanvasGroup>();
         Do("click MainMenu/btnCredits");
         Assert.True(Active("CREDITS SCREEN"));
@@ -193,7 +192,7 @@ public class SettingsTests
     [Fact]
     public void PanMovesAdvancedSideWithinItsBoundsAndTapFlipsAStateButton()
     {
-        Game.Menu();
+        Game.Boot();
         Do("click MainMenu/btnCredits");
         var names = Scenes.Named("CREDITS SCREEN/Names");
         Do("pan CREDITS SCREEN/Names 0 4", "wait 1");
@@ -272,7 +271,7 @@ public class SettingsTests
         Screen.height = 1280;
         try
         {
-            Game.Menu();
+            Game.Boot();
             OpenSettings();
             Assert.Equal(960f, Scenes.Named("SETTINGS POPUP").GetComponent<CanvasScaler>().referenceResolution.y, 2);
             Assert.Equal(1125f, Scenes.Named("SETTINGS POPUP/SettingsPopUp").GetComponent<RectTransform>().sizeDelta.y, 2);

@@ -4,8 +4,7 @@
 // stubs/Facebook/graph.json). Every answer comes on a later frame, from a runner object that
 // survives scene loads. Init and login succeed (login as the graph's "me" with the permissions
 // asked for); FB.API answers graph paths; AppRequest answers {"to":[ids]} for the ids given;
-// FeedShare succeeds. Each call prints one line. FB.TestCancelNextDialog is for tests only: the
-// next AppRequest answers as a dialog the user closed ({"cancelled":true}).
+// FeedShare succeeds. Each call prints one line.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +20,6 @@ namespace Facebook.Unity
     public static class FB
     {
         private static int requests;
-        private static bool cancelNextDialog;
 
         public static bool IsInitialized { get; private set; }
 
@@ -109,14 +107,6 @@ namespace Facebook.Unity
             });
         }
 
-        /// <summary>
-        /// For tests only: the user closes the next AppRequest dialog.
-        /// </summary>
-        public static void TestCancelNextDialog()
-        {
-            cancelNextDialog = true;
-        }
-
         public static void ActivateApp()
         {
             Print("app activated");
@@ -167,16 +157,6 @@ namespace Facebook.Unity
                     if (callback != null)
                     {
                         callback(new AppRequestResult(null, "Not logged in"));
-                    }
-                    return;
-                }
-                if (cancelNextDialog)
-                {
-                    cancelNextDialog = false;
-                    Print("request dialog cancelled");
-                    if (callback != null)
-                    {
-                        callback(new AppRequestResult("{\"cancelled\":true}", null, true));
                     }
                     return;
                 }

@@ -10,11 +10,10 @@ namespace Facebook.Unity
     /// </summary>
     internal class ResultBase : IResult
     {
-        internal ResultBase(string rawResult, string error = null, bool cancelled = false)
+        internal ResultBase(string rawResult, string error = null)
         {
             RawResult = rawResult;
             Error = error;
-            Cancelled = cancelled;
             ResultDictionary = Json.Deserialize(rawResult) as Dictionary<string, object>;
         }
 
@@ -55,7 +54,7 @@ namespace Facebook.Unity
 
     internal sealed class AppRequestResult : ResultBase, IAppRequestResult
     {
-        internal AppRequestResult(string rawResult, string error = null, bool cancelled = false) : base(rawResult, error, cancelled)
+        internal AppRequestResult(string rawResult, string error = null) : base(rawResult, error)
         {
         }
 
