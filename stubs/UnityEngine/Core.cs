@@ -126,7 +126,8 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
+        /// <summary>The same on every start of the same machine: a hash of its name.</summary>
+        public static string deviceUniqueIdentifier { get { return Convert.ToHexStringLower(System.Security.Cryptography.MD5.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))); } }
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
     }
 
