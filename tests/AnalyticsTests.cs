@@ -41,19 +41,4 @@ public class AnalyticsTests
         Assert.Equal(sent.OrderBy(s => printed.IndexOf(s)), sent);
         Assert.EndsWith("sco=" + height, printed.Split('\n').Last(l => l.Contains("cid=13")).Trim());
     }
-
-    [Fact]
-    public void ARewardedVideoAndACoinPurchaseSendTheirRequests()
-    {
-        Game.Boot();
-        ApplicationModel.SaveData.Coins = 20000;
-        var printed = ShowcaseTests.Run("click MainMenu/btnFreeCoins", "click REWARD POPUP/RewardPopup/watchVideoBtn", "wait 0.2", "click REWARD POPUP/btnClose",
-            "click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS",
-            "click SHOP CANVAS/shopScroll/shopBoxContainer/PU SHOP BOX(Clone)#1/buyBtn", "click CONFIRM CANVAS(Clone)/CONFIRM POPUP/BuyBtn", "wait 0.1");
-
-        Assert.Contains("cid=5 ad feedback", printed);
-        Assert.Contains("aid=5 sta=Video Rewarded", printed);
-        Assert.Contains("cid=6 item purchase", printed);
-        Assert.Contains("iid=0 pid=10", printed); // the rocket, at the coin price id the server gave
-    }
 }

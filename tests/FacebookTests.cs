@@ -158,6 +158,9 @@ public class FacebookTests : IDisposable
         Assert.True(height > 60);
         Assert.Contains("POST me/scores {\"score\":\"" + height + "\"}", log.ToString());
         Assert.Equal(height, FbHelper.PlayerScore.height);
+        Run("wait 2");
+        Assert.True(Scenes.Named("RESULTS SCREEN/leaderboardPermitedGO").activeSelf);
+        Assert.NotNull(Scenes.Named("RESULTS SCREEN/leaderboardPermitedGO/myImage").GetComponent<Image>().sprite);
     }
 
     [Fact]

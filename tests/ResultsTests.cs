@@ -1,6 +1,4 @@
 using System.Linq;
-using Facebook.Unity;
-using GameCenter.Facebook;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -140,32 +138,5 @@ public class ResultsTests
         Assert.True(Run.Until(() => Run.SaveMe != null));
         Commands.Run("background");
         Assert.False(GameObject.Find("PAUSE CANVAS"));
-    }
-
-    [Fact]
-    public void ResultsLoadTheRankingWhenFacebookIsSignedIn()
-    {
-        var graph = System.Environment.GetEnvironmentVariable("FB_GRAPH_FILE");
-        System.Environment.SetEnvironmentVariable("FB_GRAPH_FILE", System.IO.Path.Combine(System.AppContext.BaseDirectory, "../../../../stubs/Facebook/graph.json"));
-        try
-        {
-            RunToResults(data =>
-            {
-                FB.LogInWithPublishPermissions(new[] { "publish_actions" });
-                Commands.Run("wait 0.1");
-                FbHelper.GetMyInfo();
-                Commands.Run("wait 0.1");
-                data.HighScore = 100000;
-            });
-            Commands.Run("wait 2");
-
-            Assert.True(Scenes.Named("RESULTS SCREEN/leaderboardPermitedGO").activeSelf);
-            Assert.NotNull(Scenes.Named("RESULTS SCREEN/leaderboardPermitedGO/myImage").GetComponent<Image>().sprite);
-        }
-        finally
-        {
-            FB.LogOut();
-            System.Environment.SetEnvironmentVariable("FB_GRAPH_FILE", graph);
-        }
     }
 }

@@ -37,9 +37,11 @@ public class ShopTests
         int level = ApplicationModel.SaveData.PowerUpPool.First(p => p.powerUpID == 0).upgradeLevel;
         Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnPOWERUPS");
         int price = int.Parse(Text(Boxes + "PU SHOP BOX(Clone)/itemPrice"));
-        Run("click " + Boxes + "PU SHOP BOX(Clone)/buyBtn", "click " + Confirm + "BuyBtn");
+        var printed = ShowcaseTests.Run("click " + Boxes + "PU SHOP BOX(Clone)/buyBtn", "click " + Confirm + "BuyBtn", "wait 0.1");
         Assert.Equal(20000 - price, Saved().Coins);
         Assert.Equal(level + 1, Saved().PowerUpPool.First(p => p.powerUpID == 0).upgradeLevel);
+        Assert.Contains("cid=6 item purchase", printed);
+        Assert.Contains("iid=0 pid=10", printed); // the rocket, at the coin price id the server gave
     }
 
     [Fact]
@@ -78,8 +80,10 @@ public class ShopTests
     {
         Game.Boot();
         int coins = ApplicationModel.SaveData.Coins;
-        Run("click MainMenu/btnFreeCoins", "click REWARD POPUP/RewardPopup/watchVideoBtn", "wait 0.2");
+        var printed = ShowcaseTests.Run("click MainMenu/btnFreeCoins", "click REWARD POPUP/RewardPopup/watchVideoBtn", "wait 0.2");
         Assert.Equal(coins + ApplicationModel.VIDEO_REWARD, Saved().Coins);
+        Assert.Contains("cid=5 ad feedback", printed);
+        Assert.Contains("aid=5 sta=Video Rewarded", printed);
     }
 
     [Fact]
