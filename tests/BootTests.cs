@@ -33,6 +33,23 @@ public class BootTests
     }
 
     [Fact]
+    public void LoginRecoversTheServersSavedCoinsAndOwnedItems()
+    {
+        Game.ServerData(json => json.Replace("{\"coins\": 250, \"owned\": [0, 6]}", "{\"coins\": 900, \"owned\": [3, 3, 7, 13]}"));
+        try
+        {
+            Game.Boot();
+            var save = ApplicationModel.SaveData;
+            Assert.Equal(900, save.Coins);
+            Assert.Equal(3, save.ShieldLevel);
+            Assert.Equal(2, save.PowerUpPool.First(p => p.powerUpID == 11).upgradeLevel);
+            Assert.Contains(2, save.OwnedCharacters);
+            Assert.Contains(1, save.OwnedScenario);
+        }
+        finally { Game.ServerData(json => json); }
+    }
+
+    [Fact]
     public void InitializerBootReachesTheMenu()
     {
         Scenes.Register(true);

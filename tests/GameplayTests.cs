@@ -122,6 +122,42 @@ public class GameplayTests
         Assert.Equal(1, Run.Gameplay.obstacleDestroyed);
     }
 
+    /// <summary>A run whose power-ups are all of one kind, with the player put on the first of them.</summary>
+    static Rigidbody2D PickUp(int powerUpID, string tag)
+    {
+        Run.Start(save => Run.Pool(powerUpID, 0));
+        Commands.Run("wait 1");
+        Run.Player.transform.position = new Vector3(3f, Run.Player.transform.position.y, 0f); // beside the layouts' coins
+        Run.Meet('?', tag);
+        Commands.Run("wait 0.1");
+        return Run.Player.GetComponent<Rigidbody2D>();
+    }
+
+    [Fact]
+    public void TheRocketMagnetUmbrellaAndBalloonActOnTheRun()
+    {
+        var body = PickUp(0, "Turbo");
+        Assert.True(Run.Player.boosting && body.velocity.y > 20f);
+        var enemy = Run.Meet('S', "Enemy");
+        Commands.Run("wait 0.02");
+        Assert.False(enemy.activeSelf);
+        Assert.False(Run.Player.frozen);
+
+        body = PickUp(8, "Magnet");
+        var coin = Scenes.Get<GameObject>(Run.Gameplay, "coinPrefab").Spawn(body.transform.position + new Vector3(2.5f, 0f, 0f));
+        Commands.Run("wait 0.1");
+        Assert.True(Vector3.Distance(coin.transform.position, body.transform.position) < 2f);
+
+        body = PickUp(14, "Umbrella");
+        body.velocity = new Vector2(0f, -10f);
+        Commands.Run("wait 0.2");
+        Assert.True(body.velocity.y > -10f);
+
+        body = PickUp(3, "Turbo");
+        Assert.True(Run.Player.boosting && body.velocity.y > 0f);
+        Assert.True(Scenes.Get<GameObject>(Run.Player, "balloonEquip").activeSelf);
+    }
+
     [Fact]
     public void APooledPickupActsAsItsNewTypeForBasePlusUpgradeTime()
     {

@@ -40,6 +40,20 @@ public class ResultsTests
     }
 
     [Fact]
+    public void AWatchedVideoSavesThePlayerWithoutABunny()
+    {
+        Run.Start(data => { data.ShowSaveTutorial = false; data.CurrentBunnies = 0; });
+        Assert.True(Run.Until(() => Run.SaveMe != null));
+        Commands.Run("wait 1");
+        Commands.Run("click SAVE ME CANVAS(Clone)/SaveMePopUp/watchVideoBtn");
+        Commands.Run("wait 0.5");
+
+        Assert.Null(Run.SaveMe);
+        Assert.True(Run.Player.sansaoBoost);
+        Assert.Equal(2, ApplicationModel.SaveData.BunniesToSave);
+    }
+
+    [Fact]
     public void WithoutBunniesTheShortfallIsBoughtWithCoinsOrTheCoinPopupOpens()
     {
         Run.Start(data => { data.CurrentBunnies = 0; data.Coins = 100; });
@@ -68,6 +82,18 @@ public class ResultsTests
         Assert.Equal(height + "m", Shown("RESULTS SCREEN/record"));
         Game.Static(typeof(ApplicationModel), "saveData", null);
         Assert.Equal(height, ApplicationModel.SaveData.HighScore);
+    }
+
+    [Fact]
+    public void AWatchedVideoDoublesTheRunsCoins()
+    {
+        RunToResults();
+        int coins = ApplicationModel.SaveData.Coins;
+        Commands.Run("click RESULTS SCREEN/btnDoubleCoins");
+        Commands.Run("wait 0.2");
+
+        Assert.True(Run.Gameplay.CollectedCoins > 0);
+        Assert.Equal(coins + Run.Gameplay.CollectedCoins, new SaveGame<SaveData>(null).Load().Coins);
     }
 
     [Fact]
@@ -104,6 +130,43 @@ public class ResultsTests
         Assert.False(Run.Player.gameStarted);
         Assert.Equal(1, ApplicationModel.miniShopShown);
         Assert.True(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
+
+        var printed = ShowcaseTests.Run("click PartnerAdPopup/popChild/yesBtn");
+        Assert.Contains("[OpenURL] market://details?id=com.example.partnergame", printed);
+        Assert.False(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
+    }
+
+    /// <summary>From the menu, a run that meets an enemy at once, through Save Me's countdown to the results, then back to the menu.</summary>
+    static void PlayAShortRunToTheMenu()
+    {
+        Commands.Run("click MainMenu/btnPlay");
+        Commands.Run("wait 1");
+        Run.Meet('S', "Enemy");
+        Assert.True(Run.Until(() => Results.activeSelf, 300f));
+        Commands.Run("click RESULTS SCREEN/btnClose");
+        Commands.Run("wait 1");
+    }
+
+    [Fact]
+    public void LaterVisitsShowTheInterstitialThePartnerAdAndTheMiniShopInTurn()
+    {
+        RunToResults();
+        Commands.Run("click RESULTS SCREEN/btnClose");
+        Commands.Run("wait 1");
+        Commands.Run("click PartnerAdPopup/popChild/noBtn");
+        var log = PlayGamesTests.Log();
+        try
+        {
+            PlayAShortRunToTheMenu();
+            Assert.Contains("[Heyzap] interstitial show", log.ToString());
+            Assert.False(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
+            PlayAShortRunToTheMenu();
+            Assert.True(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
+            Commands.Run("click PartnerAdPopup/popChild/noBtn");
+            PlayAShortRunToTheMenu();
+            Assert.True(Scenes.Named("SHOP CANVAS/miniShopPopup").activeInHierarchy);
+        }
+        finally { Debug.Output = System.Console.Error; }
     }
 
     [Fact]
