@@ -25,14 +25,11 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get; internal set; }
     }
 
-    public enum KeyCode { None, Escape, Space, Return, Backspace, Menu }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Escape, Space }
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
-        public TouchPhase phase;
     }
 
     public static class Input
@@ -40,11 +37,9 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 
         public static Touch[] touches { get; set; } = new Touch[0];
-        public static int touchCount { get { return touches.Length; } }
         public static Vector3 acceleration { get; set; }
 
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
 
         /// <summary>The start's `key`: pressed during the next frame, released in the one after.</summary>
@@ -79,8 +74,6 @@ namespace UnityEngine
         public const int NeverSleep = -1;
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
-
     public static class Application
     {
         /// <summary>The folder of saved files: GAME_DATA_PATH, or "persistent" in the working folder.</summary>
@@ -95,7 +88,6 @@ namespace UnityEngine
             }
         }
         public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static int loadedLevel { get; internal set; }
         public static string loadedLevelName { get; internal set; }
         public static bool quitRequested { get; private set; }
@@ -215,7 +207,6 @@ namespace UnityEngine
         public string url { get; private set; }
         public bool isDone { get { return true; } }
         public string error { get; private set; }
-        public byte[] bytes { get { return data; } }
         public string text { get { return Encoding.UTF8.GetString(data); } }
 
         /// <summary>A placeholder texture with the size a PNG's header gives (8×8 otherwise).</summary>
