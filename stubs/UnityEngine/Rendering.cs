@@ -31,14 +31,12 @@ namespace UnityEngine
     }
 
     public class Material : Object { public Color color { get; set; } = Color.white; }
-    public class Font : Object { }
     /// <summary>A clip; a placeholder is 30 s of silence.</summary>
     public class AudioClip : Object { public float length { get; set; } = 30f; }
 
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; } = new Material();
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
@@ -64,14 +62,12 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceCamera }
 
     public sealed class Camera : Behaviour
     {
         public float orthographicSize { get; set; } = 5f;
-        public bool orthographic { get; set; } = true;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public Color backgroundColor { get; set; }
 
         /// <summary>The enabled camera tagged MainCamera.</summary>
         public static Camera main
@@ -97,16 +93,7 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3(c.x + (v.x - 0.5f) * 2f * orthographicSize * aspect, c.y + (v.y - 0.5f) * 2f * orthographicSize, c.z + v.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            var v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
         public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z));
-        }
     }
 
     /// <summary>Keeps the parameters and triggers it is given; there are no clips to play.</summary>
@@ -116,15 +103,8 @@ namespace UnityEngine
         readonly HashSet<string> triggers = new HashSet<string>();
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && (bool)v; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) ? (float)v : 0f; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) ? (int)v : 0; }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public void ResetTrigger(string name) { triggers.Remove(name); }
-        /// <summary>Whether a trigger was set and not reset.</summary>
-        public bool IsTriggerSet(string name) { return triggers.Contains(name); }
     }
 
     public sealed class AudioSource : Behaviour
@@ -132,16 +112,14 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         float playingUntil = -1f;
-        /// <summary>A clip plays in real time until it is stopped or, without loop, its length has passed.</summary>
+        /// <summary>A clip plays in real time until, without loop, its length has passed.</summary>
         public bool isPlaying { get { return playingUntil >= 0f && (loop || Time.unscaledTime < playingUntil); } }
         public void Play()
         {
             playingUntil = clip ? Time.unscaledTime + clip.length : -1f;
             if (clip) Debug.Log("[Audio] play " + clip.name + (loop ? ", looping" : ""));
         }
-        public void Stop() { playingUntil = -1f; }
         public void PlayOneShot(AudioClip clip) { Debug.Log("[Audio] play once " + clip.name); }
     }
 

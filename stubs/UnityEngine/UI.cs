@@ -78,14 +78,11 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public sealed class CanvasGroup : Component
     {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     [Serializable]
@@ -110,20 +107,12 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = "";
         public int fontSize { get; set; } = 14;
-        public Font font { get; set; }
     }
 
     public class Image : Graphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public Type type { get; set; }
-    }
-
-    public class RawImage : Graphic
-    {
-        public Texture texture { get; set; }
     }
 
     public class Selectable : Behaviour
@@ -176,15 +165,11 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text { get; set; } = "";
-        public Graphic placeholder { get; set; }
     }
 
     public class ScrollRect : Behaviour
     {
         public RectTransform content { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public Vector2 velocity { get; set; }
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; }
     }
@@ -200,14 +185,10 @@ namespace UnityEngine.UI
         public Vector2 spacing { get; set; }
     }
 
-    public class HorizontalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public class VerticalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-
     public class LayoutElement : Behaviour
     {
         public float preferredHeight { get; set; } = -1f;
         public float minHeight { get; set; } = -1f;
-        public float preferredWidth { get; set; } = -1f;
     }
 
     public class CanvasScaler : Behaviour
@@ -230,11 +211,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData { }
 
-    public class PointerEventData : BaseEventData
-    {
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-    }
+    public class PointerEventData : BaseEventData { }
 
     public class EventSystem : Behaviour
     {
@@ -248,7 +225,7 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }
+    public enum EventTriggerType { PointerDown, PointerUp }
 
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
