@@ -160,8 +160,6 @@ namespace GooglePlayGames
     {
         public bool authenticated { get; internal set; }
 
-        public string id { get { return authenticated ? "local-player" : string.Empty; } }
-
         public string userName { get { return authenticated ? "Local Player" : string.Empty; } }
 
         public void Authenticate(Action<bool> callback)

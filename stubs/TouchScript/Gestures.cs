@@ -1,7 +1,7 @@
 // Replacement for TouchScript's gestures (TouchScript.Gestures: Gesture, TapGesture,
 // PressGesture, ReleaseGesture, PanGesture, MetaGesture): small components that something
-// outside, such as the start's tap command or a test, fires with a plain method: Tap(), Press(),
-// Release(), Pan(delta). A gesture fires only while its component is enabled and its object is
+// outside, such as the start's tap command or a test, fires with a plain method: Tap() or
+// Pan(delta). A gesture fires only while its component is enabled and its object is
 // active in the hierarchy.
 using System;
 using UnityEngine;
@@ -19,8 +19,6 @@ namespace TouchScript.Gestures
             Began,
             Changed,
             Ended,
-            Cancelled,
-            Failed,
             Recognized
         }
 
@@ -85,27 +83,11 @@ namespace TouchScript.Gestures
     public class PressGesture : Gesture
     {
         public event EventHandler<EventArgs> Pressed;
-
-        /// <summary>
-        /// Fires a press: StateChanged (Recognized) and Pressed. False when the gesture is off.
-        /// </summary>
-        public bool Press()
-        {
-            return Recognize(Pressed);
-        }
     }
 
     public class ReleaseGesture : Gesture
     {
         public event EventHandler<EventArgs> Released;
-
-        /// <summary>
-        /// Fires a release: StateChanged (Recognized) and Released. False when the gesture is off.
-        /// </summary>
-        public bool Release()
-        {
-            return Recognize(Released);
-        }
     }
 
     public class PanGesture : Gesture

@@ -5,20 +5,18 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    public enum TimeScope { }
 
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
         string userName { get; }
-        string id { get; }
     }
 
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
-        void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ReportScore(long score, string board, Action<bool> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
@@ -37,8 +35,6 @@ namespace UnityEngine
             public void Authenticate(Action<bool> callback) { callback(false); }
             public bool authenticated { get { return false; } }
             public string userName { get { return ""; } }
-            public string id { get { return ""; } }
-            public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
             public void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
             public void ShowAchievementsUI() { }
             public void ShowLeaderboardUI() { }
@@ -46,7 +42,6 @@ namespace UnityEngine
 
         public static ISocialPlatform Active { get; set; } = new None();
         public static ILocalUser localUser { get { return Active.localUser; } }
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { Active.ReportProgress(achievementID, progress, callback); }
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
         public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
         public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
