@@ -1,8 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): renderers, cameras, sprites, textures, animators,
 // audio and particles, as plain state. Nothing is drawn and no sound is played; each sound
 // started prints one line.
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class Texture : Object
@@ -96,15 +94,12 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 s) { return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
     }
 
-    /// <summary>Keeps the parameters and triggers it is given; there are no clips to play.</summary>
+    /// <summary>Takes the parameters and triggers it is given; there are no clips to play.</summary>
     public sealed class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        readonly HashSet<string> triggers = new HashSet<string>();
-
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
-        public void SetTrigger(string name) { triggers.Add(name); }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetTrigger(string name) { }
     }
 
     public sealed class AudioSource : Behaviour
