@@ -137,9 +137,7 @@ public class ResultsScreen : MenuScreen {
 
         storedRanking = Camera.main.GetComponent<FBRanking>();
 
-        // The check uses interstitial availability, but the ad shown and fetched is the
-        // incentivized one.
-        if (Heyzap.HZInterstitialAd.IsAvailable())
+        if (Heyzap.HZIncentivizedAd.IsAvailable())
         {
             btnDoubleCoins.gameObject.SetActive(true);
             btnDoubleCoins.onClick.AddListener(DoubleCoins_Clicked);
@@ -363,7 +361,7 @@ public class ResultsScreen : MenuScreen {
 
     void DoubleCoins_Clicked()
     {
-        if (Heyzap.HZInterstitialAd.IsAvailable())
+        if (Heyzap.HZIncentivizedAd.IsAvailable())
         {
             Heyzap.HZIncentivizedAd.AdDisplayListener listener = delegate (string adState, string adTag)
             {

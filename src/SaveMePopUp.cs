@@ -70,7 +70,7 @@ public class SaveMePopUp : MonoBehaviour {
         if (ApplicationModel.SaveData.BunniesToSave > 1) {
             EndSaveMe();
             return;
-        } else if (ApplicationModel.SaveData.BunniesToSave <= 1 && Heyzap.HZInterstitialAd.IsAvailable()) {
+        } else if (ApplicationModel.SaveData.BunniesToSave <= 1 && Heyzap.HZIncentivizedAd.IsAvailable()) {
             if (!ApplicationModel.SaveData.ShowSaveTutorial) {
                 watchVideoBtn.gameObject.SetActive(true);
             }
@@ -224,7 +224,7 @@ public class SaveMePopUp : MonoBehaviour {
     /// </summary>
     public void WatchVideo() {
         countingDown = false;
-        if (Heyzap.HZInterstitialAd.IsAvailable()) {
+        if (Heyzap.HZIncentivizedAd.IsAvailable()) {
             Heyzap.HZIncentivizedAd.AdDisplayListener listener = delegate(string adState, string adTag) {
                 if (adState.Equals("incentivized_result_complete")) {
                     popupTimer = 0f;

@@ -51,6 +51,10 @@ public class ResultsTests
         Assert.Null(Run.SaveMe);
         Assert.True(Run.Player.sansaoBoost);
         Assert.Equal(2, ApplicationModel.SaveData.BunniesToSave);
+
+        // The video is used up, so the results offer no Double coins.
+        Assert.True(Run.Until(() => Results.activeSelf, 300f));
+        Assert.False(GameObject.Find("RESULTS SCREEN/btnDoubleCoins"));
     }
 
     [Fact]
@@ -136,15 +140,18 @@ public class ResultsTests
         Assert.False(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
     }
 
-    /// <summary>From the menu, a run that meets an enemy at once, through Save Me's countdown to the results, then back to the menu.</summary>
-    static void PlayAShortRunToTheMenu()
+    /// <summary>From the menu, a run that meets an enemy at once, through Save Me's countdown to the results, then back to the menu; tells whether Save Me offered a video.</summary>
+    static bool PlayAShortRunToTheMenu()
     {
         Commands.Run("click MainMenu/btnPlay");
         Commands.Run("wait 1");
         Run.Meet('S', "Enemy");
+        Assert.True(Run.Until(() => Run.SaveMe != null));
+        bool videoOffered = GameObject.Find("SAVE ME CANVAS(Clone)/SaveMePopUp/watchVideoBtn") != null;
         Assert.True(Run.Until(() => Results.activeSelf, 300f));
         Commands.Run("click RESULTS SCREEN/btnClose");
         Commands.Run("wait 1");
+        return videoOffered;
     }
 
     [Fact]
@@ -160,7 +167,7 @@ public class ResultsTests
             PlayAShortRunToTheMenu();
             Assert.Contains("[Heyzap] interstitial show", log.ToString());
             Assert.False(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
-            PlayAShortRunToTheMenu();
+            Assert.True(PlayAShortRunToTheMenu());
             Assert.True(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
             Commands.Run("click PartnerAdPopup/popChild/noBtn");
             PlayAShortRunToTheMenu();
