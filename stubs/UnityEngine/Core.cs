@@ -180,7 +180,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         byte[] data = new byte[0];
@@ -222,5 +222,8 @@ namespace UnityEngine
         }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
+
+        /// <summary>Releases the downloaded data.</summary>
+        public void Dispose() { data = new byte[0]; }
     }
 }
