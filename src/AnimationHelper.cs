@@ -90,9 +90,9 @@ public static class AnimationHelper
 
     public static IEnumerator Blink(this Renderer renderer, float blinkTime, int blinksPerSecond)
     {
-        // blinkTime 2 with blinksPerSecond 4 gives a 0.5 s interval: four cycles, each 0.25 s off
-        // then 0.25 s on.
-        float blinkInterval = blinkTime / blinksPerSecond;
+        // blinkTime 2 with blinksPerSecond 4 gives a 0.25 s interval: eight cycles, each 0.125 s
+        // off then 0.125 s on.
+        float blinkInterval = 1f / blinksPerSecond;
 
         float t = 0;
         while (t < blinkTime)
@@ -109,7 +109,7 @@ public static class AnimationHelper
 
     public static IEnumerator ColorBlink(this Material material, Color blinkColor, Color endColor, float blinkTime, int blinksPerSecond)
     {
-        float blinkInterval = blinkTime / blinksPerSecond;
+        float blinkInterval = 1f / blinksPerSecond;
 
         // Captured once and restored between blinks; endColor, not this color, is applied at the
         // end.

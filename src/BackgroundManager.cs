@@ -59,9 +59,9 @@ public class BackgroundManager : MonoBehaviour
             }
             else
             {
-                if (t[i].name != gameObject.name)
+                if (t[i + 1].name != gameObject.name)
                 {
-                    GameObject t_obj = t[i].gameObject;
+                    GameObject t_obj = t[i + 1].gameObject;
                     
                     SpriteRenderer s = t_obj.GetComponent<SpriteRenderer>();
                     s.sprite = possibleBackgrounds[Random.Range(0, possibleBackgrounds.Length)];

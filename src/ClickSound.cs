@@ -13,12 +13,14 @@ public class ClickSound : MonoBehaviour {
     private EventTrigger trig = null;
     private Vector3 originalScale;
     private Vector3 pressedScale;
+    private EventTrigger.Entry ptrEnter;
+    private EventTrigger.Entry ptrExit;
 
     public void OnEnable()
     {
         btn = GetComponent<Button>();
-        // Controls not interactable at enable time get no sound and no stored scale.
-        if (btn != null && btn.interactable) { 
+        // Scales are stored even for a control not yet interactable, which may become so later.
+        if (btn != null) { 
             btn.onClick.AddListener(PlaySound);
             originalScale = btn.gameObject.transform.localScale;
             // Pressed scale is 90% of the scale at enable time.
@@ -26,7 +28,7 @@ public class ClickSound : MonoBehaviour {
         }
 
         tgl = GetComponent<Toggle>();
-        if (tgl != null && tgl.interactable)
+        if (tgl != null)
         {
             tgl.onValueChanged .AddListener(PlaySoundToogle);
             originalScale = tgl.gameObject.transform.localScale;
@@ -36,16 +38,15 @@ public class ClickSound : MonoBehaviour {
 		trig = GetComponent<EventTrigger> ();
 		if (trig != null) {
 			
-			EventTrigger.Entry ptrEnter = new EventTrigger.Entry();
+			ptrEnter = new EventTrigger.Entry();
             ptrEnter.eventID = EventTriggerType.PointerDown;
 			ptrEnter.callback = new EventTrigger.TriggerEvent ();
 			UnityEngine.Events.UnityAction<BaseEventData> callbackEnter = new UnityEngine.Events.UnityAction<BaseEventData> (PointerDown);
 			ptrEnter.callback.AddListener (callbackEnter);
-			// Adds pointer down and up entries every enable; OnDisable clears all triggers,
-			// including ones set elsewhere.
+			// Adds pointer down and up entries every enable; OnDisable removes only these two.
 			trig.triggers.Add (ptrEnter);
 			
-			EventTrigger.Entry ptrExit = new EventTrigger.Entry();
+			ptrExit = new EventTrigger.Entry();
                 ptrExit.eventID = EventTriggerType.PointerUp;
 			ptrExit.callback = new EventTrigger.TriggerEvent ();
 			UnityEngine.Events.UnityAction<BaseEventData> callbackExit = new UnityEngine.Events.UnityAction<BaseEventData> (PointerUp);
@@ -71,7 +72,8 @@ public class ClickSound : MonoBehaviour {
 
 		trig = GetComponent<EventTrigger> ();
 		if (trig != null) {
-			trig.triggers.Clear();
+			trig.triggers.Remove(ptrEnter);
+			trig.triggers.Remove(ptrExit);
 		}
         
     }

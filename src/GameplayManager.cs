@@ -1735,9 +1735,10 @@ new List<string>{
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Turbo";
-									// The component is added to a pooled object, so a reused
-									// instance may already carry components from earlier spawns.
-									pow.AddComponent<TurboPowerup>();
+									// The object is pooled: a reused instance keeps the component
+									// added at an earlier spawn, so it is added only once.
+									if (pow.GetComponent<TurboPowerup>() == null)
+										pow.AddComponent<TurboPowerup>();
 									pow.GetComponent<TurboPowerup>().SetupTurbo(powerupList.turboTypes[c]);
 									onScreenPowerups.Add(pow);
 									if (hat == false)
@@ -1752,7 +1753,8 @@ new List<string>{
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Magnet";
-									pow.AddComponent<MagnetPowerup>();
+									if (pow.GetComponent<MagnetPowerup>() == null)
+										pow.AddComponent<MagnetPowerup>();
 									pow.GetComponent<MagnetPowerup>().SetupMagnet(powerupList.magnetTypes[m]);
 									onScreenPowerups.Add(pow);
 									if (hat == false)
@@ -1767,7 +1769,8 @@ new List<string>{
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Shield";
-									pow.AddComponent<ShieldPowerup>();
+									if (pow.GetComponent<ShieldPowerup>() == null)
+										pow.AddComponent<ShieldPowerup>();
 									pow.GetComponent<ShieldPowerup>().SetupShield(powerupList.shieldTypes[s]);
 									onScreenPowerups.Add(pow);
 									if (hat == false)
@@ -1782,7 +1785,8 @@ new List<string>{
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Umbrella";
-									pow.AddComponent<UmbrellaPowerup>();
+									if (pow.GetComponent<UmbrellaPowerup>() == null)
+										pow.AddComponent<UmbrellaPowerup>();
 									pow.GetComponent<UmbrellaPowerup>().SetupUmbrella(powerupList.umbrellaTypes[u]);
 									onScreenPowerups.Add(pow);
 									if (hat == false)

@@ -172,13 +172,14 @@ public class MonicaJumpMainMenu : MainMenuManager
   {
     WWW www = new WWW(uri);
     yield return www;
-    // The texture is stored only if the download produced one; the load flag is cleared either
+    // The texture is stored only if the download succeeded; the load flag is cleared either
     // way, so a failure is not retried automatically.
-    if (www.texture) 
+    if (string.IsNullOrEmpty(www.error) && www.texture) 
     {
       ApplicationModel.PartnerAdPictureData = www.texture;
     }
     ApplicationModel.TryToLoadPartnerAd = false;
+    www.Dispose();
   }
 
   #region Overrides

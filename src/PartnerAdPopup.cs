@@ -21,6 +21,12 @@ public class PartnerAdPopup : MonoBehaviour {
 		noBtn.onClick.AddListener(() => DismissPopup());
 	}
 
+	private void OnDisable()
+	{
+		yesBtn.onClick.RemoveAllListeners();
+		noBtn.onClick.RemoveAllListeners();
+	}
+
 	/// <summary>
 	/// Needs ApplicationModel.PartnerAdPictureData to be loaded; the sprite spans the whole texture
 	/// with its pivot at the center.

@@ -96,9 +96,9 @@ public class PlayerMovement : MonoBehaviour {
             } else {
                 player.horizontal = 0;
                 if (horizontalAccel < 0f) {
-                    horizontalAccel += 2f;
+                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 2f);
                 } else if (horizontalAccel > 0f) {
-                    horizontalAccel -= 2f;
+                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 2f);
                 }
             }
         } else { //Using device accelerometer
@@ -110,9 +110,9 @@ public class PlayerMovement : MonoBehaviour {
             } else {
                 player.horizontal = 0;
                 if (horizontalAccel < 0f) {
-                    horizontalAccel += 3f;
+                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 3f);
                 } else if (horizontalAccel > 0f) {
-                    horizontalAccel -= 3f;
+                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 3f);
                 }
             }
         }

@@ -21,6 +21,11 @@ public class QuitGamePopup : MonoBehaviour {
             DismissPopup();
         });
     }
+
+    void OnDisable() {
+        yesBtn.onClick.RemoveAllListeners();
+        noBtn.onClick.RemoveAllListeners();
+    }
     
     /// <summary>
     /// This method dismisses the popup

@@ -153,12 +153,12 @@ public class ResultsScreen : MenuScreen {
 
     void OnDisable()
     {
-        // The lone share and double coins buttons are not cleared here, so their listeners are
-        // added again on each enable.
         btnRestart.onClick.RemoveAllListeners();
         btnFbShare.onClick.RemoveAllListeners();
+        fbAlone.onClick.RemoveAllListeners();
         btnEveryplay.onClick.RemoveAllListeners();
         btnClose.onClick.RemoveAllListeners();
+        btnDoubleCoins.onClick.RemoveAllListeners();
         
     }
 

@@ -180,7 +180,7 @@ public class SaveMePopUp : MonoBehaviour {
     }
 
     private void CloseBunnyScreen() {
-        countingDown = true;
+        countingDown = !ApplicationModel.SaveData.ShowSaveTutorial;
         bunnyBuyScreen.SetActive(false);
     }
 

@@ -36,6 +36,7 @@ public class ScenarioController : MonoBehaviour, IShopCallbacks {
 	}
 
 	private bool isInTransition;
+	private IEnumerator transition;
 	private bool scenarioIsBought;
 
 	/// <summary>
@@ -66,10 +67,13 @@ public class ScenarioController : MonoBehaviour, IShopCallbacks {
 
 	/// <summary>
 	/// Listeners are added on enable and all cleared on disable, so repeated toggling never leaves
-	/// duplicate click handlers.
+	/// duplicate click handlers. A fade cut short by a disable goes on from where it stopped.
 	/// </summary>
 	void OnEnable() {
 		buyButton.onClick.AddListener(BuyButton_Clicked);
+		if (isInTransition) {
+			StartCoroutine(transition);
+		}
 	}
 	void OnDisable() {
 		buyButton.onClick.RemoveAllListeners();
@@ -107,7 +111,7 @@ public class ScenarioController : MonoBehaviour, IShopCallbacks {
 		else {
 			// ViewedScenario updates right away, while the coroutine still holds the old index and
 			// hides it when the fade ends.
-			StartCoroutine(ScenarioTransition(ViewedScenario, newScenario));
+			StartCoroutine(transition = ScenarioTransition(ViewedScenario, newScenario));
 			ViewedScenario = newScenario;
 		}
 

@@ -54,6 +54,7 @@ public static class Game
         foreach (var name in new[] { "saveData", "ralbedorData" }) Static(typeof(ApplicationModel), name, null);
         ApplicationModel.retrying = ApplicationModel.showMiniShop = ApplicationModel.rateSeen = false;
         ApplicationModel.miniShopShown = 0;
+        ApplicationModel.PartnerAdPictureData = null;
         Static(typeof(RALBEDOR.Translations.TranslationsLanguages), "activeLanguage", -1);
         Static(typeof(GooglePlayGames.PlayGamesPlatform), "instance", null);
         Social.Active = (UnityEngine.SocialPlatforms.ISocialPlatform)Activator.CreateInstance(typeof(Social).GetNestedType("None", BindingFlags.NonPublic));

@@ -70,11 +70,38 @@ public class GameplayTests
         Assert.True(Run.Until(() => Run.Player.transform.position.x < -4f, 2f));
 
         Commands.Run("touch none");
+        Commands.Run("touch right"); // a short tap, then its speed brakes to a stop
+        Commands.Run("touch none");
+        Assert.True(Stops());
+
         ApplicationModel.SaveData.UsingTouchInput = false;
         float x = Run.Player.transform.position.x;
         Commands.Run("tilt 0.5");
         Commands.Run("wait 0.3");
         Assert.True(Run.Player.transform.position.x > x + 1f);
+        Commands.Run("tilt 0");
+        Assert.True(Stops());
+    }
+
+    /// <summary>Whether the player, left half a second without input, then stays where it is.</summary>
+    static bool Stops()
+    {
+        Commands.Run("wait 0.5");
+        float x = Run.Player.transform.position.x;
+        Commands.Run("wait 0.1");
+        return Run.Player.transform.position.x == x;
+    }
+
+    [Fact]
+    public void TheCloudsKeepAllTheirTilesWhenEnabledAgain()
+    {
+        Run.Start();
+        var clouds = UnityEngine.Object.FindObjectOfType<BackgroundManager>();
+        var tiles = clouds.GetComponentsInChildren<SpriteRenderer>(false);
+        clouds.gameObject.SetActive(false);
+        clouds.gameObject.SetActive(true);
+        Assert.Equal(tiles, clouds.GetComponentsInChildren<SpriteRenderer>(false));
+        Assert.Equal(tiles, Scenes.Get<List<SpriteRenderer>>(clouds, "activeBackgrounds"));
     }
 
     [Fact]
@@ -168,6 +195,9 @@ public class GameplayTests
         Run.Pool(8, 1);
         var magnet = Run.Meet('?', "Magnet");
         Assert.Same(rocket, magnet);
+        Run.Gameplay.RecyclePowerup(magnet);
+        Assert.Same(magnet, Run.Meet('?', "Magnet"));
+        Assert.Single(magnet.GetComponents<MagnetPowerup>());
 
         Commands.Run("wait 0.02");
         Run.Player.canControl = false; // nothing else is picked up or hits while the magnet is timed

@@ -140,6 +140,21 @@ public class ResultsTests
         Assert.False(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
     }
 
+    [Fact]
+    public void APartnerPictureThatFailsToDownloadShowsNoPartnerAd()
+    {
+        Game.ServerData(json => json.Replace("/ads/partner_", "/ads/missing_"));
+        try
+        {
+            RunToResults();
+            Commands.Run("click RESULTS SCREEN/btnClose");
+            Commands.Run("wait 1");
+            Assert.True(GameObject.Find("MainMenu"));
+            Assert.False(Scenes.Named("PartnerAdPopup/popChild").activeSelf);
+        }
+        finally { Game.ServerData(json => json); }
+    }
+
     /// <summary>From the menu, a run that meets an enemy at once, through Save Me's countdown to the results, then back to the menu; tells whether Save Me offered a video.</summary>
     static bool PlayAShortRunToTheMenu()
     {

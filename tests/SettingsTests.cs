@@ -68,6 +68,29 @@ public class SettingsTests
     }
 
     [Fact]
+    public void APressShrinksAButtonMadeInteractableLaterAndKeepsItsOtherTriggers()
+    {
+        Game.Boot();
+        var button = Scenes.Named("MainMenu/btnSettings").GetComponent<Button>();
+        var trigger = button.gameObject.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+        int own = 0;
+        var entry = new UnityEngine.EventSystems.EventTrigger.Entry();
+        entry.callback.AddListener(e => own++);
+        trigger.triggers.Add(entry);
+        button.interactable = false;
+        button.gameObject.SetActive(false);
+        button.gameObject.SetActive(true);
+        button.interactable = true;
+
+        var scale = button.transform.localScale;
+        trigger.OnPointerDown(null);
+        Assert.Equal(scale * 0.9f, button.transform.localScale);
+        Assert.Equal(1, own);
+        trigger.OnPointerUp(null);
+        Assert.Equal(scale, button.transform.localScale);
+    }
+
+    [Fact]
     public void ControlTogglesChangeTheSaveAndTheirTranslatedLabels()
     {
         Game.Boot();

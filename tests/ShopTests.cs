@@ -69,9 +69,14 @@ public class ShopTests
     public void AScenarioBoughtIsOwnedAndSelectedInTheSave()
     {
         Boot(20000);
-        Run("click SCENARIO CAROUSEL/btnNext", "wait 0.5", "click SCENARIO CAROUSEL/buyButton", "click " + Confirm + "BuyBtn");
-        Assert.Equal(1, Saved().CurrentScenario);
-        Assert.Contains(1, Saved().OwnedScenario);
+        Run("click SCENARIO CAROUSEL/btnNext");
+        var carousel = GameObject.Find("SCENARIO CAROUSEL");
+        carousel.SetActive(false); // hidden in the middle of the fade, then shown again
+        carousel.SetActive(true);
+        Run("wait 0.5", "click SCENARIO CAROUSEL/btnNext", "wait 0.5", "click SCENARIO CAROUSEL/buyButton", "click " + Confirm + "BuyBtn");
+        Assert.Equal(2, Saved().CurrentScenario);
+        Assert.Contains(2, Saved().OwnedScenario);
+        Assert.Equal(new[] { "Scenario2" }, carousel.transform.Find("Scenery").GetComponentsInChildren<SpriteRenderer>(false).Select(r => r.name));
         Assert.Null(GameObject.Find("SCENARIO CAROUSEL/buyButton"));
     }
 

@@ -52,15 +52,16 @@ namespace RALBEDOR.Translations
         }
 
         /// <summary>
-        /// Labels each sprite as "&lt;language&gt; &lt;texture&gt;". Every slot up to the number of
-        /// enum names must hold a sprite.
+        /// Labels each sprite as "&lt;language&gt; &lt;texture&gt;"; empty and missing slots are
+        /// skipped.
         /// </summary>
         private void OnValidate()
         {
             var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < array.Length && i < sprites.Length; i++)
             {
-                sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                if (sprites[i])
+                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
             }
         }
 

@@ -51,14 +51,15 @@ namespace RALBEDOR.Translations
 
 
         /// <summary>
-        /// Each slot up to the number of enum names must hold a sprite for the relabelling to run.
+        /// Relabels each sprite by its language; empty and missing slots are skipped.
         /// </summary>
         private void OnValidate()
         {
             var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < array.Length && i < sprites.Length; i++)
             {
-                sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                if (sprites[i])
+                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
             }
         }
 
