@@ -750,7 +750,7 @@ public static class CydenexAnalytics {
 				if (!string.IsNullOrEmpty(texts[i])) {
 					
 					try {
-						curData.MoneyPrice = float.Parse(texts[i]);
+						curData.MoneyPrice = float.Parse(texts[i], System.Globalization.CultureInfo.InvariantCulture);
 					} catch {
 					}
 					
@@ -799,7 +799,7 @@ public static class CydenexAnalytics {
 				if (!string.IsNullOrEmpty(texts[i])) {
 					
 					try {
-						curData.MoneyDiscPrice = float.Parse(texts[i]);
+						curData.MoneyDiscPrice = float.Parse(texts[i], System.Globalization.CultureInfo.InvariantCulture);
 					} catch {
 					}
 					

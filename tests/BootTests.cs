@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,6 +18,19 @@ public class BootTests
         Assert.Equal(2500, saved.ItemDataList.First(i => i.Id == 0).CoinPrice);
         Assert.True(saved.InAppDataList.Count > 0);
         Assert.False(Scenes.Named("RatePopup/popChild").activeSelf);
+    }
+
+    [Fact]
+    public void InAppPricesReadTheSameUnderACommaDecimalLocale()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Game.Boot();
+            Assert.Equal(2.99f, ApplicationModel.RalbedorData.InAppDataList.First(i => i.Id == 2).MoneyPrice);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]
