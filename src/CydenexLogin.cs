@@ -43,8 +43,8 @@ public class CydenexLogin : MonoBehaviour {
 		ApplicationModel.SaveRalbedorData ();
 		if (!string.IsNullOrEmpty (ApplicationModel.RalbedorData.userPublicIP)) {
 			Debug.Log ("Saved Previous IP Found. Skipping Location!");
-			extIP = ApplicationModel.RalbedorData.userPublicIP;
 			StartCoroutine (AttemptExternalIP ());
+			extIP = ApplicationModel.RalbedorData.userPublicIP;
 		} else {
 			yield return StartCoroutine (AttemptExternalIP ());
 		}
@@ -90,11 +90,11 @@ public class CydenexLogin : MonoBehaviour {
 		}
 		if (extIP.Contains (".")) {
 			Debug.Log ("Found IP: " + extIP + " within " + Time.timeSinceLevelLoad + " seconds.");
+			ApplicationModel.RalbedorData.userPublicIP = extIP;
+			ApplicationModel.SaveRalbedorData ();
 		} else {
 			Debug.Log ("Couldn't retrieve Public IP.");
 		}
-		ApplicationModel.RalbedorData.userPublicIP = extIP;
-		ApplicationModel.SaveRalbedorData ();
 		ipEnded = true;
 		yield break;
 	}
