@@ -50,6 +50,22 @@ public class ShowcaseTests
     }
 
     [Fact]
+    public void MenuLoadedAgainDuringTheDownloadShowsItsButtonAndKeepsOneHandler()
+    {
+        Game.Fresh();
+        CydenexAnalytics.loggedInServer = false;
+        var downloader = new GameObject("ShowcaseDownloader").AddComponent<ShowcaseDownloader>();
+        Engine.LoadScene(1);
+        Engine.LoadScene(1);
+        CydenexAnalytics.loggedInServer = true;
+        Run("wait 1");
+
+        Assert.Equal(DownloadStates.Done, downloader.downloadState);
+        Assert.NotNull(GameObject.Find("MainMenu/Showcase/buttonParent/featuredIconButton"));
+        Assert.Single(downloader.onDownloadComplete.GetInvocationList());
+    }
+
+    [Fact]
     public void DescriptionFollowsTheActiveLanguage()
     {
         Game.Boot();

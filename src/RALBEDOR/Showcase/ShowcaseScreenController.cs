@@ -16,6 +16,7 @@ namespace RALBEDOR.Showcase
         private Button featuredIconButton;
 
         private ShowcaseDownloader downloader;
+        private System.Action downloadComplete;
         #endregion
 
         #region Events
@@ -40,9 +41,11 @@ namespace RALBEDOR.Showcase
             {
                 if (downloader.downloadState != DownloadStates.Done)
                 {
-                    downloader.onDownloadComplete += () => {
-                        ShowButton();
+                    downloadComplete = () => {
+                        if (downloader.showcaseItems.Count > 0)
+                            ShowButton();
                     };
+                    downloader.onDownloadComplete += downloadComplete;
                 }
                 else if (downloader.showcaseItems.Count > 0)
                 {
@@ -61,6 +64,8 @@ namespace RALBEDOR.Showcase
         {
             defaultButton.onClick.RemoveAllListeners();
             featuredIconButton.onClick.RemoveAllListeners();
+            if (downloader)
+                downloader.onDownloadComplete -= downloadComplete;
         }
         #endregion
 
