@@ -34,12 +34,13 @@ namespace Cydenex.Responsibility
 
         internal void Click()
         {
-            if (_clickAction != null)
-            {
-                _clickAction();
-                _clickAction = null;
-            }
+            Action clickAction = _clickAction;
+            _clickAction = null;
             this.gameObject.SetActive(false);
+            if (clickAction != null)
+            {
+                clickAction();
+            }
         }
     }
 }
