@@ -62,7 +62,7 @@ public static class CydenexAnalytics {
 		string lat = "0";
 		string lon = "0";
 		
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+cos+pip+lat+lon);
         
@@ -95,7 +95,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+facebookID+fbName+fbEmail+fbAge+fbGender);
         
@@ -119,7 +119,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+googleID);
         
@@ -143,7 +143,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+appleID);
         
@@ -165,7 +165,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+buttonID);
         
@@ -189,7 +189,7 @@ public static class CydenexAnalytics {
 	
 		int sid = Application.loadedLevel;
 		
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+sid+adID+adState);
         
@@ -211,7 +211,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+itemID+priceID);
         
@@ -233,7 +233,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+itemID);
         
@@ -255,7 +255,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+inAppID+moneyTierID+orderNumber+devicePrice);
         
@@ -277,7 +277,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
@@ -304,7 +304,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
@@ -331,7 +331,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
@@ -359,7 +359,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
 		
@@ -387,7 +387,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
@@ -409,7 +409,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+score);
         
@@ -432,7 +432,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+page);
         
@@ -459,7 +459,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
@@ -486,7 +486,7 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 	
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
@@ -515,7 +515,7 @@ public static class CydenexAnalytics {
         System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 
-        string baseData = BaseData(classId, DeviceId());
+        string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 
         string clientHash = CydenexSHA1.SHA1Sum(baseData);
 

@@ -66,12 +66,11 @@ public static class GameSpecificAnalytics
 
 		//For this particular class, we need to hash the Params in ALSO
 		string classId = "g0";
-		// Two separate Now readings are taken: this one for cdt and another inside BaseData for
-		// the hash. If a second boundary falls between them, the two disagree.
+		// This one Now reading is used for both cdt and the hash.
 		System.DateTime curDate = System.DateTime.Now;;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		// The secret is part of the hashed data but is never put into the URL.
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		string clientHash = "";
 		// Ints are appended in their default text form, so gch=1, s1i=23 hash the same as gch=12,
 		// s1i=3.
@@ -107,6 +106,7 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 
 	public static IEnumerator SendGameplayResult (int sco, int eco, int sav) {
@@ -116,7 +116,7 @@ public static class GameSpecificAnalytics
 		string classId = "g1";
 		System.DateTime curDate = System.DateTime.Now;;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		// Parameter order in the hash is sco, eco, sav; it must match the server's order.
 		string clientHash = CydenexSHA1.SHA1Sum(baseData + sco + eco + sav);
 		
@@ -146,6 +146,7 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 
 	public static IEnumerator SendGameplayPowerup (int iid, bool inv, int csc) {
@@ -155,7 +156,7 @@ public static class GameSpecificAnalytics
 		string classId = "g2";
 		System.DateTime curDate = System.DateTime.Now;;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		// Booleans are added as "True"/"False", and the same text is sent in inv, so the hash
 		// input and the URL agree.
 		string clientHash = CydenexSHA1.SHA1Sum(baseData + iid + inv + csc);
@@ -186,6 +187,7 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 	
 	public static IEnumerator SendGameplayEnemy (int eid, bool wbl, int csc) {
@@ -195,7 +197,7 @@ public static class GameSpecificAnalytics
 		string classId = "g3";
 		System.DateTime curDate = System.DateTime.Now;;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
-		string baseData = BaseData(classId, DeviceId());
+		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		// wbl is hashed and sent as "True"/"False"; changing its text form would break the
 		// server's hash check.
 		string clientHash = CydenexSHA1.SHA1Sum(baseData + eid + wbl + csc);
@@ -226,6 +228,7 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 
 
@@ -273,6 +276,7 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 	
 	public static IEnumerator SendGameplayPowerupWithTime (int iid, bool inv, int csc, System.DateTime curDate) {
@@ -311,6 +315,7 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 	
 	public static IEnumerator SendGameplayEnemyWithTime (int eid, bool wbl, int csc, System.DateTime curDate) {
@@ -349,5 +354,6 @@ public static class GameSpecificAnalytics
 		if(hs_post.error != null)
 		{
 		}
+		hs_post.Dispose();
 	}
 }

@@ -42,9 +42,8 @@ namespace RALBEDOR.Showcase
             return SystemInfo.deviceUniqueIdentifier;
         }
 
-        static string BaseData(string classID, string dui)
+        static string BaseData(string classID, string dui, System.DateTime curDate)
         {
-            System.DateTime curDate = System.DateTime.Now;
             string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 
             return config.gameIdentifier + classID + dui + time + config.secret;
@@ -63,7 +62,7 @@ namespace RALBEDOR.Showcase
             System.DateTime curDate = System.DateTime.Now;
             string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 
-			string baseData = BaseData(classId, DeviceId());
+			string baseData = BaseData(classId, DeviceId(), curDate);
 
 			string clientHash = CydenexSHA1.SHA1Sum(baseData + showcaseGameId);
 
@@ -81,6 +80,7 @@ namespace RALBEDOR.Showcase
             // Send the request to the URL
             WWW hs_post = new WWW(post_url);
             yield return hs_post;
+            hs_post.Dispose();
 		}
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace RALBEDOR.Showcase
             System.DateTime curDate = System.DateTime.Now;
             string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 
-            string baseData = BaseData(classId, DeviceId());
+            string baseData = BaseData(classId, DeviceId(), curDate);
 
             string clientHash = CydenexSHA1.SHA1Sum(baseData);
 
@@ -136,6 +136,7 @@ namespace RALBEDOR.Showcase
                     downloader.downloadState = DownloadStates.Nothing;
                 }
             }
+            hs_post.Dispose();
         }
     }
 }
