@@ -31,6 +31,7 @@ namespace RALBEDOR.Showcase
         private LayoutElement layout;
         private float maxHeight;
         private int serverID = -1;
+        private IEnumerator expandRoutine;
 
         [HideInInspector]
         public ShowcaseItem showcaseItem
@@ -120,7 +121,7 @@ namespace RALBEDOR.Showcase
             if (boxState == BoxStates.Shrinked)
             {
                 parentManager.CloseAllBoxes();
-                StartCoroutine(ExpandCoroutine());
+                StartCoroutine(expandRoutine = ExpandCoroutine());
             }
             else if (boxState == BoxStates.Expanded)
             {
@@ -132,6 +133,7 @@ namespace RALBEDOR.Showcase
         {
             if (boxState == BoxStates.Expanded || boxState == BoxStates.Expanding)
             {
+                StopCoroutine(expandRoutine);
                 StartCoroutine(ShrinkCoroutine());
             }
         }
@@ -159,7 +161,7 @@ namespace RALBEDOR.Showcase
         IEnumerator ShrinkCoroutine()
         {
             boxState = BoxStates.Shrinking;
-            float originalHeight = maxHeight;
+            float originalHeight = layout.preferredHeight;
             float destinationHeight = layout.minHeight;
             float currentTime = 0;
 
