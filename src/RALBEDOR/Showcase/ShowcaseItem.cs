@@ -27,12 +27,13 @@ namespace RALBEDOR.Showcase
                 '<',
                 '>'
             }, System.StringSplitOptions.RemoveEmptyEntries)
-                .Select(s => s.Split('='));
+                .Select(s => s.Split(new char[] { '=' }, 2));
 
             translatedDescriptions = new Dictionary<string, string>();
             foreach (var desc in strippedDescriptions)
             {
-                translatedDescriptions.Add(desc[0], desc[1]);
+                if (desc.Length == 2)
+                    translatedDescriptions[desc[0]] = desc[1];
             }
         }
         #endregion
