@@ -142,6 +142,7 @@ namespace RALBEDOR.Showcase
             {
                 item.icon = imageDownload.texture;
             }
+            imageDownload.Dispose();
         }
     }
 }
