@@ -362,7 +362,7 @@ public class CoinBundlePopUp: MonoBehaviour
 
     private void LateUpdate()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && popChild.activeSelf)
         {
             Debug.Log("Back Button pressed");
             DismissScreen();

@@ -166,6 +166,16 @@ public class ShopTests
     }
 
     [Fact]
+    public void TheCoinPopupAnswersOnlyTheScreenThatOpenedItAndOnlyWhileItShows()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS", "click COIN POPUP/popChild/backButton",
+            "click SHOP CANVAS/shopTabsParent/btnCHARACTERS", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#4/itemIcon", "wait 1",
+            "click SHOP CANVAS/btnClose", "key Escape");
+        Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
+    }
+
+    [Fact]
     public void AnOwnedCharacterSelectedChangesThePlayerAndTheBackground()
     {
         Game.Boot();
