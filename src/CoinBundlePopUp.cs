@@ -69,10 +69,7 @@ public class CoinBundlePopUp: MonoBehaviour
     {
         if (isMiniShop)
         {
-            closeBtn.onClick.RemoveListener(() =>
-              {
-                  DismissScreen();
-              });
+            closeBtn.onClick.RemoveAllListeners();
             closeBtn.onClick.AddListener(() =>
                {
                    OnDisable();
@@ -81,10 +78,7 @@ public class CoinBundlePopUp: MonoBehaviour
         }
         else
         {
-            closeBtn.onClick.RemoveListener(() =>
-              {
-                  OnDisable();
-              });
+            closeBtn.onClick.RemoveAllListeners();
             closeBtn.onClick.AddListener(() =>
                {
                    DismissScreen();
@@ -231,6 +225,7 @@ public class CoinBundlePopUp: MonoBehaviour
             {
                 DismissShopMenu();
             });
+        backButton.onClick.RemoveAllListeners();
         backButton.onClick.AddListener(() =>
             {
                 DismissScreen();

@@ -166,6 +166,18 @@ public class ShopTests
     }
 
     [Fact]
+    public void BackFromTheCoinPopupRunsItsCallbackOnceHoweverOftenTheShopOpenedIt()
+    {
+        Boot(10);
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS", "click COIN POPUP/popChild/backButton",
+            "click SHOP CANVAS/shopTabsParent/btnCOINS", "click COIN POPUP/popChild/backButton", "click SHOP CANVAS/btnClose",
+            "click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton");
+        OnePF.OpenIAB.TestSetNextPurchasePaid(true);
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)#" + Listing().CoinBundleItens.Length + "/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
+        Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
+    }
+
+    [Fact]
     public void TheCoinPopupAnswersOnlyTheScreenThatOpenedItAndOnlyWhileItShows()
     {
         Game.Boot();
