@@ -275,6 +275,9 @@ public class CoinBundlePopUp: MonoBehaviour
         {
             saveMeCallback.InAppCallback();
         }
+        shopManagerCallback = null;
+        salePopupCallback = null;
+        saveMeCallback = null;
     }
 
     // InApp Implementation START

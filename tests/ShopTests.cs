@@ -185,6 +185,8 @@ public class ShopTests
             "click SHOP CANVAS/shopTabsParent/btnCHARACTERS", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#4/itemIcon", "wait 1",
             "click SHOP CANVAS/btnClose", "key Escape");
         Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
+        Run("click QUIT POPUP/popChild/noBtn", "click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton", "click COIN POPUP/popChild/closeBtn");
+        Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
     }
 
     [Fact]
