@@ -221,6 +221,7 @@ public class CharacterScreenScrollController: ScrollController
 
     public void SetPosition(int index)
     {
+        StopAllCoroutines();
         StartCoroutine(GoToPosition(index));
     }
 

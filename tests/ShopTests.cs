@@ -193,8 +193,11 @@ public class ShopTests
     public void AnOwnedCharacterSelectedChangesThePlayerAndTheBackground()
     {
         Game.Boot();
-        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#2/itemIcon", "wait 1",
-            "click " + Carousel + "buyBtn", "wait 1.1");
+        // A tap on a character while the carousel still moves to another one ends at the last tapped.
+        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#5/itemIcon", "wait 0.1",
+            "click " + Carousel + "content/CHAR SHOP BOX(Clone)#2/itemIcon", "wait 1");
+        Assert.Equal(RALBEDOR.Translations.ResourcesManager.GetString(Listing().CharacterItens[1].itemNameID), Text(Carousel + "itemName"));
+        Run("click " + Carousel + "buyBtn", "wait 1.1");
         Assert.Equal(1, Saved().CurrentCharacter);
         Assert.Equal("Character1(Clone)", global::Run.Player.activeAnim.name);
         Assert.Equal(Listing().CharacterItens[1].charColor, GameObject.Find("Main Camera/BACKGROUND").GetComponent<SpriteRenderer>().color);
