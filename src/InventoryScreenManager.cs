@@ -122,6 +122,7 @@ public class InventoryScreenManager : MonoBehaviour
 						equipButtons[i].enabled = true;
 						equipButtons[i].image.color = Color.white;
 						equipButtons[i].GetComponentInChildren<Text>().text = "Use";
+						equipButtons[i].onClick.RemoveAllListeners();
 						equipButtons[i].onClick.AddListener(() => SwitchCharacter(cachedID));
 					}
 				}
@@ -204,7 +205,7 @@ public class InventoryScreenManager : MonoBehaviour
 		{
 			if(ApplicationModel.SaveData.OwnedCharacters.Contains(shopListing.CharacterItens[i].charID))
 			{
-				characterList.Add(System.Array.Find(shopListing.CharacterItens, element => element.charID == i));
+				characterList.Add(shopListing.CharacterItens[i]);
 			}
 		}
 

@@ -248,11 +248,29 @@ public class ShopTests
     public void TheInventoryCountsOwnedPowerUpsAndSwitchesToAnOwnedCharacter()
     {
         Game.Boot();
-        ApplicationModel.SaveData.OwnedCharacters = new System.Collections.Generic.List<int> { 0, 2 };
-        Run("click MainMenu/btnInventory");
-        Assert.All(Commands.Texts("INVENTORY/powerupContainer"), t => Assert.EndsWith("x 1", t));
-        Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#2/equipBtn");
-        Assert.Equal(2, ApplicationModel.SaveData.CurrentCharacter);
+        ApplicationModel.SaveData.OwnedCharacters = new System.Collections.Generic.List<int> { 0, 1, 2 };
+        int changes = 0;
+        System.Action counted = () => changes++;
+        BackgroundColorManager.ChangeColor += counted;
+        var listing = Listing();
+        var order = listing.CharacterItens;
+        try
+        {
+            Run("click MainMenu/btnInventory");
+            Assert.All(Commands.Texts("INVENTORY/powerupContainer"), t => Assert.EndsWith("x 1", t));
+            Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#3/equipBtn", "click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#2/equipBtn");
+            Assert.Equal(1, ApplicationModel.SaveData.CurrentCharacter);
+            Assert.Equal(2, changes); // one switch a click
+            // A listing whose characters are not in the order of their ids.
+            listing.CharacterItens = order.Reverse().ToArray();
+            Run("click INVENTORY/btnClose", "click MainMenu/btnInventory", "click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#3/equipBtn");
+            Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
+        }
+        finally
+        {
+            BackgroundColorManager.ChangeColor -= counted;
+            listing.CharacterItens = order;
+        }
     }
 
     [Fact]
