@@ -64,13 +64,13 @@ public class StoreWaiter : MonoBehaviour
 		canClose = false;
 		Success = false;
 		UpdateTranslations(TranslationsLanguages.ActiveLanguage);
+		dots = 0;
 		// The loading mask holds a placeholder that receives 1 to 3 dots: dots 0, 1, 2, 3 give
 		// ".", "..", "...", ".".
 		loadingText.text = string.Format(loadingStoreMask, new string('.', (dots % totalDots) + 1));
 
 		TranslationsLanguages.LanguageChanged += UpdateTranslations;
 
-		dots = 0;
 		// The listener is removed again in OnDisable, so reopening the panel does not stack
 		// handlers.
 		filter.onClick.AddListener(Close);
@@ -99,10 +99,11 @@ public class StoreWaiter : MonoBehaviour
 				}
 
 				// After 20 ticks (about 10 s) with the purchase still pending, the panel becomes
-				// closable.
+				// closable, and closes by itself 5 s later, once the purchase wait (10 s at most)
+				// has called back.
 				if(dots >= 20 && isWaiting)
 				{
-					canClose = true;
+					PrepareToClose();
 				}
 			}
 		}
@@ -164,7 +165,7 @@ public class StoreWaiter : MonoBehaviour
 	private void PrepareToClose()
 	{
 		canClose = true;
-		// Keeps the result message visible for 5 s before closing.
+		// Keeps the panel, and the result message once set, visible for 5 s before closing.
 		currentTime = 5.0f;
 	}
 
