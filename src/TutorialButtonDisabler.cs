@@ -11,9 +11,11 @@ public class TutorialButtonDisabler : UnityEngine.MonoBehaviour {
     private string OldTag = "Untagged";
     void OnEnable() {
         UnityEngine.UI.Button button = this.GetComponent<UnityEngine.UI.Button>();
+        bool held = false;
         if (this.disabledDuringSaveMe) {
             if (ApplicationModel.SaveData.ShowSaveTutorial) {
                 button.interactable = false;
+                held = true;
             }
             else {
                 this.EndTutorial();
@@ -24,18 +26,21 @@ public class TutorialButtonDisabler : UnityEngine.MonoBehaviour {
                 button.interactable = false;
                 this.OldTag = this.gameObject.tag;
                 this.gameObject.tag = "TutoButton";
+                held = true;
             }
-            else {
+            else if (!held) {
                 this.EndTutorial();
             }
         }
         if (ApplicationModel.SaveData.ShowCharTutorial) {
             if (this.disabledDuringChar) {
                 button.interactable = false;
-                this.OldTag = this.gameObject.tag;
+                if (this.gameObject.tag != "TutoButton") {
+                    this.OldTag = this.gameObject.tag;
+                }
                 this.gameObject.tag = "TutoButton";
             }
-            else {
+            else if (!held) {
                 this.EndTutorial();
             }
         }
