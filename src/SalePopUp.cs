@@ -65,6 +65,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
     private void SetupBoxContents() {
         ShopItem IOTD = null;
         int index = -1;
+        maxedOut = false;
         int serverID = ApplicationModel.RalbedorData.IOTD_ID;
         int tabId = EvaluateShopTab(serverID);
         if (serverID != -1 && tabId != -1) {
@@ -149,9 +150,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             IOTDHolder = IOTD;
             GoogleAnalyticsV3.instance.LogEvent("Special Offer Discount", str, RALBEDOR.Translations.ResourcesManager.GetTerm(IOTD.itemNameID), (long)percent);
 
-            if (maxedOut) {
-                buyButton.gameObject.SetActive(false);
-            }
+            buyButton.gameObject.SetActive(!maxedOut);
         }
     }
 

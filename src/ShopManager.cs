@@ -143,8 +143,8 @@ public class ShopManager : PopUp
 
     private void OnEnable()
     {
-        // Every time the shop is enabled it rebuilds the first page, whatever toggle was on
-        // before.
+        // Every time the shop is enabled it rebuilds the first page and turns its toggle on.
+        tabs[0].isOn = true;
         SetPage(0);
 
         for (int i = 0; i < tabs.Length; i++)

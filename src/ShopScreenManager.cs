@@ -278,6 +278,7 @@ public class ShopScreenManager : MonoBehaviour
         // Closes the mini shop popup that appears post game.
         miniShopPopup.SetActive(false);
         ApplicationModel.showMiniShop = false;
+        restoreBtn.onClick.RemoveListener(ReignRestore);
 
         ClearShopList();
     }
