@@ -171,11 +171,38 @@ public class ShopTests
     }
 
     [Fact]
+    public void BackFromTheCoinPopupRunsItsCallbackOnceHoweverOftenTheShopOpenedIt()
+    {
+        Boot(10);
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS", "click COIN POPUP/popChild/backButton",
+            "click SHOP CANVAS/shopTabsParent/btnCOINS", "click COIN POPUP/popChild/backButton", "click SHOP CANVAS/btnClose",
+            "click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton");
+        OnePF.OpenIAB.TestSetNextPurchasePaid(true);
+        Run("click COIN POPUP/popChild/shopBoxContainer/CoinShopBox(Clone)#" + Listing().CoinBundleItens.Length + "/buyBtn", "wait 1", "click COIN POPUP/popChild/backButton");
+        Assert.Single(Resources.FindObjectsOfTypeAll<ConfirmPopUp>());
+    }
+
+    [Fact]
+    public void TheCoinPopupAnswersOnlyTheScreenThatOpenedItAndOnlyWhileItShows()
+    {
+        Game.Boot();
+        Run("click MainMenu/btnShop", "click SHOP CANVAS/shopTabsParent/btnCOINS", "click COIN POPUP/popChild/backButton",
+            "click SHOP CANVAS/shopTabsParent/btnCHARACTERS", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#4/itemIcon", "wait 1",
+            "click SHOP CANVAS/btnClose", "key Escape");
+        Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
+        Run("click QUIT POPUP/popChild/noBtn", "click MainMenu/IOTDButton", "click SALE POPUP/SalePopUp/buyButton", "click COIN POPUP/popChild/closeBtn");
+        Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
+    }
+
+    [Fact]
     public void AnOwnedCharacterSelectedChangesThePlayerAndTheBackground()
     {
         Game.Boot();
-        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#2/itemIcon", "wait 1",
-            "click " + Carousel + "buyBtn", "wait 1.1");
+        // A tap on a character while the carousel still moves to another one ends at the last tapped.
+        Run("click MainMenu/btnCharacter", "wait 1", "click " + Carousel + "content/CHAR SHOP BOX(Clone)#5/itemIcon", "wait 0.1",
+            "click " + Carousel + "content/CHAR SHOP BOX(Clone)#2/itemIcon", "wait 1");
+        Assert.Equal(RALBEDOR.Translations.ResourcesManager.GetString(Listing().CharacterItens[1].itemNameID), Text(Carousel + "itemName"));
+        Run("click " + Carousel + "buyBtn", "wait 1.1");
         Assert.Equal(1, Saved().CurrentCharacter);
         Assert.Equal("Character1(Clone)", global::Run.Player.activeAnim.name);
         Assert.Equal(Listing().CharacterItens[1].charColor, GameObject.Find("Main Camera/BACKGROUND").GetComponent<SpriteRenderer>().color);
@@ -226,11 +253,29 @@ public class ShopTests
     public void TheInventoryCountsOwnedPowerUpsAndSwitchesToAnOwnedCharacter()
     {
         Game.Boot();
-        ApplicationModel.SaveData.OwnedCharacters = new System.Collections.Generic.List<int> { 0, 2 };
-        Run("click MainMenu/btnInventory");
-        Assert.All(Commands.Texts("INVENTORY/powerupContainer"), t => Assert.EndsWith("x 1", t));
-        Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#2/equipBtn");
-        Assert.Equal(2, ApplicationModel.SaveData.CurrentCharacter);
+        ApplicationModel.SaveData.OwnedCharacters = new System.Collections.Generic.List<int> { 0, 1, 2 };
+        int changes = 0;
+        System.Action counted = () => changes++;
+        BackgroundColorManager.ChangeColor += counted;
+        var listing = Listing();
+        var order = listing.CharacterItens;
+        try
+        {
+            Run("click MainMenu/btnInventory");
+            Assert.All(Commands.Texts("INVENTORY/powerupContainer"), t => Assert.EndsWith("x 1", t));
+            Run("click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#3/equipBtn", "click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#2/equipBtn");
+            Assert.Equal(1, ApplicationModel.SaveData.CurrentCharacter);
+            Assert.Equal(2, changes); // one switch a click
+            // A listing whose characters are not in the order of their ids.
+            listing.CharacterItens = order.Reverse().ToArray();
+            Run("click INVENTORY/btnClose", "click MainMenu/btnInventory", "click INVENTORY/characterContainer/INVENTORY ITEM(Clone)#3/equipBtn");
+            Assert.Equal(0, ApplicationModel.SaveData.CurrentCharacter);
+        }
+        finally
+        {
+            BackgroundColorManager.ChangeColor -= counted;
+            listing.CharacterItens = order;
+        }
     }
 
     [Fact]
