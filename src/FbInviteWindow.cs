@@ -487,7 +487,8 @@ public class FbInviteWindow : MonoBehaviour
 
         List<string> toList = new List<string>();
 
-        for (int index = 0; index < toggledFriends.Count; index++)
+        // Only the rows filled since this open are read; rows pooled by an earlier open stay hidden.
+        for (int index = 0; index < instantiated; index++)
         {
             if (toggledFriends[index].InviteToggle.isOn)
             {
@@ -500,7 +501,7 @@ public class FbInviteWindow : MonoBehaviour
             if (toList.Count == 50)
             {
                 // Yes/No is offered only when rows remain after this batch.
-                hasNextPage = (index < toggledFriends.Count - 1);
+                hasNextPage = (index < instantiated - 1);
                 this.waitingForResponse = true;
                 FB.AppRequest(inviteMessageMask, toList.ToArray(), null, null, 0, string.Empty, "Up Toy", InviteHandleResult);
 
@@ -630,11 +631,12 @@ public class FbInviteWindow : MonoBehaviour
     private void InviteHandleResult(IAppRequestResult result)
     {
         Dictionary<string, object> resultDictionary = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-        List<object> to = resultDictionary["to"] as List<object>;
+        List<object> to = resultDictionary != null && resultDictionary.ContainsKey("to") ? resultDictionary["to"] as List<object> : null;
 
-        int invitedCount = to.Count;
+        int invitedCount = to != null ? to.Count : 0;
 
-        // An empty "to" list counts as cancelled and releases the waiting loop without a reward.
+        // An empty or missing "to" list (a dialog closed without sending) counts as cancelled and
+        // releases the waiting loop without a reward.
         if (invitedCount <= 0)
         {
             this.wasCancelled = true;

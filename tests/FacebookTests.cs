@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Facebook.Unity;
 using GameCenter.Facebook;
 using UnityEngine;
@@ -46,6 +47,17 @@ public class FacebookTests : IDisposable
         Assert.True(global::Run.Until(() => Scenes.Named("RESULTS SCREEN").activeSelf, 300f));
     }
 
+    /// <summary>Points the Facebook stand-in at a copy of the current graph file changed by the test.</summary>
+    static void Graph(Action<JsonObject> change)
+    {
+        var path = Environment.GetEnvironmentVariable("FB_GRAPH_FILE");
+        var graph = JsonNode.Parse(File.ReadAllText(path)).AsObject();
+        change(graph);
+        var changed = Path.Combine(Path.GetDirectoryName(path), Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(changed, graph.ToJsonString());
+        Environment.SetEnvironmentVariable("FB_GRAPH_FILE", changed);
+    }
+
     static void Run(params string[] commands)
     {
         foreach (var command in commands) Commands.Run(command);
@@ -82,6 +94,24 @@ public class FacebookTests : IDisposable
         Game.Static(typeof(ApplicationModel), "saveData", null);
         Assert.Equal(coins + 2, ApplicationModel.SaveData.Coins);
         Run("click FB INVITE/InviteWindow/popupBase/confirmationPopupParent/confirmationThanks", "wait 2");
+        Assert.False(Scenes.Named("FB INVITE").activeSelf);
+    }
+
+    [Fact]
+    public void InviteWindowSendsOnlyToTheRowsItShowsAndClosesOnAnAnswerWithoutRecipients()
+    {
+        const string window = "FB INVITE/InviteWindow/popupBase/";
+        Run("click MainMenu/btnInvite", "click FB CONNECT/Popup/signInBtn", "wait 1", "click " + window + "btnCancel", "wait 1");
+        Graph(g => g["invitable_friends"].AsArray().RemoveAt(0));
+        Run("click MainMenu/btnInvite", "wait 1", "click " + window + "btnSend", "wait 1");
+        Assert.Contains("sent to 3 friend(s)", log.ToString());
+        Run("click " + window + "confirmationPopupParent/confirmationThanks", "wait 2");
+
+        // The session ends while the window is open: the request answers without a recipient list.
+        Run("click MainMenu/btnInvite", "wait 1");
+        FbHelper.LogOut();
+        Run("click " + window + "btnSend", "wait 2");
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.False(Scenes.Named("FB INVITE").activeSelf);
     }
 
