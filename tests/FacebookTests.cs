@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -113,6 +114,21 @@ public class FacebookTests : IDisposable
         Run("click " + window + "btnSend", "wait 2");
         Assert.DoesNotContain("Exception", log.ToString());
         Assert.False(Scenes.Named("FB INVITE").activeSelf);
+    }
+
+    [Fact]
+    public void ProfileIsSentWithoutAGenderAndWithADayFirstLocale()
+    {
+        Graph(g => { g["me"].AsObject().Remove("gender"); g["me"]["birthday"] = "04/25/1990"; });
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        string printed;
+        try { printed = ShowcaseTests.Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3"); }
+        finally { CultureInfo.CurrentCulture = culture; }
+
+        int age = (int)((DateTime.Today - new DateTime(1990, 4, 25)).TotalDays / 365.0);
+        Assert.Contains("cid=1 facebook connect", printed);
+        Assert.EndsWith("fbn=Alex Tester fbe=alex.tester@example.com fba=" + age, printed.Split('\n').Last(l => l.Contains("cid=1 ")).Trim());
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Facebook.MiniJSON;
 using Facebook.Unity ; 
@@ -450,17 +451,21 @@ public class FbHelper
 
             var id = (string) dict["id"];
             var email = dict.ContainsKey("email") ? (string) dict["email"] : string.Empty;
-            // Only the first character of gender is sent on.
-            var gender = ((string) dict["gender"])[0];
+            // Only the first character of gender is sent on, none when the profile has no gender.
+            var gender = dict.ContainsKey("gender") ? (string) dict["gender"] : string.Empty;
+            gender = gender.Length > 0 ? gender.Substring(0, 1) : string.Empty;
             var name = (string) dict["name"];
             int age = 0;
             if (dict.ContainsKey("birthday"))
             {
                 string birthdayS = (string) dict["birthday"];
+                DateTime birthday;
             
                 // Age is whole elapsed days divided by 365 and truncated. For example, 7300 days
-                // gives 20.
-                age = (int) ((DateTime.Today - DateTime.Parse(birthdayS)).TotalDays / 365.0);
+                // gives 20. The birthday is read as Facebook writes it (MM/DD/YYYY) whatever the
+                // device's locale; one without the year, or one that doesn't parse, gives 0.
+                if (DateTime.TryParse(birthdayS, CultureInfo.InvariantCulture, DateTimeStyles.None, out birthday))
+                    age = (int) ((DateTime.Today - birthday).TotalDays / 365.0);
             }
 
             // A player with no score yet, or any other parse failure, lands in the catch. The id
