@@ -77,8 +77,9 @@ public class FBRanking : MonoBehaviour
 		}
 
 		IDictionary<string, object> response = result.ResultDictionary;
-		// The static cache means the friends list is fetched only once per session.
-		if (response != null && fbScores == null) 
+		// The static cache means the friends list is fetched only once per session; an error
+		// leaves it unset so that the next ranking asks again.
+		if (string.IsNullOrEmpty (result.Error) && response != null && fbScores == null) 
 		{
 			if (fbScores == null)
 			{

@@ -134,6 +134,9 @@ public class FacebookTests : IDisposable
     [Fact]
     public void LeaderboardRanksTheFriendsAndThePlayerByHeight()
     {
+        // A sign-in cut short by a sign-out: the friends' scores answer an error.
+        Run("click MainMenu/btnFbConnect", "click FB CONNECT/Popup/signInBtn", "click FB CONNECT/Popup/signOutBtn", "wait 2", "click FB CONNECT/Popup/closeBtn");
+        Assert.Contains("GET me/friends?fields=scores,first_name,picture,id -> error", log.ToString());
         Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3");
 
         Assert.Equal(new[] { "1°", "540m", "Duda", "2°", "320m", "Bia", "3°", "95m", "Caio", "4°", "60m", "5°", "0m", "Enzo" },
