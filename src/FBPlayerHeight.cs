@@ -19,9 +19,14 @@ public class FBPlayerHeight : MonoBehaviour
 	set
 		{
 			fbScore = value;
-			// Setting Rank and Height updates the label and the position immediately.
+			// Setting Rank and Height updates the label and the position immediately, and a
+			// picture already loaded is shown at once.
 			Rank = value.rank;
 			Height = value.height;
+			if (value.Picture)
+			{
+				FBPic = value.Picture;
+			}
 
 			// Unsubscribing before subscribing keeps one handler even if the same score is
 			// assigned twice.

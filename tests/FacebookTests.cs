@@ -196,6 +196,7 @@ public class FacebookTests : IDisposable
         var markers = UnityEngine.Object.FindObjectsOfType<FBPlayerHeight>().ToDictionary(m => m.FbScore.name ?? "me");
         Assert.Equal(new[] { 540f, 320f, 95f, 60f, -30f }, new[] { "Duda", "Bia", "Caio", "me", "Enzo" }.Select(n => markers[n].transform.position.y));
         Assert.Equal("3°", markers["Caio"].GetComponentInChildren<TextMesh>().text);
+        Assert.All(markers.Values, m => Assert.NotNull(m.FBPic));
     }
 
     [Fact]
