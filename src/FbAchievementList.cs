@@ -83,8 +83,8 @@ public class FbAchievementList : MonoBehaviour
 	
 	public void GetAchievements()
 	{
-		// Stopping by name only affects coroutines started by that same name, not ones started
-		// from an IEnumerator.
+		// Stopping by name only affects coroutines started by that same name, so the fill
+		// coroutines are started by name.
 		StopCoroutine("UpdateAchievementListEnumerator");
 		FB.API(FB.AppId + "/achievements", HttpMethod.GET, UpdateAchievementList);
 	}
@@ -99,14 +99,13 @@ public class FbAchievementList : MonoBehaviour
 	{
 		if (!string.IsNullOrEmpty(prevAchievementPageURL))
 		{
+			StopCoroutine("UpdateAchievementListEnumerator");
 			for (int i = 0; i < achievementList.Count; i++)
 			{
 				achievementList[i].gameObject.SetActive(false);
 			}
 			
-			// The cursor is appended to the last paging URL held by FbHelper, so paging follows
-			// whichever query ran last.
-			FB.API(FbHelper.LastPagingURL + "&before=" + prevAchievementPageURL, HttpMethod.GET, UpdateAchievementList);
+			FB.API(FB.AppId + "/achievements?before=" + prevAchievementPageURL, HttpMethod.GET, UpdateAchievementList);
 		}
 	}
 	
@@ -114,19 +113,20 @@ public class FbAchievementList : MonoBehaviour
 	{
 		if (!string.IsNullOrEmpty(nextAchievementPageURL))
 		{
+			StopCoroutine("UpdateAchievementListEnumerator");
 			for (int i = 0; i < achievementList.Count; i++)
 			{
 				achievementList[i].gameObject.SetActive(false);
 			}
 			
-			FB.API(FbHelper.LastPagingURL + "&after=" + nextAchievementPageURL, HttpMethod.GET, UpdateAchievementList);
+			FB.API(FB.AppId + "/achievements?after=" + nextAchievementPageURL, HttpMethod.GET, UpdateAchievementList);
 		}
 	}
 	
 	#region Get Access and friends
 	private void UpdateAchievementList(IGraphResult result)
 	{
-		StartCoroutine(UpdateAchievementListEnumerator(result));
+		StartCoroutine("UpdateAchievementListEnumerator", result);
 	}
 	
 	private IEnumerator UpdateAchievementListEnumerator(IGraphResult result)
@@ -187,7 +187,7 @@ public class FbAchievementList : MonoBehaviour
 	
 	private void UpdateMyAchievementList(IGraphResult result)
 	{
-		StartCoroutine(UpdateMyAchievementListEnumerator(result));
+		StartCoroutine("UpdateMyAchievementListEnumerator", result);
 	}
 
 	private IEnumerator UpdateMyAchievementListEnumerator(IGraphResult result)

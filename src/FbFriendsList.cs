@@ -178,12 +178,14 @@ public class FbFriendsList : MonoBehaviour
 
     /// <summary>
     /// The cursor is empty or null when the last response had no "Prev" entry, and then nothing
-    /// happens. Entries are hidden before the request so the new page reuses them.
+    /// happens. A fill still running is stopped and entries are hidden before the request so the
+    /// new page reuses them.
     /// </summary>
     public void PrevFriendsPage()
     {
         if (!string.IsNullOrEmpty(prevFriendPageURL))
         {
+            StopCoroutine("UpdateFriendListEnumerator");
             for (var i = 0; i < friendList.Count; i++)
             {
                 friendList[i].gameObject.SetActive(false);
@@ -199,6 +201,7 @@ public class FbFriendsList : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(nextFriendPageURL))
         {
+            StopCoroutine("UpdateFriendListEnumerator");
             for (var i = 0; i < friendList.Count; i++)
             {
                 friendList[i].gameObject.SetActive(false);
@@ -209,7 +212,7 @@ public class FbFriendsList : MonoBehaviour
 
     void UpdateFriendList(IGraphResult result)
     {
-        StartCoroutine(UpdateFriendListEnumerator(result));
+        StartCoroutine("UpdateFriendListEnumerator", result);
     }
 
     /// <summary>
@@ -376,11 +379,11 @@ public class FbFriendsList : MonoBehaviour
 
     #region Send Share Request
     /// <summary>
-    /// Posts to the first entry whose toggle is on, or to the player's own feed when none is on.
+    /// Posts to the first shown entry whose toggle is on, or to the player's own feed when none is on.
     /// </summary>
     public void Share()
     {
-        var friend = friendList.FirstOrDefault(f => (f as FriendToggleObject).Toggle.isOn);
+        var friend = friendList.FirstOrDefault(f => f.gameObject.activeSelf && (f as FriendToggleObject).Toggle.isOn);
         var toId = friend != null ? friend.Id : AccessToken.CurrentAccessToken.UserId;
         FB.FeedShare(
             toId: toId,

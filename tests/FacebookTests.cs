@@ -132,6 +132,29 @@ public class FacebookTests : IDisposable
     }
 
     [Fact]
+    public void PagingWhileAListFillsShowsOnlyTheNewPageAndSharesToAShownFriend()
+    {
+        Graph(g =>
+        {
+            for (int i = 5; i <= 21; i++)
+                g["friends"].AsArray().Add(new JsonObject { ["id"] = (10100 + i).ToString(), ["name"] = "F" + i + " Test", ["first_name"] = "F" + i, ["picture"] = "pictures/bia.png" });
+            for (int i = 5; i <= 30; i++)
+                g["achievements"].AsArray().Add(new JsonObject { ["id"] = (20100 + i).ToString(), ["title"] = "A" + i, ["description"] = "-", ["image"] = "pictures/ach_jackpot.png" });
+        });
+        Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3", "click FACEBOOK GAMES/LeaderboardList/closeButton");
+
+        Run("click FACEBOOK GAMES/loggedInPopUp/btnShareFriends", "wait 0.1", "click FACEBOOK GAMES/ShareFriendsList/btnNextFriendPage", "wait 1");
+        Assert.Equal(new[] { "F21" }, Texts("FACEBOOK GAMES/ShareFriendsList/friendsConteiner"));
+        Run("click FACEBOOK GAMES/ShareFriendsList/friendsConteiner/Friend(Clone)/toggle", "click FACEBOOK GAMES/ShareFriendsList/btnShare", "wait 0.1");
+        Assert.Contains("shared to 10001:", log.ToString());
+        Run("click FACEBOOK GAMES/ShareFriendsList/closeButton");
+
+        Run("click FACEBOOK GAMES/loggedInPopUp/btn_achievements", "wait 0.1", "click FACEBOOK GAMES/AchievementList/btnNextAchievementPage", "wait 1");
+        var shown = Scenes.Named("FACEBOOK GAMES/AchievementList").GetComponentsInChildren<AchievementObject>();
+        Assert.Equal(new[] { "A26", "A27", "A28", "A29", "A30" }, shown.Select(a => a.Name));
+    }
+
+    [Fact]
     public void LeaderboardRanksTheFriendsAndThePlayerByHeight()
     {
         // A sign-in cut short by a sign-out: the friends' scores answer an error.

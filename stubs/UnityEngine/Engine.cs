@@ -381,6 +381,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal bool done, endOfFrame;
         internal int lastFrame;
         internal float waitTime = -1f;

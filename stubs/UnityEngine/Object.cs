@@ -192,9 +192,17 @@ namespace UnityEngine
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
+        /// <summary>Starts this object's method of that name, given value, as a coroutine that StopCoroutine(methodName) stops.</summary>
+        public Coroutine StartCoroutine(string methodName, object value = null)
+        {
+            var method = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            var co = StartCoroutine((IEnumerator)method.Invoke(this, method.GetParameters().Length == 0 ? null : new[] { value }));
+            co.methodName = methodName;
+            return co;
+        }
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines) if (c.routine == routine) c.done = true; }
-        /// <summary>As in Unity, this stops only coroutines started by name, and none are.</summary>
-        public void StopCoroutine(string methodName) { }
+        /// <summary>As in Unity, this stops only coroutines started by name.</summary>
+        public void StopCoroutine(string methodName) { foreach (var c in coroutines) if (c.methodName == methodName) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; }
         public static void print(object message) { Debug.Log(message); }
     }
