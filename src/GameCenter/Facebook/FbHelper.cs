@@ -255,8 +255,8 @@ public class FbHelper
     {
         // limitCount is formatted into the user field, so 10 gives
         // "scores?fields=score,user.limit(10)".
-        CustomPost(FB.AppId + string.Format("/scores?fields=score,user.limit({0})", limitCount),
-                   null, callback);
+        CustomGet(FB.AppId + string.Format("/scores?fields=score,user.limit({0})", limitCount),
+                  null, callback);
     }
 
     #endregion
