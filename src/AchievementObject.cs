@@ -109,6 +109,7 @@ public class AchievementObject : MonoBehaviour
 		// The sprite pivot is the centre (0.5, 0.5) and covers the whole downloaded texture, e.g.
 		// a 128x128 image gives a 128x128 rect.
 		callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+		www.Dispose();
 	}
 	
 	private void LoadPictureAPI(string url, LoadPictureCallback callback)

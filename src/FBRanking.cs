@@ -203,6 +203,7 @@ public class FBRanking : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 		callback(fbScore, Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one *  0.5f));
+		www.Dispose();
 		yield return null;
 	}
 
@@ -232,6 +233,7 @@ public class FBRanking : MonoBehaviour
 		yield return www;
 		Debug.Log ("Player photo downloaded");
 		callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f) );
+		www.Dispose();
 	}
 
 	public IEnumerator LoadPlayerInfo ()

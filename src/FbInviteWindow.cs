@@ -464,6 +464,7 @@ public class FbInviteWindow : MonoBehaviour
             // anyway.
             toggledFriends[index].ProfileImage.sprite = sprite;
         }
+        request.Dispose();
     }
 
     /// <summary>

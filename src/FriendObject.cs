@@ -76,6 +76,7 @@ public class FriendObject : MonoBehaviour {
         // Runs only after the request finishes; the sprite covers the whole texture with its pivot
         // at the centre (0.5, 0.5), so a 50x50 picture gives a 50x50 sprite.
         callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+        www.Dispose();
     }
     private void LoadPictureAPI(string url, LoadPictureCallback callback)
     {

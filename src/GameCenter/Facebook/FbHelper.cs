@@ -124,6 +124,7 @@ public class FbHelper
         WWW www = new WWW("https://graph.facebook.com/" + player.fbUserID + "/picture?height=200&width=200");
         yield return www;
         callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+        www.Dispose();
     }
 
     /// <summary>
@@ -136,6 +137,7 @@ public class FbHelper
         yield return www;
         Debug.Log("Player photo downloaded") ; 
         callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+        www.Dispose();
     }
 
     #endregion
