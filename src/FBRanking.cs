@@ -212,9 +212,10 @@ public class FBRanking : MonoBehaviour
 		Debug.Log ("Getting player photo");
 		string url = string.Empty;
 		// The fbId argument is unused. The current access token's user id is queried, and the loop
-		// below waits until the callback sets url.
+		// below waits until the callback has run; a failed query leaves url null and no download.
 		FbHelper.GetProfileUrl(AccessToken.CurrentAccessToken.UserId, delegate (IGraphResult result) 
 			{
+				url = null;
 				IDictionary<string, object> response = result.ResultDictionary;
 				Dictionary<string, object> pictureDict = (Dictionary<string, object>)response ["picture"];
 				Dictionary<string, object> pictureDataDict = (Dictionary<string, object>)pictureDict ["data"];
@@ -224,7 +225,10 @@ public class FBRanking : MonoBehaviour
 		{
 			yield return null;
 		}
-		yield return StartCoroutine (DownloadPicture (url, callback));
+		if (url != null)
+		{
+			yield return StartCoroutine (DownloadPicture (url, callback));
+		}
 	}
 
 	IEnumerator DownloadPicture (string url, LoadPictureCallback2 callback)

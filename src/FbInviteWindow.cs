@@ -414,7 +414,7 @@ public class FbInviteWindow : MonoBehaviour
             this.instantiated++;
         }
 
-        Dictionary<string, object> paging = resultDictionary["paging"] as Dictionary<string, object>;
+        Dictionary<string, object> paging = resultDictionary.ContainsKey("paging") ? resultDictionary["paging"] as Dictionary<string, object> : new Dictionary<string, object>();
 
         if (paging.ContainsKey("next"))
         {
@@ -595,7 +595,7 @@ public class FbInviteWindow : MonoBehaviour
 
         this.waitingForResponse = true;
 
-        Dictionary<string, object> paging = resultDictionary["paging"] as Dictionary<string, object>;
+        Dictionary<string, object> paging = resultDictionary.ContainsKey("paging") ? resultDictionary["paging"] as Dictionary<string, object> : new Dictionary<string, object>();
         // Set before the request so ShowConfirmation picks Yes/No or thanks for this page.
         hasNextPage = paging.ContainsKey("next");
         FB.AppRequest(inviteMessageMask, toList.ToArray(), null, null, 0, string.Empty, "Up Toy", InviteHandleResult);

@@ -172,7 +172,7 @@ public class FbPlayerExample : MonoBehaviour
     /// </summary>
     void UpdateFriendList(IGraphResult result)
     {
-        StartCoroutine(UpdateFriendListEnumerator(result));
+        StartCoroutine("UpdateFriendListEnumerator", result);
     }
 
     /// <summary>
@@ -277,13 +277,13 @@ public class FbPlayerExample : MonoBehaviour
     /// </summary>
     public void Share()
     {
-        // Only the first toggled friend receives the share. With none selected, it goes to the
-        // current user's own feed.
-        FriendObject friend = friendList.FirstOrDefault(x => (x as FriendToggleObject).Toggle.isOn == true);
+        // Only the first shown toggled friend receives the share. With none selected, it goes to the
+        // current user's own feed. An empty link or image field shares without it.
+        FriendObject friend = friendList.FirstOrDefault(x => x.gameObject.activeSelf && (x as FriendToggleObject).Toggle.isOn == true);
         string toId = friend != null ? friend.Id : AccessToken.CurrentAccessToken.UserId;
-        FB.FeedShare(toId, new System.Uri(shareLinkUrl.text),
+        FB.FeedShare(toId, shareLinkUrl.text == string.Empty ? null : new System.Uri(shareLinkUrl.text),
                      string.Empty, string.Empty,
-                     shareMessage.text, new System.Uri(shareLinkImage.text),
+                     shareMessage.text, shareLinkImage.text == string.Empty ? null : new System.Uri(shareLinkImage.text),
                      string.Empty,
                      (r) =>
         {

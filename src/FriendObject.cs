@@ -46,9 +46,10 @@ public class FriendObject : MonoBehaviour {
         }
         set
         {
-            // Setting the same URL again starts no new load, so a repeated assignment neither
-            // hides the picture nor downloads it twice.
-            if (imageUrl != value)
+            // Setting the same URL again starts no new load while the picture is shown, so a
+            // repeated assignment neither hides the picture nor downloads it twice; a load cut off
+            // by hiding the entry starts again.
+            if (imageUrl != value || !profileImage.enabled)
             {
                 // Disable until loaded
                 profileImage.enabled = false;
