@@ -77,8 +77,9 @@ public class FBRanking : MonoBehaviour
 		}
 
 		IDictionary<string, object> response = result.ResultDictionary;
-		// The static cache means the friends list is fetched only once per session.
-		if (response != null && fbScores == null) 
+		// The static cache means the friends list is fetched only once per session; an error
+		// leaves it unset so that the next ranking asks again.
+		if (string.IsNullOrEmpty (result.Error) && response != null && fbScores == null) 
 		{
 			if (fbScores == null)
 			{
@@ -202,6 +203,7 @@ public class FBRanking : MonoBehaviour
 		WWW www = new WWW(url);
 		yield return www;
 		callback(fbScore, Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one *  0.5f));
+		www.Dispose();
 		yield return null;
 	}
 
@@ -210,9 +212,10 @@ public class FBRanking : MonoBehaviour
 		Debug.Log ("Getting player photo");
 		string url = string.Empty;
 		// The fbId argument is unused. The current access token's user id is queried, and the loop
-		// below waits until the callback sets url.
+		// below waits until the callback has run; a failed query leaves url null and no download.
 		FbHelper.GetProfileUrl(AccessToken.CurrentAccessToken.UserId, delegate (IGraphResult result) 
 			{
+				url = null;
 				IDictionary<string, object> response = result.ResultDictionary;
 				Dictionary<string, object> pictureDict = (Dictionary<string, object>)response ["picture"];
 				Dictionary<string, object> pictureDataDict = (Dictionary<string, object>)pictureDict ["data"];
@@ -222,7 +225,10 @@ public class FBRanking : MonoBehaviour
 		{
 			yield return null;
 		}
-		yield return StartCoroutine (DownloadPicture (url, callback));
+		if (url != null)
+		{
+			yield return StartCoroutine (DownloadPicture (url, callback));
+		}
 	}
 
 	IEnumerator DownloadPicture (string url, LoadPictureCallback2 callback)
@@ -231,6 +237,7 @@ public class FBRanking : MonoBehaviour
 		yield return www;
 		Debug.Log ("Player photo downloaded");
 		callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f) );
+		www.Dispose();
 	}
 
 	public IEnumerator LoadPlayerInfo ()

@@ -46,9 +46,10 @@ public class FriendObject : MonoBehaviour {
         }
         set
         {
-            // Setting the same URL again starts no new load, so a repeated assignment neither
-            // hides the picture nor downloads it twice.
-            if (imageUrl != value)
+            // Setting the same URL again starts no new load while the picture is shown, so a
+            // repeated assignment neither hides the picture nor downloads it twice; a load cut off
+            // by hiding the entry starts again.
+            if (imageUrl != value || !profileImage.enabled)
             {
                 // Disable until loaded
                 profileImage.enabled = false;
@@ -76,6 +77,7 @@ public class FriendObject : MonoBehaviour {
         // Runs only after the request finishes; the sprite covers the whole texture with its pivot
         // at the centre (0.5, 0.5), so a 50x50 picture gives a 50x50 sprite.
         callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+        www.Dispose();
     }
     private void LoadPictureAPI(string url, LoadPictureCallback callback)
     {

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Facebook.Unity;
 using GameCenter.Facebook;
 using UnityEngine;
@@ -46,6 +48,17 @@ public class FacebookTests : IDisposable
         Assert.True(global::Run.Until(() => Scenes.Named("RESULTS SCREEN").activeSelf, 300f));
     }
 
+    /// <summary>Points the Facebook stand-in at a copy of the current graph file changed by the test.</summary>
+    static void Graph(Action<JsonObject> change)
+    {
+        var path = Environment.GetEnvironmentVariable("FB_GRAPH_FILE");
+        var graph = JsonNode.Parse(File.ReadAllText(path)).AsObject();
+        change(graph);
+        var changed = Path.Combine(Path.GetDirectoryName(path), Guid.NewGuid().ToString("N") + ".json");
+        File.WriteAllText(changed, graph.ToJsonString());
+        Environment.SetEnvironmentVariable("FB_GRAPH_FILE", changed);
+    }
+
     static void Run(params string[] commands)
     {
         foreach (var command in commands) Commands.Run(command);
@@ -86,8 +99,67 @@ public class FacebookTests : IDisposable
     }
 
     [Fact]
+    public void InviteWindowSendsOnlyToTheRowsItShowsAndClosesOnAnAnswerWithoutRecipients()
+    {
+        const string window = "FB INVITE/InviteWindow/popupBase/";
+        Run("click MainMenu/btnInvite", "click FB CONNECT/Popup/signInBtn", "wait 1", "click " + window + "btnCancel", "wait 1");
+        Graph(g => g["invitable_friends"].AsArray().RemoveAt(0));
+        Run("click MainMenu/btnInvite", "wait 1", "click " + window + "btnSend", "wait 1");
+        Assert.Contains("sent to 3 friend(s)", log.ToString());
+        Run("click " + window + "confirmationPopupParent/confirmationThanks", "wait 2");
+
+        // The session ends while the window is open: the request answers without a recipient list.
+        Run("click MainMenu/btnInvite", "wait 1");
+        FbHelper.LogOut();
+        Run("click " + window + "btnSend", "wait 2");
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.False(Scenes.Named("FB INVITE").activeSelf);
+    }
+
+    [Fact]
+    public void ProfileIsSentWithoutAGenderAndWithADayFirstLocale()
+    {
+        Graph(g => { g["me"].AsObject().Remove("gender"); g["me"]["birthday"] = "04/25/1990"; });
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+        string printed;
+        try { printed = ShowcaseTests.Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3"); }
+        finally { CultureInfo.CurrentCulture = culture; }
+
+        int age = (int)((DateTime.Today - new DateTime(1990, 4, 25)).TotalDays / 365.0);
+        Assert.Contains("cid=1 facebook connect", printed);
+        Assert.EndsWith("fbn=Alex Tester fbe=alex.tester@example.com fba=" + age, printed.Split('\n').Last(l => l.Contains("cid=1 ")).Trim());
+    }
+
+    [Fact]
+    public void PagingWhileAListFillsShowsOnlyTheNewPageAndSharesToAShownFriend()
+    {
+        Graph(g =>
+        {
+            for (int i = 5; i <= 21; i++)
+                g["friends"].AsArray().Add(new JsonObject { ["id"] = (10100 + i).ToString(), ["name"] = "F" + i + " Test", ["first_name"] = "F" + i, ["picture"] = "pictures/bia.png" });
+            for (int i = 5; i <= 30; i++)
+                g["achievements"].AsArray().Add(new JsonObject { ["id"] = (20100 + i).ToString(), ["title"] = "A" + i, ["description"] = "-", ["image"] = "pictures/ach_jackpot.png" });
+        });
+        Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3", "click FACEBOOK GAMES/LeaderboardList/closeButton");
+
+        Run("click FACEBOOK GAMES/loggedInPopUp/btnShareFriends", "wait 0.1", "click FACEBOOK GAMES/ShareFriendsList/btnNextFriendPage", "wait 1");
+        Assert.Equal(new[] { "F21" }, Texts("FACEBOOK GAMES/ShareFriendsList/friendsConteiner"));
+        Run("click FACEBOOK GAMES/ShareFriendsList/friendsConteiner/Friend(Clone)/toggle", "click FACEBOOK GAMES/ShareFriendsList/btnShare", "wait 0.1");
+        Assert.Contains("shared to 10001:", log.ToString());
+        Run("click FACEBOOK GAMES/ShareFriendsList/closeButton");
+
+        Run("click FACEBOOK GAMES/loggedInPopUp/btn_achievements", "wait 0.1", "click FACEBOOK GAMES/AchievementList/btnNextAchievementPage", "wait 1");
+        var shown = Scenes.Named("FACEBOOK GAMES/AchievementList").GetComponentsInChildren<AchievementObject>();
+        Assert.Equal(new[] { "A26", "A27", "A28", "A29", "A30" }, shown.Select(a => a.Name));
+    }
+
+    [Fact]
     public void LeaderboardRanksTheFriendsAndThePlayerByHeight()
     {
+        // A sign-in cut short by a sign-out: the friends' scores answer an error.
+        Run("click MainMenu/btnFbConnect", "click FB CONNECT/Popup/signInBtn", "click FB CONNECT/Popup/signOutBtn", "wait 2", "click FB CONNECT/Popup/closeBtn");
+        Assert.Contains("GET me/friends?fields=scores,first_name,picture,id -> error", log.ToString());
         Run("click MainMenu/btnFacebook", "click FACEBOOK GAMES/loginPopUp/btn_signIn", "wait 3");
 
         Assert.Equal(new[] { "1°", "540m", "Duda", "2°", "320m", "Bia", "3°", "95m", "Caio", "4°", "60m", "5°", "0m", "Enzo" },
@@ -147,6 +219,7 @@ public class FacebookTests : IDisposable
         var markers = UnityEngine.Object.FindObjectsOfType<FBPlayerHeight>().ToDictionary(m => m.FbScore.name ?? "me");
         Assert.Equal(new[] { 540f, 320f, 95f, 60f, -30f }, new[] { "Duda", "Bia", "Caio", "me", "Enzo" }.Select(n => markers[n].transform.position.y));
         Assert.Equal("3°", markers["Caio"].GetComponentInChildren<TextMesh>().text);
+        Assert.All(markers.Values, m => Assert.NotNull(m.FBPic));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Facebook.MiniJSON;
 using Facebook.Unity ; 
@@ -123,6 +124,7 @@ public class FbHelper
         WWW www = new WWW("https://graph.facebook.com/" + player.fbUserID + "/picture?height=200&width=200");
         yield return www;
         callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+        www.Dispose();
     }
 
     /// <summary>
@@ -135,6 +137,7 @@ public class FbHelper
         yield return www;
         Debug.Log("Player photo downloaded") ; 
         callback(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f));
+        www.Dispose();
     }
 
     #endregion
@@ -254,8 +257,8 @@ public class FbHelper
     {
         // limitCount is formatted into the user field, so 10 gives
         // "scores?fields=score,user.limit(10)".
-        CustomPost(FB.AppId + string.Format("/scores?fields=score,user.limit({0})", limitCount),
-                   null, callback);
+        CustomGet(FB.AppId + string.Format("/scores?fields=score,user.limit({0})", limitCount),
+                  null, callback);
     }
 
     #endregion
@@ -450,17 +453,21 @@ public class FbHelper
 
             var id = (string) dict["id"];
             var email = dict.ContainsKey("email") ? (string) dict["email"] : string.Empty;
-            // Only the first character of gender is sent on.
-            var gender = ((string) dict["gender"])[0];
+            // Only the first character of gender is sent on, none when the profile has no gender.
+            var gender = dict.ContainsKey("gender") ? (string) dict["gender"] : string.Empty;
+            gender = gender.Length > 0 ? gender.Substring(0, 1) : string.Empty;
             var name = (string) dict["name"];
             int age = 0;
             if (dict.ContainsKey("birthday"))
             {
                 string birthdayS = (string) dict["birthday"];
+                DateTime birthday;
             
                 // Age is whole elapsed days divided by 365 and truncated. For example, 7300 days
-                // gives 20.
-                age = (int) ((DateTime.Today - DateTime.Parse(birthdayS)).TotalDays / 365.0);
+                // gives 20. The birthday is read as Facebook writes it (MM/DD/YYYY) whatever the
+                // device's locale; one without the year, or one that doesn't parse, gives 0.
+                if (DateTime.TryParse(birthdayS, CultureInfo.InvariantCulture, DateTimeStyles.None, out birthday))
+                    age = (int) ((DateTime.Today - birthday).TotalDays / 365.0);
             }
 
             // A player with no score yet, or any other parse failure, lands in the catch. The id
