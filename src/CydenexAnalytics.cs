@@ -35,12 +35,6 @@ public static class CydenexAnalytics {
 		return SystemInfo.deviceUniqueIdentifier;
     }
 	
-	static string BaseData(string classID, string dui) {
-		System.DateTime curDate = System.DateTime.Now;
-        string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
-		
-		return config.gameIdentifier + classID + dui + time + config.secret;
-	}
     static string BaseDataWithTime(string classID, string dui, System.DateTime curDate)
     {
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");

@@ -42,22 +42,13 @@ public static class GameSpecificAnalytics
 		return SystemInfo.deviceUniqueIdentifier;
 	}
 
-	private static string BaseData(string classID, string dui) {
-		//For server timestamp
-		//This is obviously needed, it's for security purposes.
-
-		string time = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-
-		// No separators are used, so "g0"+"abc" and "g0a"+"bc" hash the same; the exact field
-		// order must match the server.
-		return config.gameIdentifier + classID + dui + time + config.secret;
-	}
-
 	private static string BaseDataWithTime(string classID, string dui, System.DateTime curDate)
 	{
 		// Uses the caller's time, so a queued event keeps its original timestamp in both the hash
 		// and cdt.
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
+		// No separators are used, so "g0"+"abc" and "g0a"+"bc" hash the same; the exact field
+		// order must match the server.
 		return config.gameIdentifier + classID + dui + time + config.secret;
 	}
 
