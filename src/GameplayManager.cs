@@ -1932,7 +1932,7 @@ new List<string>{
 			resultScreen.gameObject.SetActive(true);
 			// Clearing this stops Update from stacking new layouts after the round ends.
 			player.gameStarted = false;
-			int dividedCoins = CollectedCoins / 1;
+			int dividedCoins = CollectedCoins / ApplicationModel.CoinDivider;
 			// The doubling applies only to the number shown on the results screen.
 			if (ApplicationModel.SaveData.DoubleCoins)
 			{
@@ -2012,7 +2012,7 @@ new List<string>{
         {
             yield return StartCoroutine(GameSpecificAnalytics.SendGameplayPowerupWithTime(player.powerupEntries[i].itemID, player.powerupEntries[i].fromInventory, player.powerupEntries[i].currentScore, player.powerupEntries[i].curDate));
         }
-        yield return StartCoroutine(GameSpecificAnalytics.SendGameplayResult(scoreHeight, CollectedCoins / 1, ApplicationModel.SaveData.CurrentBunnies));
+        yield return StartCoroutine(GameSpecificAnalytics.SendGameplayResult(scoreHeight, CollectedCoins / ApplicationModel.CoinDivider, ApplicationModel.SaveData.CurrentBunnies));
         yield return StartCoroutine(CydenexAnalytics.SendScore(scoreHeight));
     }
 }

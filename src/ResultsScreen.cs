@@ -64,9 +64,9 @@ public class ResultsScreen : MenuScreen {
         }
 
         //Social Achievements
-        UpToyAchievementManager.SetMillionaire(gameManager.CollectedCoins/1);
+        UpToyAchievementManager.SetMillionaire(gameManager.CollectedCoins / ApplicationModel.CoinDivider);
         // Jackpot needs at least 100 coins; smaller counts are ignored.
-        UpToyAchievementManager.CheckforJackpot(gameManager.CollectedCoins/1);
+        UpToyAchievementManager.CheckforJackpot(gameManager.CollectedCoins / ApplicationModel.CoinDivider);
 
         
         // Total distance is added to the save before the save file is written below, so it

@@ -248,7 +248,7 @@ public class ScenarioController : MonoBehaviour, IShopCallbacks {
 		ConfirmPopUp confirm = confirmPopup.transform.FindChild("CONFIRM POPUP").GetComponent<ConfirmPopUp>();
 		confirm.itemToPurchase = item;
 		// Tab value 4 picks the scenery confirmation message.
-		confirm.tab = 4; // To make sure the correct confirm message is used
+		confirm.tab = ApplicationModel.scenariosTab; // To make sure the correct confirm message is used
 		confirm.salePopupCallback = this;
 		confirm.SetupStrings();
 	}
