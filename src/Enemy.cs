@@ -31,7 +31,7 @@ public class Enemy : MonoBehaviour {
 				initDist = dist;
 				colliderSize = GetComponent<SpriteRenderer> ().sprite.bounds.size.x;
 				targetCursor.gameObject.SetActive (true);
-				targetCursor.GetComponent<Transform> ().localScale = new Vector3 (colliderSize * 100f, 20, 1);
+				targetCursor.localScale = new Vector3 (colliderSize * 100f, 20, 1);
 		}
 
 		private void Update () {

@@ -1834,7 +1834,7 @@ new List<string>{
 		// seconds of it.
 		yield return new WaitForSeconds(3f);
 		loops += 1;
-		SetTowerTheme((RandomizeTheme()));
+		SetTowerTheme(RandomizeTheme());
 		// The camera height is banked before the player and camera are moved down. LateUpdate adds
 		// recordedHeight to the camera y, so the displayed height keeps climbing across loops
 		// instead of dropping back.
@@ -1993,7 +1993,7 @@ new List<string>{
     private IEnumerator OpenSaveMeRoutine(float time)
     {
         yield return new WaitForSeconds(time);
-        Canvas can = Instantiate(saveMeCanvas);
+        Instantiate(saveMeCanvas);
 
     }
     IEnumerator ProcessAnalyticsData()

@@ -159,7 +159,7 @@ public class PlayerController : MonoBehaviour {
                         
                         // GameplaySaves + 1 is the number of this fall: 0 saves so far logs "Fall
                         // Count = 1".
-                        GoogleAnalyticsV3.instance.LogEvent("GAMEPLAY", "Enemy Hitted Height", gameManager.Enemies[coll.GetComponent<Enemy>().enemyID].name + " | Fall Count = " + (GameplaySaves + 1), (long)gameManager.HeightDelta);
+                        GoogleAnalyticsV3.instance.LogEvent("GAMEPLAY", "Enemy Hitted Height", gameManager.Enemies[coll.GetComponent<Enemy>().enemyID].name + " | Fall Count = " + (GameplaySaves + 1), gameManager.HeightDelta);
                         GoogleAnalyticsV3.instance.LogEvent("GAMEPLAY", "Enemy Hitted Coins", gameManager.Enemies[coll.GetComponent<Enemy>().enemyID].name + " | Fall Count = " + (GameplaySaves + 1), gameManager.CoinsSinceLastLaunch);
                         // Seconds since the last start or save, because the GameplaySaves setter
                         // resets LastLaunchTime.
@@ -544,7 +544,7 @@ public class PlayerController : MonoBehaviour {
             ApplicationModel.SaveData.LifetimeSaves++;
             UpToyAchievementManager.SetLifeInsurance(ApplicationModel.SaveData.LifetimeSaves);
 
-            GoogleAnalyticsV3.instance.LogEvent("Save Me Height", ResourcesManager.GetTerm(BackgroundColorManager.CharactersInfo[ApplicationModel.SaveData.CurrentCharacter].itemNameID), "Count = " + GameplaySaves, (long)gameManager.scoreHeight);
+            GoogleAnalyticsV3.instance.LogEvent("Save Me Height", ResourcesManager.GetTerm(BackgroundColorManager.CharactersInfo[ApplicationModel.SaveData.CurrentCharacter].itemNameID), "Count = " + GameplaySaves, gameManager.scoreHeight);
             GoogleAnalyticsV3.instance.LogEvent("Save Me Coins", ResourcesManager.GetTerm(BackgroundColorManager.CharactersInfo[ApplicationModel.SaveData.CurrentCharacter].itemNameID), "Count = " + GameplaySaves, gameManager.CollectedCoins);
         }
 

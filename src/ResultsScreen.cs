@@ -264,16 +264,15 @@ public class ResultsScreen : MenuScreen {
         Debug.Log("Player photo created!");
         if (sprite == null)
         {
-            // The bool cast uses Unity's object test, so an image destroyed while downloading is
-            // skipped.
-            if ((bool)image)
+            // Unity's object test skips an image destroyed while downloading.
+            if (image)
             {
                 image.sprite = defaultFriendSprite;
             }
         }
         else
         {
-            if ((bool)image)
+            if (image)
                 image.sprite = sprite;
         }
     }
@@ -405,7 +404,7 @@ public class ResultsScreen : MenuScreen {
             int currentCoins = startCoins;
             while (time < totalTime)
             {
-                currentCoins = (int)Mathf.Lerp((float)startCoins, (float)finalCoins, time / totalTime);
+                currentCoins = (int)Mathf.Lerp(startCoins, finalCoins, time / totalTime);
                 coins.text = currentCoins.ToString();
                 
                 time += Time.deltaTime;
