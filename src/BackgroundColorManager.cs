@@ -11,8 +11,8 @@ public class BackgroundColorManager : MonoBehaviour
 		get {
 			if (charactersInfo == null)
 			{
-				ShopItemListing shopLouting = Resources.Load<ShopItemListing>("CebolaJumpShopListing");
-				charactersInfo = shopLouting.CharacterItens;
+				ShopItemListing shopListing = Resources.Load<ShopItemListing>("CebolaJumpShopListing");
+				charactersInfo = shopListing.CharacterItens;
 			}
 			return charactersInfo;
 		}

@@ -112,11 +112,11 @@ public class Enemy : MonoBehaviour {
 				}
 
 				// animID indexes anims directly and must be within its bounds.
-				GameObject tempObj = anims [animID].Spawn (transform.position);
-				tempObj.transform.SetParent (transform);
-				tempObj.transform.localScale = Vector3.one;
-				tempObj.SetActive (true);
-				activeAnim = tempObj;
+				GameObject anim = anims [animID].Spawn (transform.position);
+				anim.transform.SetParent (transform);
+				anim.transform.localScale = Vector3.one;
+				anim.SetActive (true);
+				activeAnim = anim;
 		}
 
 		public void HitAnim () {

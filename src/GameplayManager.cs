@@ -1717,7 +1717,7 @@ new List<string>{
 						{
 							// One power-up is drawn at random from the saved pool. An empty pool
 							// makes Next(0) return 0, and the indexing then throws.
-							PowerUpLevel hold = ApplicationModel.SaveData.PowerUpPool[rndItem.Next(ApplicationModel.SaveData.PowerUpPool.Count)];
+							PowerUpLevel drawn = ApplicationModel.SaveData.PowerUpPool[rndItem.Next(ApplicationModel.SaveData.PowerUpPool.Count)];
 							bool hat = false;
 							var ratio = (float)rndTophat.NextDouble();
 							// The tophat only swaps the sprite. The power-up's behaviour still
@@ -1731,7 +1731,7 @@ new List<string>{
 							// overlapping pickups.
 							for (int c = 0; c < powerupList.turboTypes.Length; c++)
 							{
-								if (powerupList.turboTypes[c].ID == hold.powerUpID)
+								if (powerupList.turboTypes[c].ID == drawn.powerUpID)
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Turbo";
@@ -1749,7 +1749,7 @@ new List<string>{
 							}
 							for (int m = 0; m < powerupList.magnetTypes.Length; m++)
 							{
-								if (powerupList.magnetTypes[m].ID == hold.powerUpID)
+								if (powerupList.magnetTypes[m].ID == drawn.powerUpID)
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Magnet";
@@ -1765,7 +1765,7 @@ new List<string>{
 							}
 							for (int s = 0; s < powerupList.shieldTypes.Length; s++)
 							{
-								if (powerupList.shieldTypes[s].ID == hold.powerUpID)
+								if (powerupList.shieldTypes[s].ID == drawn.powerUpID)
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Shield";
@@ -1781,7 +1781,7 @@ new List<string>{
 							}
 							for (int u = 0; u < powerupList.umbrellaTypes.Length; u++)
 							{
-								if (powerupList.umbrellaTypes[u].ID == hold.powerUpID)
+								if (powerupList.umbrellaTypes[u].ID == drawn.powerUpID)
 								{
 									GameObject pow = powerupPrefab.Spawn(point);
 									pow.tag = "Umbrella";
@@ -1910,14 +1910,14 @@ new List<string>{
 	}
 	int RandomizeTheme()
 	{
-		var aux = UnityEngine.Random.Range(0, backgroundTowers.Length);
+		var theme = UnityEngine.Random.Range(0, backgroundTowers.Length);
 		// The new theme always differs from the current one. This needs at least two background
 		// towers, or the loop never ends.
-		while (aux == currentTheme)
+		while (theme == currentTheme)
 		{
-			aux = UnityEngine.Random.Range(0, backgroundTowers.Length);
+			theme = UnityEngine.Random.Range(0, backgroundTowers.Length);
 		}
-		return aux;
+		return theme;
 	}
 
 	public IEnumerator GameOver()

@@ -524,7 +524,7 @@ public class PlayerController : MonoBehaviour {
                 }
                 // Coin sounds are throttled to one per 0.1 s so a burst of coins plays a single
                 // sound.
-                StartCoroutine(CoinSFXWield());    
+                StartCoroutine(CoinSFXCooldown());    
             }
         }
 
@@ -551,10 +551,10 @@ public class PlayerController : MonoBehaviour {
         /// <summary>
         /// Frozen means kinematic and uncontrollable; unfreezing always restores control.
         /// </summary>
-        public void FreezePlayer(bool fr) {
-            GetComponent<Rigidbody2D>().isKinematic = fr;
-            frozen = fr;
-            canControl = !fr;
+        public void FreezePlayer(bool freeze) {
+            GetComponent<Rigidbody2D>().isKinematic = freeze;
+            frozen = freeze;
+            canControl = !freeze;
         }
 
         /// <summary>
@@ -611,7 +611,7 @@ public class PlayerController : MonoBehaviour {
         }
 
         private bool canPlayCoinSFX;
-        private IEnumerator CoinSFXWield()
+        private IEnumerator CoinSFXCooldown()
         {
             canPlayCoinSFX = false;
             yield return new WaitForSeconds(0.1f);

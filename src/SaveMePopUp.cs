@@ -205,8 +205,8 @@ public class SaveMePopUp : MonoBehaviour {
     }
     
     private void ShowCoinPopup() {
-        GameObject newCanvas = GameObject.Find("COIN POPUP");
-        CoinBundlePopUp cp = newCanvas.GetComponent <CoinBundlePopUp> ();
+        GameObject coinPopup = GameObject.Find("COIN POPUP");
+        CoinBundlePopUp cp = coinPopup.GetComponent <CoinBundlePopUp> ();
         cp.saveMeCallback = this;
         cp.OpenPopup();
     }
@@ -259,8 +259,8 @@ public class SaveMePopUp : MonoBehaviour {
     /// </summary>
     void Update() {
         if (Input.GetKeyDown(KeyCode.Escape) && !ApplicationModel.SaveData.ShowSaveTutorial) {
-            GameObject newCanvas = GameObject.Find("COIN POPUP");
-            CoinBundlePopUp cp = newCanvas.GetComponent <CoinBundlePopUp> ();
+            GameObject coinPopup = GameObject.Find("COIN POPUP");
+            CoinBundlePopUp cp = coinPopup.GetComponent <CoinBundlePopUp> ();
             if (!cp.popChild.activeSelf) {
                 CloseBunnyScreen();
             }

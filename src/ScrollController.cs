@@ -13,21 +13,21 @@ public class ScrollController : MonoBehaviour, IEventSystemHandler, IEndDragHand
     
     private float contentExtendX;
     
-    protected RectTransform cameraPivot;
+    protected RectTransform content;
     
     private float lastX;
     private float clampMovementX = 0.015f;
 
     void Awake () {
         scroll = GetComponent<ScrollRect>();
-        cameraPivot = scroll.content;
+        content = scroll.content;
         // Half the amount by which the content is wider than the viewport, which is how far it can
         // move to each side of centre.
-        contentExtendX = (cameraPivot.rect.width - scroll.GetComponent<RectTransform>().rect.width) / 2f;
+        contentExtendX = (content.rect.width - scroll.GetComponent<RectTransform>().rect.width) / 2f;
     }
 
     public void OnBeginDrag(PointerEventData eventData) {
-        lastX = cameraPivot.localPosition.x;
+        lastX = content.localPosition.x;
     }
 
     public virtual void OnDrag (PointerEventData eventData) {
@@ -36,6 +36,6 @@ public class ScrollController : MonoBehaviour, IEventSystemHandler, IEndDragHand
 
     public virtual void OnEndDrag (PointerEventData eventData) {
         // Reads the world position here, while OnBeginDrag reads the local one.
-        lastX = cameraPivot.position.x;
+        lastX = content.position.x;
     }
 }

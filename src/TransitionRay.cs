@@ -44,14 +44,14 @@ public class TransitionRay : MonoBehaviour {
 
     void Initialize()
     {
-        var playerController = GameObject.Find("HUD ANCHOR").transform;
+        var hudAnchor = GameObject.Find("HUD ANCHOR").transform;
         
         var rndXPos = UnityEngine.Random.Range(-2.5f, 2.5f);
         // The integer overload gives 5 to 9, so the ray starts 9 to 13 units above the anchor.
         var yOffset = UnityEngine.Random.Range(5, 10);
         onScreenTime = 0;
 
-        transform.position = new Vector2(rndXPos, playerController.transform.position.y + 4 + yOffset);
+        transform.position = new Vector2(rndXPos, hudAnchor.transform.position.y + 4 + yOffset);
         speed = UnityEngine.Random.Range(20f, 40f);
 
         GetComponent<SpriteRenderer>().sprite = raySprites[Random.Range(0, raySprites.Length)];
