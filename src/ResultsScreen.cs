@@ -83,7 +83,7 @@ public class ResultsScreen : MenuScreen {
 
         // Groups collected powers by item id into (id, count) pairs, e.g. three magnets and one
         // shield give (1,3) and (3,1).
-        List<kh<int, int>> group = gameManager.PowersCollected.GroupBy(p => p.itemID, p => p, (key, g) => new kh<int, int>(g.First().itemID, g.Count())).ToList();
+        List<ItemCount<int, int>> group = gameManager.PowersCollected.GroupBy(p => p.itemID, p => p, (key, g) => new ItemCount<int, int>(g.First().itemID, g.Count())).ToList();
 
         for (int i = 0; i < group.Count(); i++)
         {
