@@ -60,7 +60,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+cos+pip+lat+lon);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&cos="+WWW.EscapeURL(cos)+"&pip="+WWW.EscapeURL(pip)+"&lat="+WWW.EscapeURL(lat)+"&lon="+WWW.EscapeURL(lon);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&cos="+WWW.EscapeURL(cos)+"&pip="+WWW.EscapeURL(pip)+"&lat="+WWW.EscapeURL(lat)+"&lon="+WWW.EscapeURL(lon);
 		
 		WWW hs_post = new WWW(post_url);
         Debug.LogWarning(post_url);
@@ -93,7 +93,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+facebookID+fbName+fbEmail+fbAge+fbGender);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&fbn="+WWW.EscapeURL(fbName)+"&fbe="+WWW.EscapeURL(fbEmail)+"&fba="+WWW.EscapeURL(fbAge)+"&fbg="+WWW.EscapeURL(fbGender);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&fbn="+WWW.EscapeURL(fbName)+"&fbe="+WWW.EscapeURL(fbEmail)+"&fba="+WWW.EscapeURL(fbAge)+"&fbg="+WWW.EscapeURL(fbGender);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -117,7 +117,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+googleID);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -141,7 +141,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+appleID);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -163,7 +163,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+buttonID);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&bid="+WWW.EscapeURL(buttonID.ToString());
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&bid="+WWW.EscapeURL(buttonID.ToString());
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -187,7 +187,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+sid+adID+adState);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&sid="+WWW.EscapeURL(sid.ToString())+"&aid="+WWW.EscapeURL(adID.ToString())+"&sta="+WWW.EscapeURL(adState);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&sid="+WWW.EscapeURL(sid.ToString())+"&aid="+WWW.EscapeURL(adID.ToString())+"&sta="+WWW.EscapeURL(adState);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -209,7 +209,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+itemID+priceID);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&iid="+WWW.EscapeURL(itemID.ToString())+"&pid="+WWW.EscapeURL(priceID.ToString());
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&iid="+WWW.EscapeURL(itemID.ToString())+"&pid="+WWW.EscapeURL(priceID.ToString());
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -231,7 +231,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+itemID);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&iid="+WWW.EscapeURL(itemID.ToString()); 
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&iid="+WWW.EscapeURL(itemID.ToString()); 
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -253,7 +253,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+inAppID+moneyTierID+orderNumber+devicePrice);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&iai="+WWW.EscapeURL(inAppID.ToString())+"&mid="+WWW.EscapeURL(moneyTierID.ToString())+"&orn="+WWW.EscapeURL(orderNumber)+"&dpr="+WWW.EscapeURL(devicePrice); 
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&iai="+WWW.EscapeURL(inAppID.ToString())+"&mid="+WWW.EscapeURL(moneyTierID.ToString())+"&orn="+WWW.EscapeURL(orderNumber)+"&dpr="+WWW.EscapeURL(devicePrice); 
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -275,7 +275,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -302,7 +302,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -329,7 +329,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		
 		WWW hs_post = new WWW(post_url);
@@ -357,7 +357,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
 		
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		
 		WWW hs_post = new WWW(post_url);
@@ -385,7 +385,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -407,7 +407,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+score);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&sco="+WWW.EscapeURL(score.ToString());
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&sco="+WWW.EscapeURL(score.ToString());
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -430,7 +430,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData+page);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&pag="+WWW.EscapeURL(page.ToString());
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&pag="+WWW.EscapeURL(page.ToString());
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -457,7 +457,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -484,7 +484,7 @@ public static class CydenexAnalytics {
 		
 		string clientHash = CydenexSHA1.SHA1Sum(baseData);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId.ToString())+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time);
 		
 		WWW hs_post = new WWW(post_url);
 		yield return hs_post;
@@ -513,7 +513,7 @@ public static class CydenexAnalytics {
 
         string clientHash = CydenexSHA1.SHA1Sum(baseData);
 
-        string post_url = config.URL + "&gid=" + WWW.EscapeURL(config.gameIdentifier) + "&cid=" + WWW.EscapeURL(classId.ToString()) + "&cha=" + WWW.EscapeURL(clientHash) + "&ufb=" + WWW.EscapeURL(facebookID) + "&ugo=" + WWW.EscapeURL(googleID) + "&uap=" + WWW.EscapeURL(appleID) + "&uim=" + DeviceId() + "&cdt=" + WWW.EscapeURL(time);
+        string post_url = config.URL + "&gid=" + WWW.EscapeURL(config.gameIdentifier) + "&cid=" + WWW.EscapeURL(classId) + "&cha=" + WWW.EscapeURL(clientHash) + "&ufb=" + WWW.EscapeURL(facebookID) + "&ugo=" + WWW.EscapeURL(googleID) + "&uap=" + WWW.EscapeURL(appleID) + "&uim=" + DeviceId() + "&cdt=" + WWW.EscapeURL(time);
 
         WWW hs_post = new WWW(post_url);
         yield return hs_post;
@@ -541,7 +541,7 @@ public static class CydenexAnalytics {
 
         string clientHash = CydenexSHA1.SHA1Sum(baseData);
 
-        string post_url = config.URL + "&gid=" + WWW.EscapeURL(config.gameIdentifier) + "&cid=" + WWW.EscapeURL(classId.ToString()) + "&cha=" + WWW.EscapeURL(clientHash) + "&ufb=" + WWW.EscapeURL(facebookID) + "&ugo=" + WWW.EscapeURL(googleID) + "&uap=" + WWW.EscapeURL(appleID) + "&uim=" + DeviceId() + "&cdt=" + WWW.EscapeURL(time);
+        string post_url = config.URL + "&gid=" + WWW.EscapeURL(config.gameIdentifier) + "&cid=" + WWW.EscapeURL(classId) + "&cha=" + WWW.EscapeURL(clientHash) + "&ufb=" + WWW.EscapeURL(facebookID) + "&ugo=" + WWW.EscapeURL(googleID) + "&uap=" + WWW.EscapeURL(appleID) + "&uim=" + DeviceId() + "&cdt=" + WWW.EscapeURL(time);
 
         WWW hs_post = new WWW(post_url);
         yield return hs_post;
@@ -1097,7 +1097,7 @@ public static class CydenexAnalytics {
 			} else if (place == 1) {
 				//username
 				try {
-					curData.Username = texts[i].ToString();
+					curData.Username = texts[i];
 				} catch {
 					curData.Username = "Player";
                 }

@@ -71,7 +71,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)
@@ -115,7 +115,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)
@@ -156,7 +156,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)
@@ -197,7 +197,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)
@@ -243,7 +243,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)
@@ -284,7 +284,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)
@@ -323,7 +323,7 @@ public static class GameSpecificAnalytics
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
 		string post_url = config.URL
 			+ "&gid=" + WWW.EscapeURL(config.gameIdentifier)
-			+ "&cid=" + WWW.EscapeURL(classId.ToString())
+			+ "&cid=" + WWW.EscapeURL(classId)
 			+ "&cha=" + WWW.EscapeURL(clientHash)
 			+ "&ufb=" + WWW.EscapeURL(facebookID)
 			+ "&ugo=" + WWW.EscapeURL(googleID)

@@ -68,7 +68,7 @@ namespace RALBEDOR.Showcase
 
             string post_url = config.URL +
                 "&gid=" + WWW.EscapeURL(config.gameIdentifier) +
-                    "&cid=" + WWW.EscapeURL(classId.ToString()) +
+                    "&cid=" + WWW.EscapeURL(classId) +
                     "&cha=" + WWW.EscapeURL(clientHash) +
                     "&ufb=" + WWW.EscapeURL(facebookID) +
                     "&ugo=" + WWW.EscapeURL(googleID) +
@@ -102,7 +102,7 @@ namespace RALBEDOR.Showcase
 
             string post_url = config.URL +
                     "&gid=" + WWW.EscapeURL(config.gameIdentifier) +
-                    "&cid=" + WWW.EscapeURL(classId.ToString()) +
+                    "&cid=" + WWW.EscapeURL(classId) +
                     "&cha=" + WWW.EscapeURL(clientHash) +
                     "&ufb=" + WWW.EscapeURL(facebookID) +
                     "&ugo=" + WWW.EscapeURL(googleID) +

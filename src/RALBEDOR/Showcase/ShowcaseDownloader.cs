@@ -86,26 +86,26 @@ namespace RALBEDOR.Showcase
                         break;
 
                     case 1:
-                        item.gameName = textValues[i].ToString();
+                        item.gameName = textValues[i];
                         break;
 
                     case 2:
-                        item.FullDescription = textValues[i].ToString();
+                        item.FullDescription = textValues[i];
                         break;
 
                     case 3:
-                        item.storeURL = textValues[i].ToString();
+                        item.storeURL = textValues[i];
                         break;
 
                     case 4:
-                        string iconURL = serverURL + imagePath + "/" + textValues[i].ToString();
+                        string iconURL = serverURL + imagePath + "/" + textValues[i];
                         LoadShowcaseIcon(iconURL, item);
                         break;
 
                     case 5:
                         if (!string.IsNullOrEmpty(textValues[i]))
                         {
-                            if (int.Parse(textValues[i].ToString()) >= 1)
+                            if (int.Parse(textValues[i]) >= 1)
                             {
                                 item.featured = true;
                             }
