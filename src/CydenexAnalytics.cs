@@ -52,15 +52,14 @@ public static class CydenexAnalytics {
 		System.DateTime curDate = System.DateTime.Now;
         string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		string cos = SystemInfo.operatingSystem;
-		string pip = publicIP;
 		string lat = "0";
 		string lon = "0";
 		
 		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		
-		string clientHash = CydenexSHA1.SHA1Sum(baseData+cos+pip+lat+lon);
+		string clientHash = CydenexSHA1.SHA1Sum(baseData+cos+publicIP+lat+lon);
         
-		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&cos="+WWW.EscapeURL(cos)+"&pip="+WWW.EscapeURL(pip)+"&lat="+WWW.EscapeURL(lat)+"&lon="+WWW.EscapeURL(lon);
+		string post_url = config.URL+"&gid="+WWW.EscapeURL(config.gameIdentifier)+"&cid="+WWW.EscapeURL(classId)+"&cha="+WWW.EscapeURL(clientHash)+"&ufb="+WWW.EscapeURL(facebookID)+"&ugo="+WWW.EscapeURL(googleID)+"&uap="+WWW.EscapeURL(appleID)+"&uim="+DeviceId()+"&cdt="+WWW.EscapeURL(time)+"&cos="+WWW.EscapeURL(cos)+"&pip="+WWW.EscapeURL(publicIP)+"&lat="+WWW.EscapeURL(lat)+"&lon="+WWW.EscapeURL(lon);
 		
 		WWW hs_post = new WWW(post_url);
         Debug.LogWarning(post_url);

@@ -87,6 +87,6 @@ public class CydenexAnalyticsDebugger : MonoBehaviour {
 	}
 
 	public void Start() {
-		RALBEDORConfig config = (RALBEDORConfig)Resources.Load("RALBEDOR/config");
+		Resources.Load("RALBEDOR/config");
 	}
 }

@@ -58,14 +58,13 @@ public static class GameSpecificAnalytics
 		//For this particular class, we need to hash the Params in ALSO
 		string classId = "g0";
 		// This one Now reading is used for both cdt and the hash.
-		System.DateTime curDate = System.DateTime.Now;;
+		System.DateTime curDate = System.DateTime.Now;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		// The secret is part of the hashed data but is never put into the URL.
 		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
-		string clientHash = "";
 		// Ints are appended in their default text form, so gch=1, s1i=23 hash the same as gch=12,
 		// s1i=3.
-		clientHash = CydenexSHA1.SHA1Sum(baseData + gch + s1i + s2i + s3i + sav);
+		string clientHash = CydenexSHA1.SHA1Sum(baseData + gch + s1i + s2i + s3i + sav);
 		
 		// This is the URL that we're going to request.
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another
@@ -105,7 +104,7 @@ public static class GameSpecificAnalytics
 
 		//For this particular class, we need to hash the Params in ALSO
 		string classId = "g1";
-		System.DateTime curDate = System.DateTime.Now;;
+		System.DateTime curDate = System.DateTime.Now;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		// Parameter order in the hash is sco, eco, sav; it must match the server's order.
@@ -145,7 +144,7 @@ public static class GameSpecificAnalytics
 
 		//For this particular class, we need to hash the Params in ALSO
 		string classId = "g2";
-		System.DateTime curDate = System.DateTime.Now;;
+		System.DateTime curDate = System.DateTime.Now;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		// Booleans are added as "True"/"False", and the same text is sent in inv, so the hash
@@ -186,7 +185,7 @@ public static class GameSpecificAnalytics
 
 		//For this particular class, we need to hash the Params in ALSO
 		string classId = "g3";
-		System.DateTime curDate = System.DateTime.Now;;
+		System.DateTime curDate = System.DateTime.Now;
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
 		// wbl is hashed and sent as "True"/"False"; changing its text form would break the
@@ -234,10 +233,9 @@ public static class GameSpecificAnalytics
 		string time = curDate.ToString("yyyy-MM-dd HH:mm:ss");
 		// cdt and the hash share curDate, so they always match here.
 		string baseData = BaseDataWithTime(classId, DeviceId(), curDate);
-		string clientHash = "";
 		// The hash input has the same layout as SendGameplayStart, so the server can check both
 		// the same way.
-		clientHash = CydenexSHA1.SHA1Sum(baseData + gch + s1i + s2i + s3i + sav);
+		string clientHash = CydenexSHA1.SHA1Sum(baseData + gch + s1i + s2i + s3i + sav);
 		
 		// This is the URL that we're going to request.
 		// config.URL is your HTTP Endpoint, with the last &; so we don't need to add another

@@ -18,7 +18,7 @@ public class RALBEDORInitializer : MonoBehaviour
 	{
 		GameCenterManager.AwakeManager();
 		
-		RALBEDORConfig	test	=	(RALBEDORConfig)Resources.Load("RALBEDOR/config");
+		Resources.Load("RALBEDOR/config");
 		
 		Facebook.Unity.FB.Init(FBEnd);
 	}

@@ -44,7 +44,7 @@ namespace RALBEDOR.Showcase
             for (int i = 0; i < list.Count; i++)
             {
                 GameObject box = Instantiate(showcaseBoxPrefab);
-                box.transform.SetParent(listTransform.transform);
+                box.transform.SetParent(listTransform);
                 box.transform.localScale = Vector3.one;                
                 box.GetComponent<ShowcaseBox>().parentManager = this;
                 box.GetComponent<ShowcaseBox>().showcaseItem = list[i];
