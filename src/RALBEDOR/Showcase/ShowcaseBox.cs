@@ -72,10 +72,10 @@ namespace RALBEDOR.Showcase
                                             new Rect(0f, 0f, item.icon.width, item.icon.height),
                                             new Vector2(0.5f, 0.5f));
             gameTitle.text = item.gameName;
-            var languageAbbrev = ((TranslationsLanguages.Languages)TranslationsLanguages.ActiveLanguage).ToString();
-            if (item.translatedDescriptions.ContainsKey(languageAbbrev))
+            var languageName = ((TranslationsLanguages.Languages)TranslationsLanguages.ActiveLanguage).ToString();
+            if (item.translatedDescriptions.ContainsKey(languageName))
             {
-                desc.text = item.translatedDescriptions[languageAbbrev];
+                desc.text = item.translatedDescriptions[languageName];
             }
             else if (item.translatedDescriptions.ContainsKey("English"))
             {
