@@ -131,22 +131,22 @@ public class ConfirmPopUp : MonoBehaviour {
 	{
 		switch(tab)
 		{
-		case 0:
+		case ApplicationModel.powerupTab:
 			PurchasePowerupItem(itemToPurchase);
 			SuccessFeedback();
 		break;
 		
-		case 1:
+		case ApplicationModel.characterTab:
 			PurchaseCharacterItem(itemToPurchase);
 			SuccessFeedback();
 		break;
 
-		case 2:
+		case ApplicationModel.specialTab:
 			PurchaseSpecialItem(itemToPurchase);
 			SuccessFeedback();
 		break;
 
-		case 4:
+		case ApplicationModel.scenariosTab:
 			PurchaseScenario(itemToPurchase);
 			SuccessFeedback();
 		break;

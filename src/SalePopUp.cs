@@ -72,22 +72,22 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             string str = string.Empty;
             // Tab ids: 0 power-up, 1 character, 2 special item, 3 coin bundle.
             switch (tabId) {
-            case 0:
+            case ApplicationModel.powerupTab:
                 index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
                 IOTD = shopListing.PowerupItens[index];
                 str = "PowerUp";
                 break;
-            case 1:
+            case ApplicationModel.characterTab:
                 index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
                 IOTD = shopListing.CharacterItens[index];
                 str = "Character";
                 break;
-            case 3:
+            case ApplicationModel.coinBundleTab:
                 index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
                 IOTD = shopListing.CoinBundleItens[index];
                 str = "Coin Bundle";
                 break;
-            case 2:
+            case ApplicationModel.specialTab:
                 index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
                 IOTD = shopListing.SpecialItens[index];
                 str = "Special Item";
@@ -107,7 +107,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             float newPrice = IOTD.discountItemPrice;
             
             //Go through and calculate the price multiplier for the power up
-            if (tabId == 0) {
+            if (tabId == ApplicationModel.powerupTab) {
                 PowerUpShopItem pu = IOTD as PowerUpShopItem;
                 PowerUpLevel level = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault(x => x.powerUpID == pu.powerUpID);
                 // Level 6 is the cap; a maxed power-up hides the buy button below.
@@ -132,7 +132,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             }
             // Coin bundles are paid with real money, so the coin icons are hidden and the price is
             // shown as currency.
-            if (tabId == 3) {
+            if (tabId == ApplicationModel.coinBundleTab) {
                 coinIcon.gameObject.SetActive(false);
                 coinIconBtn.gameObject.SetActive(false);
                 newPriceText.text = string.Format("{0:C}", newPrice);
@@ -206,24 +206,24 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
         if (!ApplicationModel.RalbedorData.IOTD_isInApp) {
             index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 0;
+                return ApplicationModel.powerupTab;
             }
             index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 1;
+                return ApplicationModel.characterTab;
             }
             index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 2;
+                return ApplicationModel.specialTab;
             }
         } else {
             index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 2;
+                return ApplicationModel.specialTab;
             }
             index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 3;
+                return ApplicationModel.coinBundleTab;
             }
         }
         return -1;

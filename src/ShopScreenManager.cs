@@ -293,13 +293,13 @@ public class ShopScreenManager : MonoBehaviour
         for (int i = 0; i < buttons.Length; ++i)
         {
             int localIndex = i;
-            if (i == 3)
+            if (i == ApplicationModel.coinBundleTab)
             {
                 buttons[i].onClick.RemoveAllListeners();
 
                 buttons[i].onClick.AddListener(delegate
                     {
-                        currentTab = 3;
+                        currentTab = ApplicationModel.coinBundleTab;
                         ShowCoinBundlePopUp();
                     }
                 );
@@ -360,22 +360,22 @@ public class ShopScreenManager : MonoBehaviour
 
         switch (tab)
         {
-            case 0:
+            case ApplicationModel.powerupTab:
                 GoogleAnalyticsV3.instance.LogScreen("POWER UPS");
                 menuButton.GetComponentInChildren<Text>().text = ResourcesManager.GetString(0);
                 CheckForVideoAd();
                 break;
-            case 1:
+            case ApplicationModel.characterTab:
                 GoogleAnalyticsV3.instance.LogScreen("CHARACTERS");
                 menuButton.GetComponentInChildren<Text>().text = ResourcesManager.GetString(1);
                 CheckForVideoAd();
                 break;
-            case 2:
+            case ApplicationModel.specialTab:
                 GoogleAnalyticsV3.instance.LogScreen("SPECIAL ITEMS");
                 menuButton.GetComponentInChildren<Text>().text = ResourcesManager.GetString(2);
                 restoreBtn.gameObject.SetActive(false);
                 break;
-            case 3:
+            case ApplicationModel.coinBundleTab:
                 GoogleAnalyticsV3.instance.LogScreen("COINS BUNDLE");
                 menuButton.GetComponentInChildren<Text>().text = ResourcesManager.GetString(3);
                 break;
@@ -387,7 +387,7 @@ public class ShopScreenManager : MonoBehaviour
         loading.gameObject.SetActive(true);
         shopTabsParent.gameObject.SetActive(false);
 
-        if (tab != 1)
+        if (tab != ApplicationModel.characterTab)
         {
             shopScroll.SetActive(true);
             ClearShopList();
@@ -421,10 +421,10 @@ public class ShopScreenManager : MonoBehaviour
 
         switch (tab)
         {
-            case 0:
+            case ApplicationModel.powerupTab:
                 currentShopList = ProcessUnpurchaseablePowerUps(shopListing.PowerupItens);
                 break;
-            case 1:
+            case ApplicationModel.characterTab:
                 currentShopList = shopListing.CharacterItens.Cast<ShopItem>().ToList();
 
                 // If players need to pass by the character tutorial.
@@ -439,7 +439,7 @@ public class ShopScreenManager : MonoBehaviour
                     gameData.Save();
                 }
                 break;
-            case 2:
+            case ApplicationModel.specialTab:
                 if (!ApplicationModel.SaveData.ShowShopTutorial)
                 {
                     currentShopList = shopListing.SpecialItens.Cast<ShopItem>().ToList();
@@ -456,10 +456,10 @@ public class ShopScreenManager : MonoBehaviour
         }
 
         switch(tab) {
-            case 0:
+            case ApplicationModel.powerupTab:
 
                 for(int i = 0; i < currentShopList.Count; i++) {
-                    if((tab == 0 && PowerUpMethods.PowerUpUnlocked(currentShopList[i])) || (tab != 0)) {
+                    if((tab == ApplicationModel.powerupTab && PowerUpMethods.PowerUpUnlocked(currentShopList[i])) || (tab != ApplicationModel.powerupTab)) {
                         ShopBox newBox = ObjectPoolExtensions.Spawn<ShopBox>(puShopBoxPrefab);
                         newBox.transform.SetParent(shopBoxContainer.transform);
                         newBox.transform.localScale = Vector3.one;
@@ -481,7 +481,7 @@ public class ShopScreenManager : MonoBehaviour
                         shopBoxes.Add(newBox);
                         buyButtons.Add(newBox.buyBtn);
 
-                        if(tab == 3) {
+                        if(tab == ApplicationModel.coinBundleTab) {
                             newBox.coinIcon.gameObject.SetActive(false);
 
                             if(newBox.thisProduct.discountItemPrice > -1) {
@@ -492,7 +492,7 @@ public class ShopScreenManager : MonoBehaviour
                             }
                         }
                     }
-                    else if(tab == 0 && !PowerUpMethods.PowerUpUnlocked(currentShopList[i])) {
+                    else if(tab == ApplicationModel.powerupTab && !PowerUpMethods.PowerUpUnlocked(currentShopList[i])) {
                         ShopBox newBox = ObjectPoolExtensions.Spawn<ShopBox>(puShopBoxPrefab);
                         newBox.transform.SetParent(shopBoxContainer.transform);
                         newBox.transform.localScale = Vector3.one;
@@ -535,7 +535,7 @@ public class ShopScreenManager : MonoBehaviour
 
                 break;
 
-            case 2:
+            case ApplicationModel.specialTab:
                 for(int i = 0; i < currentShopList.Count; i++) {
                     SpecialShopBox specialBox = ObjectPoolExtensions.Spawn<SpecialShopBox>(specialShopBoxPrefab);
                     specialBox.transform.SetParent(shopBoxContainer.transform);
@@ -547,7 +547,7 @@ public class ShopScreenManager : MonoBehaviour
                     buyButtons.Add(specialBox.buyBtn);
                 }
                 break;
-            case 1:
+            case ApplicationModel.characterTab:
                 charScrollController.CharacterElements.Clear();
                 for(int i = 0; i < currentShopList.Count; i++) {
                     CharShopBox charBox = ObjectPoolExtensions.Spawn<CharShopBox>(charShopBoxPrefab);
@@ -580,9 +580,9 @@ public class ShopScreenManager : MonoBehaviour
             if (buyButtons[i].gameObject.activeSelf)
             {
                 int localIndex = i;
-                if (tab != 3)
+                if (tab != ApplicationModel.coinBundleTab)
                 {
-                    if (tab == 2 && (currentShopList[i] as SpecialShopItem).inAppId != string.Empty)
+                    if (tab == ApplicationModel.specialTab && (currentShopList[i] as SpecialShopItem).inAppId != string.Empty)
                     {
                         buyButtons[i].onClick.RemoveAllListeners();
                         buyButtons[i].onClick.AddListener(delegate
@@ -612,7 +612,7 @@ public class ShopScreenManager : MonoBehaviour
                         }
                         else
                         {
-                            if (tab == 1)
+                            if (tab == ApplicationModel.characterTab)
                             {
                                 buyButtons[i].onClick.RemoveAllListeners();
                                 if (ApplicationModel.SaveData.OwnedCharacters.Contains(i))
@@ -640,7 +640,7 @@ public class ShopScreenManager : MonoBehaviour
                                     );
                                 }
                             }
-                            else if (tab == 0)
+                            else if (tab == ApplicationModel.powerupTab)
                             {
                                 buyButtons[i].onClick.RemoveAllListeners();
                                 buyButtons[i].onClick.AddListener(delegate
@@ -648,7 +648,7 @@ public class ShopScreenManager : MonoBehaviour
                                     PurchasePowerupItem(localIndex);
                                 });
                             }
-                            else if (tab == 2)
+                            else if (tab == ApplicationModel.specialTab)
                             {
                                 buyButtons[i].onClick.RemoveAllListeners();
                                 buyButtons[i].onClick.AddListener(delegate
@@ -679,7 +679,7 @@ public class ShopScreenManager : MonoBehaviour
 
     public void OpenPostgameShopPopup()
     {
-        currentTab = 0;
+        currentTab = ApplicationModel.powerupTab;
         randomPUs[0] = -1;
 		randomPUs[1] = -1;
 
@@ -693,7 +693,7 @@ public class ShopScreenManager : MonoBehaviour
         SpawnMiniShopBoxes(currentTab);
         SetupMiniBuyButtons(currentTab, randomPUs[0], randomPUs[1]);
         loading.gameObject.SetActive(false);
-        currentTab = 0;
+        currentTab = ApplicationModel.powerupTab;
 
         yield return null;
     }
@@ -704,7 +704,7 @@ public class ShopScreenManager : MonoBehaviour
 
 		switch (tab)
 		{
-			case 0:
+			case ApplicationModel.powerupTab:
 				currentShopList = ProcessUnpurchaseablePowerUps(shopListing.PowerupItens);
 				break;
 		}
@@ -722,11 +722,11 @@ public class ShopScreenManager : MonoBehaviour
         }
 
         switch(tab) {
-            case 0:
+            case ApplicationModel.powerupTab:
 
                 for(int i = 0; i < currentShopList.Count; i++) {
                     if(i == randomPUs[0] || i == randomPUs[1]) {
-                        if((tab == 0 && PowerUpMethods.PowerUpUnlocked(currentShopList[i])) || (tab != 0)) {
+                        if((tab == ApplicationModel.powerupTab && PowerUpMethods.PowerUpUnlocked(currentShopList[i])) || (tab != ApplicationModel.powerupTab)) {
                             ShopBox newBox = ObjectPoolExtensions.Spawn<ShopBox>(miniShopBoxPrefab);
                             newBox.transform.SetParent(miniShopContainer.transform);
                             newBox.transform.localScale = Vector3.one;
@@ -748,7 +748,7 @@ public class ShopScreenManager : MonoBehaviour
                             shopBoxes.Add(newBox);
                             buyButtons.Add(newBox.buyBtn);
                         }
-                        else if(tab == 0 && !PowerUpMethods.PowerUpUnlocked(currentShopList[i])) {
+                        else if(tab == ApplicationModel.powerupTab && !PowerUpMethods.PowerUpUnlocked(currentShopList[i])) {
                             ShopBox newBox = ObjectPoolExtensions.Spawn<ShopBox>(miniShopBoxPrefab);
                             newBox.transform.SetParent(miniShopContainer.transform);
                             newBox.transform.localScale = Vector3.one;
@@ -1149,7 +1149,7 @@ public class ShopScreenManager : MonoBehaviour
     public void ConfirmationCallback()
     {
         ReloadPlayerCoins();
-        if (currentTab == 1)
+        if (currentTab == ApplicationModel.characterTab)
         {
             ApplicationModel.SaveData.CurrentCharacter = charScrollController.CurrentPosition;
             //CHANGE BACKGROUND COLOR
@@ -1182,15 +1182,15 @@ public class ShopScreenManager : MonoBehaviour
 
             if (itemPrice < ApplicationModel.SaveData.Coins)
             {
-                if (currentTab == 0)
+                if (currentTab == ApplicationModel.powerupTab)
                 {
                     PurchasePowerupItem(pendingItemPurchaseID);
                 }
-                else if (currentTab == 1)
+                else if (currentTab == ApplicationModel.characterTab)
                 {
                     PurchaseCharacterItem(pendingItemPurchaseID);
                 }
-                else if (currentTab == 2)
+                else if (currentTab == ApplicationModel.specialTab)
                 {
                     PurchaseSpecialItem(pendingItemPurchaseID);
                 }
@@ -1211,7 +1211,7 @@ public class ShopScreenManager : MonoBehaviour
     /// Opens the character screen if players buy the last character and items.
     /// </summary>
     public void OpenCharacterScreen() {
-        StartCoroutine(SetupShopList(1));
+        StartCoroutine(SetupShopList(ApplicationModel.characterTab));
 		menuButton.gameObject.SetActive(false);
 		restoreBtn.gameObject.SetActive(false);
     }
@@ -1406,16 +1406,16 @@ public class ShopScreenManager : MonoBehaviour
                     gameData.Save();
                     switch (currentTab)
                     {
-                        case 1:
+                        case ApplicationModel.characterTab:
                             GoogleAnalyticsV3.instance.LogEvent("UnityAds", "Watched", "CHARACTERS TAB", 1);
                             break;
-                        case 3:
+                        case ApplicationModel.coinBundleTab:
                             GoogleAnalyticsV3.instance.LogEvent("UnityAds", "Watched", "COIN BUNDLE TAB", 1);
                             break;
-                        case 0:
+                        case ApplicationModel.powerupTab:
                             GoogleAnalyticsV3.instance.LogEvent("UnityAds", "Watched", "POWER UP TAB", 1);
                             break;
-                        case 2:
+                        case ApplicationModel.specialTab:
                             GoogleAnalyticsV3.instance.LogEvent("UnityAds", "Watched", "SPECIAL ITEMS TAB", 1);
                             break;
                     }
