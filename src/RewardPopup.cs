@@ -34,15 +34,13 @@ public class RewardPopup : MonoBehaviour {
     {
       HZIncentivizedAd.Fetch();
     }
-    // The reward is fixed at 200 coins here, in the counters and in the grant below. Change them
-    // together.
-    coinsToEarn.text = "200";
+    coinsToEarn.text = ApplicationModel.VIDEO_REWARD.ToString();
     feedbackText.gameObject.SetActive(false);
     boxText.gameObject.SetActive(true);
     curCoins.text = ApplicationModel.SaveData.Coins.ToString();
-    earnCoins.text = "+" + "200";
+    earnCoins.text = "+" + ApplicationModel.VIDEO_REWARD;
     // A preview of the coin total after the reward, e.g. 350 coins shows 550.
-    resultCoins.text = (ApplicationModel.SaveData.Coins + 200).ToString();
+    resultCoins.text = (ApplicationModel.SaveData.Coins + ApplicationModel.VIDEO_REWARD).ToString();
     coinCounters.gameObject.SetActive(false);
   }
 
@@ -60,7 +58,7 @@ public class RewardPopup : MonoBehaviour {
         // Coins are granted only on a complete view; an incomplete view is just logged.
         if (adState.Equals("incentivized_result_complete"))
         {
-          ApplicationModel.SaveData.Coins += 200;
+          ApplicationModel.SaveData.Coins += ApplicationModel.VIDEO_REWARD;
           // Saved at once so the reward survives if the app closes right after the ad.
           SaveGame<SaveData> save = new SaveGame<SaveData>(ApplicationModel.SaveData);
           save.Save();
@@ -68,7 +66,7 @@ public class RewardPopup : MonoBehaviour {
           GoogleAnalyticsV3.instance.LogEvent("UnityAds", 
               "Watched", 
               "REWARD POPUP", 1);
-          StartCoroutine(CydenexAnalytics.SendAdFeedback(5, "Video Rewarded"));
+          StartCoroutine(CydenexAnalytics.SendAdFeedback((int)AdClickedArea.ShopAds, "Video Rewarded"));
           // Keeps the shop's coin display in step with the new balance.
           shopManager.ReloadPlayerCoins();
         }

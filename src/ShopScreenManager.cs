@@ -1400,7 +1400,7 @@ public class ShopScreenManager : MonoBehaviour
                     rewardWindow.FeedbackWindow();
 
 
-                    ApplicationModel.SaveData.Coins += 200;
+                    ApplicationModel.SaveData.Coins += ApplicationModel.VIDEO_REWARD;
 
                     SaveGame<SaveData>  gameData = new SaveGame<SaveData>(ApplicationModel.SaveData);
                     gameData.Save();
