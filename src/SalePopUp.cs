@@ -114,10 +114,8 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
                 if (level.upgradeLevel >= 6) {
                     maxedOut = true;
                 }
-                int tempStandard = (int)IOTD.standardItemPrice;
-                int tempDiscount = (int)IOTD.discountItemPrice;
-                oldPrice = tempStandard * ((level.upgradeLevel + 1) * 1f);
-                newPrice = tempDiscount * ((level.upgradeLevel + 1) * 1f);
+                oldPrice = (int)IOTD.standardItemPrice * ((level.upgradeLevel + 1) * ApplicationModel.levelUpMultiplier);
+                newPrice = (int)IOTD.discountItemPrice * ((level.upgradeLevel + 1) * ApplicationModel.levelUpMultiplier);
             }
 
             // Rounds the discount up: old 300, new 200 gives 33.3, shown as 34%.

@@ -112,14 +112,12 @@ public class ShopBox : MonoBehaviour {
         }
 
         //Get the price
-        ItemData pud = ApplicationModel.RalbedorData.ItemDataList.Find(x => x.Id == pu.serverID);
-        if (pud != null && level != null) {
+        ItemData itemData = ApplicationModel.RalbedorData.ItemDataList.Find(x => x.Id == pu.serverID);
+        if (itemData != null && level != null) {
             if (thisProduct.discountItemPrice > -1) {
-                int temp = (int)thisProduct.discountItemPrice;
-                pu.discountItemPrice = temp * ((level.upgradeLevel + 1) * 1f);
+                pu.discountItemPrice = (int)thisProduct.discountItemPrice * ((level.upgradeLevel + 1) * ApplicationModel.levelUpMultiplier);
             } else {
-                int temp = (int)thisProduct.standardItemPrice;
-                pu.standardItemPrice = temp * ((level.upgradeLevel + 1) * 1f);
+                pu.standardItemPrice = (int)thisProduct.standardItemPrice * ((level.upgradeLevel + 1) * ApplicationModel.levelUpMultiplier);
             }
         }
     }
