@@ -121,7 +121,7 @@ public class ConfirmPopUp : MonoBehaviour {
 		// The translated label gets a new line and a {0} slot that string.Format fills with the
 		// item name.
 		confirmLabel = ResourcesManager.GetString(29) + "\n{0}?";
-		windowTitle.text = string.Format(confirmLabel, ResourcesManager.GetString((int)itemToPurchase.itemNameID));
+		windowTitle.text = string.Format(confirmLabel, ResourcesManager.GetString(itemToPurchase.itemNameID));
 	}
 
 	/// <summary>
@@ -155,11 +155,11 @@ public class ConfirmPopUp : MonoBehaviour {
 
 	/// <summary>
 	/// Charges coins, reports the sale, raises the matching power-up level and saves. The cast
-	/// assumes ite is a PowerUpShopItem.
+	/// assumes item is a PowerUpShopItem.
 	/// </summary>
-	public void PurchasePowerupItem(ShopItem ite)
+	public void PurchasePowerupItem(ShopItem item)
 	{
-		PowerUpShopItem powProduct = ite as PowerUpShopItem;
+		PowerUpShopItem powProduct = item as PowerUpShopItem;
 
 		int upgradeAmt = 0;
 		int costAmt = 0;
@@ -190,18 +190,18 @@ public class ConfirmPopUp : MonoBehaviour {
 			// logs "_2" and then becomes 3.
 			if(powProduct.powerUp is TurboType)
 			{
-				var realT = powProduct.powerUp as TurboType;
+				var turboType = powProduct.powerUp as TurboType;
 
 				// For an owned power-up only its pool entry's level rises; otherwise the global
 				// level rises and a new entry starting at 0 is added.
-				if(PowerUpMethods.PowerUpUnlocked(ite))
+				if(PowerUpMethods.PowerUpUnlocked(item))
 				{
 					var turbo = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault((x) => { return x.powerUpID == powProduct.powerUpID;});	
 					upgradeAmt = turbo.upgradeLevel++;
 				}
 				else
 				{
-					switch(realT.turboKind)
+					switch(turboType.turboKind)
 					{
 						case TurboKinds.Rocket:
 							upgradeAmt = ApplicationModel.SaveData.RocketLevel++;
@@ -219,7 +219,7 @@ public class ConfirmPopUp : MonoBehaviour {
 			else if(powProduct.powerUp is MagnetType)
 			{
 
-				if(PowerUpMethods.PowerUpUnlocked(ite))
+				if(PowerUpMethods.PowerUpUnlocked(item))
 				{
 					var magnet = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault((x) => { return x.powerUpID == powProduct.powerUpID;});	
 					upgradeAmt = magnet.upgradeLevel++;
@@ -234,7 +234,7 @@ public class ConfirmPopUp : MonoBehaviour {
 			else if(powProduct.powerUp is ShieldType)
 			{
 				
-				if(PowerUpMethods.PowerUpUnlocked(ite))
+				if(PowerUpMethods.PowerUpUnlocked(item))
 				{
 					var shield = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault((x) => { return x.powerUpID == powProduct.powerUpID;});	
 					upgradeAmt = shield.upgradeLevel++;
@@ -249,7 +249,7 @@ public class ConfirmPopUp : MonoBehaviour {
 			else if(powProduct.powerUp is UmbrellaType)
 			{
 
-				if(PowerUpMethods.PowerUpUnlocked(ite))
+				if(PowerUpMethods.PowerUpUnlocked(item))
 				{
 					var umbrella = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault((x) => { return x.powerUpID == powProduct.powerUpID;});	
 					upgradeAmt = umbrella.upgradeLevel++;
@@ -263,7 +263,7 @@ public class ConfirmPopUp : MonoBehaviour {
 		}
 
 		// Logging
-		string itemName = ResourcesManager.GetTerm((int)powProduct.itemNameID);
+		string itemName = ResourcesManager.GetTerm(powProduct.itemNameID);
 		GoogleAnalyticsV3.instance.LogItem("Item", itemName, "UpToy." + itemName + "_" + upgradeAmt.ToString(), "PowerUp", costAmt, 1, "Coins");
 
 		// Save the game
@@ -305,7 +305,7 @@ public class ConfirmPopUp : MonoBehaviour {
 		ApplicationModel.SaveData.OwnedCharacters.Add(charProduct.charID);
 
 		// Logging
-		string itemName = ResourcesManager.GetTerm((int)charProduct.itemNameID);
+		string itemName = ResourcesManager.GetTerm(charProduct.itemNameID);
 		GoogleAnalyticsV3.instance.LogItem("Item", itemName, "UpToy."+itemName, "Character", costAmt, 1, "Coins");
 		GoogleAnalyticsV3.instance.LogEvent("CHARACTERS", "Select", ResourcesManager.GetTerm(BackgroundColorManager.CharactersInfo[charProduct.charID].itemNameID), 1);
 
@@ -364,7 +364,7 @@ public class ConfirmPopUp : MonoBehaviour {
 		}
 
 		// Logging
-		string itemName = ResourcesManager.GetTerm((int)specProduct.itemNameID);
+		string itemName = ResourcesManager.GetTerm(specProduct.itemNameID);
 		GoogleAnalyticsV3.instance.LogItem("Item", itemName, "UpToy."+itemName, "Special Item", costAmt, 1, "Coins");
 
 		// Save the game
@@ -416,7 +416,7 @@ public class ConfirmPopUp : MonoBehaviour {
 		}
 
 		// Logging
-		string itemName = ResourcesManager.GetTerm((int)scenarioProduct.itemNameID);
+		string itemName = ResourcesManager.GetTerm(scenarioProduct.itemNameID);
 		GoogleAnalyticsV3.instance.LogItem("Item", itemName, "UpToy."+itemName, "Scenario Item", costAmt, 1, "Coins");
 
 		// Save the game
