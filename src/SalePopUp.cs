@@ -69,28 +69,28 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
         int serverID = ApplicationModel.RalbedorData.IOTD_ID;
         int tabId = EvaluateShopTab(serverID);
         if (serverID != -1 && tabId != -1) {
-            string str = string.Empty;
+            string itemKind = string.Empty;
             // Tab ids: 0 power-up, 1 character, 2 special item, 3 coin bundle.
             switch (tabId) {
             case ApplicationModel.powerupTab:
                 index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
                 IOTD = shopListing.PowerupItens[index];
-                str = "PowerUp";
+                itemKind = "PowerUp";
                 break;
             case ApplicationModel.characterTab:
                 index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
                 IOTD = shopListing.CharacterItens[index];
-                str = "Character";
+                itemKind = "Character";
                 break;
             case ApplicationModel.coinBundleTab:
                 index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
                 IOTD = shopListing.CoinBundleItens[index];
-                str = "Coin Bundle";
+                itemKind = "Coin Bundle";
                 break;
             case ApplicationModel.specialTab:
                 index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
                 IOTD = shopListing.SpecialItens[index];
-                str = "Special Item";
+                itemKind = "Special Item";
                 break;
             }
             
@@ -146,7 +146,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             });
 
             IOTDHolder = IOTD;
-            GoogleAnalyticsV3.instance.LogEvent("Special Offer Discount", str, RALBEDOR.Translations.ResourcesManager.GetTerm(IOTD.itemNameID), (long)percent);
+            GoogleAnalyticsV3.instance.LogEvent("Special Offer Discount", itemKind, RALBEDOR.Translations.ResourcesManager.GetTerm(IOTD.itemNameID), percent);
 
             buyButton.gameObject.SetActive(!maxedOut);
         }
@@ -159,12 +159,12 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
         if (price <= ApplicationModel.SaveData.Coins) {
             Canvas newCanvas = Instantiate(confirmPrefab);
             GameObject popup = newCanvas.transform.FindChild("CONFIRM POPUP").gameObject;
-            ConfirmPopUp gp = popup.GetComponent<ConfirmPopUp>();
-            gp.itemToPurchase = item;
-            gp.tab = EvaluateShopTab(item.serverID);
-            gp.salePopupCallback = this;
+            ConfirmPopUp confirmPopUp = popup.GetComponent<ConfirmPopUp>();
+            confirmPopUp.itemToPurchase = item;
+            confirmPopUp.tab = EvaluateShopTab(item.serverID);
+            confirmPopUp.salePopupCallback = this;
 
-            gp.SetupStrings();
+            confirmPopUp.SetupStrings();
         } else {
             ShowCoinBundlePopUp();
         }
@@ -178,10 +178,10 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
     }
 
     private void ShowCoinBundlePopUp() {
-        GameObject newCanvas = GameObject.Find("COIN POPUP");
-        CoinBundlePopUp cp = newCanvas.GetComponent <CoinBundlePopUp> ();
-        cp.salePopupCallback = this;
-        cp.OpenPopup();
+        GameObject coinBundle = GameObject.Find("COIN POPUP");
+        CoinBundlePopUp bundlePopUp = coinBundle.GetComponent <CoinBundlePopUp> ();
+        bundlePopUp.salePopupCallback = this;
+        bundlePopUp.OpenPopup();
     }
 
     /// <summary>
