@@ -446,7 +446,7 @@ public class ShopScreenManager : MonoBehaviour
                 }
                 else // If player needs to pass by tutorial.
                 {
-                    currentShopList.Add((ShopItem)shopListing.SpecialItens[0]);
+                    currentShopList.Add(shopListing.SpecialItens[0]);
                     mainPanelTutoArrow.SetActive(false);
                     shopTutoArrow.SetActive(true);
                     menuButton.gameObject.SetActive(false);
@@ -543,7 +543,7 @@ public class ShopScreenManager : MonoBehaviour
                     specialBox.SetupSpecialBox(currentShopList[i] as SpecialShopItem);
                     currentShopList[i].discountItemPrice = specialBox.thisProduct.discountItemPrice;
                     currentShopList[i].standardItemPrice = specialBox.thisProduct.standardItemPrice;
-                    shopBoxes.Add(specialBox as ShopBox);
+                    shopBoxes.Add(specialBox);
                     buyButtons.Add(specialBox.buyBtn);
                 }
                 break;
@@ -558,7 +558,7 @@ public class ShopScreenManager : MonoBehaviour
                     currentShopList[i].standardItemPrice = charBox.thisProduct.standardItemPrice;
                     
                     charScrollController.CharacterElements.Add(charBox);
-                    shopBoxes.Add(charBox as ShopBox);
+                    shopBoxes.Add(charBox);
                     buyButtons.Add(charBox.buyBtn);
                 }
 
@@ -962,13 +962,9 @@ public class ShopScreenManager : MonoBehaviour
         }
         else
         {
-            //Temp variable used to store level
-            //Used mostly for analytics.
-            int level2;
-
             if (powerUpItem.powerUp as TurboType != null)
             {
-                TurboType t = powerUpItem.powerUp as TurboType;
+                TurboType turbo = powerUpItem.powerUp as TurboType;
 
                 if(PowerUpMethods.PowerUpUnlocked(shopItem)) {
                     PowerUpLevel PULvl = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault(x => x.powerUpID == powerUpItem.powerUpID);
@@ -977,14 +973,12 @@ public class ShopScreenManager : MonoBehaviour
 
                 }
                 else {
-                    switch(t.turboKind) {
+                    switch(turbo.turboKind) {
                         case TurboKinds.Rocket:
-                            level2 = ApplicationModel.SaveData.RocketLevel++;
-                            level = level2;
+                            level = ApplicationModel.SaveData.RocketLevel++;
                             break;
                         case TurboKinds.Balloon:
-                            level2 = ApplicationModel.SaveData.BalloonLevel++;
-                            level = level2;
+                            level = ApplicationModel.SaveData.BalloonLevel++;
                             break;
                     }
                     ApplicationModel.SaveData.PowerUpPool.Add(new PowerUpLevel(powerUpItem.powerUpID, 0));
@@ -998,8 +992,7 @@ public class ShopScreenManager : MonoBehaviour
 
                 }
                 else {
-                    level2 = ApplicationModel.SaveData.MagnetLevel++;
-                    level = level2;
+                    level = ApplicationModel.SaveData.MagnetLevel++;
                     ApplicationModel.SaveData.PowerUpPool.Add(new PowerUpLevel(powerUpItem.powerUpID, 0));
                 }
             }
@@ -1011,8 +1004,7 @@ public class ShopScreenManager : MonoBehaviour
 
                 }
                 else {
-                    level2 = ApplicationModel.SaveData.ShieldLevel++;
-                    level = level2;
+                    level = ApplicationModel.SaveData.ShieldLevel++;
                     ApplicationModel.SaveData.PowerUpPool.Add(new PowerUpLevel(powerUpItem.powerUpID, 0));
                 }
             }
@@ -1024,16 +1016,15 @@ public class ShopScreenManager : MonoBehaviour
 
                 }
                 else {
-                    level2 = ApplicationModel.SaveData.UmbrellaLevel++;
-                    level = level2;
+                    level = ApplicationModel.SaveData.UmbrellaLevel++;
                     ApplicationModel.SaveData.PowerUpPool.Add(new PowerUpLevel(powerUpItem.powerUpID, 0));
                 }
             }
         }
 
-		string name = ResourcesManager.GetTerm(powerUpItem.itemNameID);
+		string itemName = ResourcesManager.GetTerm(powerUpItem.itemNameID);
 
-		GoogleAnalyticsV3.instance.LogItem("Item", name, "UpToy." + name + "_" + level.ToString(), "PowerUp", coins, 1, "Coins");
+		GoogleAnalyticsV3.instance.LogItem("Item", itemName, "UpToy." + itemName + "_" + level.ToString(), "PowerUp", coins, 1, "Coins");
 
         SaveGame<SaveData>  gameData = new SaveGame<SaveData>(ApplicationModel.SaveData);
         gameData.Save();
