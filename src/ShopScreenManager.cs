@@ -231,7 +231,7 @@ public class ShopScreenManager : MonoBehaviour
         charScroll.SetActive(false);
         menuButton.gameObject.SetActive(false);
         restoreBtn.gameObject.SetActive(false);
-        restoreBtn.onClick.AddListener(ReignRestore);
+        restoreBtn.onClick.AddListener(RestorePurchases);
 
         watchVideoAdBtn.gameObject.SetActive(false);
 
@@ -278,7 +278,7 @@ public class ShopScreenManager : MonoBehaviour
         // Closes the mini shop popup that appears post game.
         miniShopPopup.SetActive(false);
         ApplicationModel.showMiniShop = false;
-        restoreBtn.onClick.RemoveListener(ReignRestore);
+        restoreBtn.onClick.RemoveListener(RestorePurchases);
 
         ClearShopList();
     }
@@ -1211,7 +1211,7 @@ public class ShopScreenManager : MonoBehaviour
     /// <summary>
     /// Handles the In App Purchase restoration call.
     /// </summary>
-    private void ReignRestore()
+    private void RestorePurchases()
     {
 		Debug.Log("Restoring");
 		if(!restoring)
