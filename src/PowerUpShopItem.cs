@@ -22,9 +22,9 @@ public class PowerUpShopItem : ShopItem {
 	/// unlike SetPrice, this does not save.
 	/// </summary>
 	public void SetLockedPrice() {
-		ItemData i = ApplicationModel.RalbedorData.ItemDataList.Find(x => x.Id == lockedServerId);
-		discountItemPrice = i.DiscPrice;
-		standardItemPrice = i.CoinPrice;
+		ItemData itemData = ApplicationModel.RalbedorData.ItemDataList.Find(x => x.Id == lockedServerId);
+		discountItemPrice = itemData.DiscPrice;
+		standardItemPrice = itemData.CoinPrice;
 	}
 	#endregion
 }

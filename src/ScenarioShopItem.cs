@@ -2,7 +2,7 @@ using UnityEngine;
 
 [System.Serializable]
 public class ScenarioShopItem : ShopItem {
-	#region ISINGappPRODUCT
+	#region IN-APP PRODUCT
 
 	public string inAppId = string.Empty;
 	#endregion
@@ -16,10 +16,10 @@ public class ScenarioShopItem : ShopItem {
 		// An empty inAppId means the item is priced in coins through the base class.
 		if (inAppId != string.Empty) {
 			// Real-money prices come from InAppDataList, matched by serverID.
-			InAppData i = ApplicationModel.RalbedorData.InAppDataList.Find(x => x.Id == this.serverID);
-			discountItemPrice = i.MoneyDiscPrice;
-			standardItemPrice = i.MoneyPrice;
-			if (i.MoneyDiscPrice > (-1f)) {
+			InAppData inApp = ApplicationModel.RalbedorData.InAppDataList.Find(x => x.Id == this.serverID);
+			discountItemPrice = inApp.MoneyDiscPrice;
+			standardItemPrice = inApp.MoneyPrice;
+			if (inApp.MoneyDiscPrice > (-1f)) {
 				RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
 			} else {
 				RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;

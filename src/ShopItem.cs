@@ -24,9 +24,9 @@ public class ShopItem {
 	/// matches, so the next line would throw.
 	/// </summary>
 	public virtual void SetPrice() {
-		ItemData i = ApplicationModel.RalbedorData.ItemDataList.Find(x => x.Id == serverID);
-		discountItemPrice = i.DiscPrice;
-		standardItemPrice = i.CoinPrice;
+		ItemData itemData = ApplicationModel.RalbedorData.ItemDataList.Find(x => x.Id == serverID);
+		discountItemPrice = itemData.DiscPrice;
+		standardItemPrice = itemData.CoinPrice;
 		ApplicationModel.SaveRalbedorData();
 	}
 	#endregion

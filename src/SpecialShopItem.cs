@@ -57,10 +57,10 @@ public class SpecialShopItem : ShopItem, IInAppProduct {
     /// </summary>
     public override void SetPrice() {
         if (inAppId != string.Empty) {
-            InAppData i = ApplicationModel.RalbedorData.InAppDataList.Find(x => x.Id == this.serverID);
-            this.discountItemPrice = i.MoneyDiscPrice;
-            this.standardItemPrice = i.MoneyPrice;
-            if (i.MoneyDiscPrice > (-1f)) {
+            InAppData inApp = ApplicationModel.RalbedorData.InAppDataList.Find(x => x.Id == this.serverID);
+            this.discountItemPrice = inApp.MoneyDiscPrice;
+            this.standardItemPrice = inApp.MoneyPrice;
+            if (inApp.MoneyDiscPrice > (-1f)) {
                 RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
             } else {
                 RALBEDORConfig config = Resources.Load("RALBEDOR/config") as RALBEDORConfig;
