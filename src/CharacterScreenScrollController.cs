@@ -115,7 +115,7 @@ public class CharacterScreenScrollController: ScrollController
     private IEnumerator GoToPosition(int index)
     {
         startX = scroll.horizontalNormalizedPosition;
-        endX = Mathf.InverseLerp(0, NumberOfElements - 1f, (float)index);
+        endX = Mathf.InverseLerp(0, NumberOfElements - 1f, index);
         time = 0f;
         totalTime = timeBetween + (timeBetween * (Mathf.Abs(currentPosition - index) * 0.3f));
 
@@ -209,7 +209,7 @@ public class CharacterScreenScrollController: ScrollController
     {
         for (int i = 0; i < NumberOfElements; i++)
         {
-            float magnitude = Mathf.Abs(scroll.horizontalNormalizedPosition - (1f / (float)(NumberOfElements - 1f)) * i) * 1.2f;
+            float magnitude = Mathf.Abs(scroll.horizontalNormalizedPosition - (1f / (NumberOfElements - 1f)) * i) * 1.2f;
             CharacterElements[i].transform.localScale = Vector3.one * (1f - magnitude);
         }
     }
