@@ -120,7 +120,6 @@ public class CoinBundlePopUp: MonoBehaviour
 
     private void SpawnShopBoxes()
     {
-		currentShopList = new List<CoinBundleShopItem>();
 		currentShopList = shopListing.CoinBundleItens.ToList();
 
         for (int i = 0; i < currentShopList.Count; i++)

@@ -56,9 +56,7 @@ public class InventoryScreenManager : MonoBehaviour
 	/// </summary>
 	private void SetupPowerupList()
 	{
-		List<PowerUpShopItem> ownedPowerups = new List<PowerUpShopItem>();
-
-		ownedPowerups = RetrieveOwnedPowerups();
+		List<PowerUpShopItem> ownedPowerups = RetrieveOwnedPowerups();
 		int[] powerupsCount = OwnedPowerupAmount(ownedPowerups);
 
 		for(int i = 0; i < ownedPowerups.Count; i++)
@@ -80,9 +78,7 @@ public class InventoryScreenManager : MonoBehaviour
 	/// </summary>
 	private void SetupCharacterList()
 	{
-		List<CharacterShopItem> ownedCharacters = new List<CharacterShopItem>();
-
-		ownedCharacters = RetrieveOwnedCharacters();
+		List<CharacterShopItem> ownedCharacters = RetrieveOwnedCharacters();
 
 		for(int i = 0; i < ownedCharacters.Count; i++)
 		{
@@ -237,9 +233,9 @@ public class InventoryScreenManager : MonoBehaviour
 		tempPos.x = 0f;
 		characterContainer.transform.position = tempPos;
 
-		foreach(Button but in equipButtons)
+		foreach(Button button in equipButtons)
 		{
-			but.onClick.RemoveAllListeners();
+			button.onClick.RemoveAllListeners();
 		}
 		equipButtons.Clear();
 		equipButtons = new List<Button>();
