@@ -37,18 +37,18 @@ public class IapManager : UnityEngine.MonoBehaviour {
         }
     }
     private void Awake() {
-        if ((UnityEngine.Object)instance == (UnityEngine.Object)null) {
+        if (instance == null) {
             instance = this;
             StoreWaiter.instance = this.storeWaiter;
-            UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object)this.gameObject);
+            UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
         }
         else {
-            UnityEngine.Object.Destroy((UnityEngine.Object)this.gameObject);
+            UnityEngine.Object.Destroy(this.gameObject);
         }
     }
     private void OnDestroy() {
-        if ((UnityEngine.Object)IapManager.instance == (UnityEngine.Object)this) {
-            IapManager.instance = (IapManager)null;
+        if (IapManager.instance == this) {
+            IapManager.instance = null;
         }
     }
     private void OnEnable() {
@@ -74,10 +74,10 @@ public class IapManager : UnityEngine.MonoBehaviour {
     private void Start() {
         for (int i = 0; i < this.itemsSKU.Length;
         i++) {
-            string text = this.itemsSKU[i];
-            OnePF.OpenIAB.mapSku(text, OnePF.OpenIAB_Android.STORE_GOOGLE, text);
-            OnePF.OpenIAB.mapSku(text, OnePF.OpenIAB_iOS.STORE, text);
-            OnePF.OpenIAB.mapSku(text, OnePF.OpenIAB_WP8.STORE, text);
+            string sku = this.itemsSKU[i];
+            OnePF.OpenIAB.mapSku(sku, OnePF.OpenIAB_Android.STORE_GOOGLE, sku);
+            OnePF.OpenIAB.mapSku(sku, OnePF.OpenIAB_iOS.STORE, sku);
+            OnePF.OpenIAB.mapSku(sku, OnePF.OpenIAB_WP8.STORE, sku);
         }
         InitializeOpenIAB();
     }
