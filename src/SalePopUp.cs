@@ -69,28 +69,28 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
         int serverID = ApplicationModel.RalbedorData.IOTD_ID;
         int tabId = EvaluateShopTab(serverID);
         if (serverID != -1 && tabId != -1) {
-            string str = string.Empty;
+            string itemKind = string.Empty;
             // Tab ids: 0 power-up, 1 character, 2 special item, 3 coin bundle.
             switch (tabId) {
-            case 0:
+            case ApplicationModel.powerupTab:
                 index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
                 IOTD = shopListing.PowerupItens[index];
-                str = "PowerUp";
+                itemKind = "PowerUp";
                 break;
-            case 1:
+            case ApplicationModel.characterTab:
                 index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
                 IOTD = shopListing.CharacterItens[index];
-                str = "Character";
+                itemKind = "Character";
                 break;
-            case 3:
+            case ApplicationModel.coinBundleTab:
                 index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
                 IOTD = shopListing.CoinBundleItens[index];
-                str = "Coin Bundle";
+                itemKind = "Coin Bundle";
                 break;
-            case 2:
+            case ApplicationModel.specialTab:
                 index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
                 IOTD = shopListing.SpecialItens[index];
-                str = "Special Item";
+                itemKind = "Special Item";
                 break;
             }
             
@@ -107,17 +107,15 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             float newPrice = IOTD.discountItemPrice;
             
             //Go through and calculate the price multiplier for the power up
-            if (tabId == 0) {
+            if (tabId == ApplicationModel.powerupTab) {
                 PowerUpShopItem pu = IOTD as PowerUpShopItem;
                 PowerUpLevel level = ApplicationModel.SaveData.PowerUpPool.FirstOrDefault(x => x.powerUpID == pu.powerUpID);
                 // Level 6 is the cap; a maxed power-up hides the buy button below.
                 if (level.upgradeLevel >= 6) {
                     maxedOut = true;
                 }
-                int tempStandard = (int)IOTD.standardItemPrice;
-                int tempDiscount = (int)IOTD.discountItemPrice;
-                oldPrice = tempStandard * ((level.upgradeLevel + 1) * 1f);
-                newPrice = tempDiscount * ((level.upgradeLevel + 1) * 1f);
+                oldPrice = (int)IOTD.standardItemPrice * ((level.upgradeLevel + 1) * ApplicationModel.levelUpMultiplier);
+                newPrice = (int)IOTD.discountItemPrice * ((level.upgradeLevel + 1) * ApplicationModel.levelUpMultiplier);
             }
 
             // Rounds the discount up: old 300, new 200 gives 33.3, shown as 34%.
@@ -132,7 +130,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             }
             // Coin bundles are paid with real money, so the coin icons are hidden and the price is
             // shown as currency.
-            if (tabId == 3) {
+            if (tabId == ApplicationModel.coinBundleTab) {
                 coinIcon.gameObject.SetActive(false);
                 coinIconBtn.gameObject.SetActive(false);
                 newPriceText.text = string.Format("{0:C}", newPrice);
@@ -148,7 +146,7 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
             });
 
             IOTDHolder = IOTD;
-            GoogleAnalyticsV3.instance.LogEvent("Special Offer Discount", str, RALBEDOR.Translations.ResourcesManager.GetTerm(IOTD.itemNameID), (long)percent);
+            GoogleAnalyticsV3.instance.LogEvent("Special Offer Discount", itemKind, RALBEDOR.Translations.ResourcesManager.GetTerm(IOTD.itemNameID), percent);
 
             buyButton.gameObject.SetActive(!maxedOut);
         }
@@ -161,12 +159,12 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
         if (price <= ApplicationModel.SaveData.Coins) {
             Canvas newCanvas = Instantiate(confirmPrefab);
             GameObject popup = newCanvas.transform.FindChild("CONFIRM POPUP").gameObject;
-            ConfirmPopUp gp = popup.GetComponent<ConfirmPopUp>();
-            gp.itemToPurchase = item;
-            gp.tab = EvaluateShopTab(item.serverID);
-            gp.salePopupCallback = this;
+            ConfirmPopUp confirmPopUp = popup.GetComponent<ConfirmPopUp>();
+            confirmPopUp.itemToPurchase = item;
+            confirmPopUp.tab = EvaluateShopTab(item.serverID);
+            confirmPopUp.salePopupCallback = this;
 
-            gp.SetupStrings();
+            confirmPopUp.SetupStrings();
         } else {
             ShowCoinBundlePopUp();
         }
@@ -180,10 +178,10 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
     }
 
     private void ShowCoinBundlePopUp() {
-        GameObject newCanvas = GameObject.Find("COIN POPUP");
-        CoinBundlePopUp cp = newCanvas.GetComponent <CoinBundlePopUp> ();
-        cp.salePopupCallback = this;
-        cp.OpenPopup();
+        GameObject coinBundle = GameObject.Find("COIN POPUP");
+        CoinBundlePopUp bundlePopUp = coinBundle.GetComponent <CoinBundlePopUp> ();
+        bundlePopUp.salePopupCallback = this;
+        bundlePopUp.OpenPopup();
     }
 
     /// <summary>
@@ -206,24 +204,24 @@ public class SalePopUp : MonoBehaviour, IShopCallbacks {
         if (!ApplicationModel.RalbedorData.IOTD_isInApp) {
             index = System.Array.FindIndex(shopListing.PowerupItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 0;
+                return ApplicationModel.powerupTab;
             }
             index = System.Array.FindIndex(shopListing.CharacterItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 1;
+                return ApplicationModel.characterTab;
             }
             index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 2;
+                return ApplicationModel.specialTab;
             }
         } else {
             index = System.Array.FindIndex(shopListing.SpecialItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 2;
+                return ApplicationModel.specialTab;
             }
             index = System.Array.FindIndex(shopListing.CoinBundleItens, x => x.serverID == serverID);
             if (index > -1) {
-                return 3;
+                return ApplicationModel.coinBundleTab;
             }
         }
         return -1;
