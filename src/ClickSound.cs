@@ -41,16 +41,14 @@ public class ClickSound : MonoBehaviour {
 			ptrEnter = new EventTrigger.Entry();
             ptrEnter.eventID = EventTriggerType.PointerDown;
 			ptrEnter.callback = new EventTrigger.TriggerEvent ();
-			UnityEngine.Events.UnityAction<BaseEventData> callbackEnter = new UnityEngine.Events.UnityAction<BaseEventData> (PointerDown);
-			ptrEnter.callback.AddListener (callbackEnter);
+			ptrEnter.callback.AddListener (PointerDown);
 			// Adds pointer down and up entries every enable; OnDisable removes only these two.
 			trig.triggers.Add (ptrEnter);
 			
 			ptrExit = new EventTrigger.Entry();
                 ptrExit.eventID = EventTriggerType.PointerUp;
 			ptrExit.callback = new EventTrigger.TriggerEvent ();
-			UnityEngine.Events.UnityAction<BaseEventData> callbackExit = new UnityEngine.Events.UnityAction<BaseEventData> (PointerUp);
-                ptrExit.callback.AddListener(callbackExit);
+                ptrExit.callback.AddListener(PointerUp);
 			trig.triggers.Add (ptrExit);
 		}
         
