@@ -13,8 +13,8 @@ public class ClickSound : MonoBehaviour {
     private EventTrigger trig = null;
     private Vector3 originalScale;
     private Vector3 pressedScale;
-    private EventTrigger.Entry ptrEnter;
-    private EventTrigger.Entry ptrExit;
+    private EventTrigger.Entry pointerDownEntry;
+    private EventTrigger.Entry pointerUpEntry;
 
     public void OnEnable()
     {
@@ -38,18 +38,18 @@ public class ClickSound : MonoBehaviour {
 		trig = GetComponent<EventTrigger> ();
 		if (trig != null) {
 			
-			ptrEnter = new EventTrigger.Entry();
-            ptrEnter.eventID = EventTriggerType.PointerDown;
-			ptrEnter.callback = new EventTrigger.TriggerEvent ();
-			ptrEnter.callback.AddListener (PointerDown);
+			pointerDownEntry = new EventTrigger.Entry();
+            pointerDownEntry.eventID = EventTriggerType.PointerDown;
+			pointerDownEntry.callback = new EventTrigger.TriggerEvent ();
+			pointerDownEntry.callback.AddListener (PointerDown);
 			// Adds pointer down and up entries every enable; OnDisable removes only these two.
-			trig.triggers.Add (ptrEnter);
+			trig.triggers.Add (pointerDownEntry);
 			
-			ptrExit = new EventTrigger.Entry();
-                ptrExit.eventID = EventTriggerType.PointerUp;
-			ptrExit.callback = new EventTrigger.TriggerEvent ();
-                ptrExit.callback.AddListener(PointerUp);
-			trig.triggers.Add (ptrExit);
+			pointerUpEntry = new EventTrigger.Entry();
+                pointerUpEntry.eventID = EventTriggerType.PointerUp;
+			pointerUpEntry.callback = new EventTrigger.TriggerEvent ();
+                pointerUpEntry.callback.AddListener(PointerUp);
+			trig.triggers.Add (pointerUpEntry);
 		}
         
     }
@@ -70,8 +70,8 @@ public class ClickSound : MonoBehaviour {
 
 		trig = GetComponent<EventTrigger> ();
 		if (trig != null) {
-			trig.triggers.Remove(ptrEnter);
-			trig.triggers.Remove(ptrExit);
+			trig.triggers.Remove(pointerDownEntry);
+			trig.triggers.Remove(pointerUpEntry);
 		}
         
     }
