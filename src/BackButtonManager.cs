@@ -16,7 +16,7 @@ public class BackButtonManager : MonoBehaviour {
         // Back is ignored while the shop tutorial is showing.
         if (Input.GetKeyDown(KeyCode.Escape) && !ApplicationModel.SaveData.ShowShopTutorial)
         {
-            if (CheckForPrefabs())
+            if (PrefabPopupsAreClosed())
             {
                 if(PopupsAreClosed())
                 {
@@ -54,7 +54,7 @@ public class BackButtonManager : MonoBehaviour {
         return true;
     }
 
-    private bool CheckForPrefabs()
+    private bool PrefabPopupsAreClosed()
     {
         // Any active object tagged Popup blocks the back key.
         if (GameObject.FindWithTag("Popup"))
