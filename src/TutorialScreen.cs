@@ -42,9 +42,9 @@ public class TutorialScreen : MonoBehaviour
         // Three pages, each 5 units apart; tapping next on the last page opens the main menu.
         if (pageCounter < 2)
         {
-            var rltvPos = transform.position;
-            rltvPos.x -= 5;
-            transform.position = rltvPos;
+            var position = transform.position;
+            position.x -= 5;
+            transform.position = position;
             if (!btnBack.gameObject.activeSelf)
             {
                 btnBack.gameObject.SetActive(true);
@@ -63,9 +63,9 @@ public class TutorialScreen : MonoBehaviour
         pageCounter--;
         print(pageCounter);
 
-        var rltvPos = transform.position;
-        rltvPos.x += 5;
-        transform.position = rltvPos;
+        var position = transform.position;
+        position.x += 5;
+        transform.position = position;
 
         // The back button hides again when the first page is reached.
         if (pageCounter < 1)
