@@ -22,7 +22,7 @@ public class MonicaJumpMainMenu : MainMenuManager
   /// </summary>
   [SerializeField]
   private GameObject ratePopup;
-  private static HZInterstitialAd.AdDisplayListener zl;
+  private static HZInterstitialAd.AdDisplayListener interstitialListener;
 
   /// <summary>
   /// The in-app store popup.
