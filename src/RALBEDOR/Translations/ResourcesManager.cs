@@ -59,7 +59,6 @@ namespace RALBEDOR.Translations
             try
             {
                 var fileContent = Resources.Load<TextAsset>(filename);
-                string msg = UTF8ByteArrayToString(fileContent.bytes);
 
                 return DeserializeObject(fileContent.text);
             }
