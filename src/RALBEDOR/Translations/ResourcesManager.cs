@@ -87,7 +87,7 @@ namespace RALBEDOR.Translations
                 {
                     xmlTextWriter.Formatting = Formatting.Indented;
                     xs.Serialize(xmlTextWriter, pObject);
-                    return UTF8ByteArrayToString(((MemoryStream)xmlTextWriter.BaseStream).ToArray());
+                    return BytesToString(((MemoryStream)xmlTextWriter.BaseStream).ToArray());
                 }
             }
             catch (Exception ex)
@@ -111,7 +111,7 @@ namespace RALBEDOR.Translations
             {
                 System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
                 XmlSerializer xs = new XmlSerializer(typeof(ResourcesData));
-                using (MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString)))
+                using (MemoryStream memoryStream = new MemoryStream(StringToBytes(pXmlizedString)))
                 {
                     return (ResourcesData)xs.Deserialize(memoryStream);
                 }
@@ -138,7 +138,7 @@ namespace RALBEDOR.Translations
         /// <summary>
         /// Both conversion helpers must use the same encoding so that bytes and strings round-trip.
         /// </summary>
-        static string UTF8ByteArrayToString(byte[] characters)
+        static string BytesToString(byte[] characters)
         {
 
             Encoding encoding = Encoding.BigEndianUnicode;
@@ -146,7 +146,7 @@ namespace RALBEDOR.Translations
             return (constructedString);
         }
 
-        static byte[] StringToUTF8ByteArray(string pXmlString)
+        static byte[] StringToBytes(string pXmlString)
         {
             Encoding encoding = Encoding.BigEndianUnicode;
             byte[] byteArray = encoding.GetBytes(pXmlString);
