@@ -129,8 +129,7 @@ namespace RALBEDOR.Translations
 				listTranslation.Add(new Translation(3, "Coins", new string[] {"Coins", "Moedas" }));
 				if (resources == null) resources = new ResourcesData();
 				resources.Translations = listTranslation;
-                string save = SerializeObject(resources);
-                Debug.LogWarning(save);
+                Debug.LogWarning(SerializeObject(resources));
                 return resources;
             }
         }
@@ -140,17 +139,12 @@ namespace RALBEDOR.Translations
         /// </summary>
         static string BytesToString(byte[] characters)
         {
-
-            Encoding encoding = Encoding.BigEndianUnicode;
-            string constructedString = encoding.GetString(characters, 0, characters.Length);
-            return (constructedString);
+            return Encoding.BigEndianUnicode.GetString(characters, 0, characters.Length);
         }
 
         static byte[] StringToBytes(string pXmlString)
         {
-            Encoding encoding = Encoding.BigEndianUnicode;
-            byte[] byteArray = encoding.GetBytes(pXmlString);
-            return byteArray;
+            return Encoding.BigEndianUnicode.GetBytes(pXmlString);
         }
 
         #region Interface
