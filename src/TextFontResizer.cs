@@ -11,7 +11,6 @@ public class TextFontResizer : UpdateResolution
 	public override void Resize (float scale)
 	{
 		base.Resize (scale);
-		Text text = GetComponent<Text> ();
-		text.fontSize = (int)(defaultSize * scale);
+		GetComponent<Text> ().fontSize = (int)(defaultSize * scale);
 	}
 }
