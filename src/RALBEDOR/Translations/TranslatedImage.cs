@@ -14,16 +14,16 @@ namespace RALBEDOR.Translations
         /// One sprite per language, indexed by the language number.
         /// </summary>
         public Sprite[] sprites;
-        Image spriteRenderer;
+        Image image;
 
         private void Awake()
         {
             TranslationsLanguages.LanguageChanged += SetValue;
-            spriteRenderer = GetComponent<Image>();
+            image = GetComponent<Image>();
             // With no sprite for the active language, the current sprite is left unchanged.
             if (sprites.Length > TranslationsLanguages.ActiveLanguage)
             {
-                spriteRenderer.sprite = sprites[TranslationsLanguages.ActiveLanguage];
+                image.sprite = sprites[TranslationsLanguages.ActiveLanguage];
             }
         }
 
@@ -38,14 +38,14 @@ namespace RALBEDOR.Translations
         /// </summary>
         void Reset()
         {
-            spriteRenderer = GetComponent<Image>();
+            image = GetComponent<Image>();
             sprites = new Sprite[TranslationsLanguages.LanguagesCount];
             var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-            if (spriteRenderer.sprite)
+            if (image.sprite)
             {
                 for (int i = 0; i < array.Length; i++)
                 {
-                    sprites[i] = spriteRenderer.sprite;
+                    sprites[i] = image.sprite;
                     sprites[i].name = array[i] + " " + sprites[i].texture.name;
                 }
             }
@@ -72,7 +72,7 @@ namespace RALBEDOR.Translations
         {
             if (sprites.Length > TranslationsLanguages.ActiveLanguage)
             {
-                spriteRenderer.sprite = sprites[TranslationsLanguages.ActiveLanguage];
+                image.sprite = sprites[TranslationsLanguages.ActiveLanguage];
             }
         }
 
