@@ -10,21 +10,21 @@ namespace RALBEDOR.Translations
     [RequireComponent(typeof(SpriteRenderer))]
     public class ResourceSpriteRenderer : ResourceSprite
     {
-        private SpriteRenderer image;
+        private SpriteRenderer spriteRenderer;
         
         protected override void Awake()
         {
             // Starting equal to id keeps OnValidate from reloading until the id is edited in the
             // inspector.
             lastId = id;
-            image = GetComponent<SpriteRenderer>();
+            spriteRenderer = GetComponent<SpriteRenderer>();
         }
 
         void OnValidate()
         {
-            if (image == null)
+            if (spriteRenderer == null)
             {
-                image = GetComponent<SpriteRenderer>();
+                spriteRenderer = GetComponent<SpriteRenderer>();
             }
             // Only outside play mode. -2 forces a reload even when the active language is the
             // same.
@@ -40,12 +40,12 @@ namespace RALBEDOR.Translations
             // cleared and an error is logged.
             if (originalSprite != null)
             {
-                image.sprite = originalSprite;
+                spriteRenderer.sprite = originalSprite;
             }
             else
             {
                 Debug.LogError("Image does not exist. Insert the correct image path in the resources file." + "\n\n", this);
-                image.sprite = null;
+                spriteRenderer.sprite = null;
             }
         }
     }
