@@ -17,20 +17,20 @@ namespace RALBEDOR.Translations
 		/// </summary>
 		[SerializeField]
 		public string[] texts;
-		private Text textMesh;
+		private Text text;
 
 		void Awake()
 		{
 			TranslationsLanguages.LanguageChanged += SetValue;
-			textMesh = GetComponent<Text>();
+			text = GetComponent<Text>();
 			if (texts.Length > TranslationsLanguages.ActiveLanguage)
 			{
-				textMesh.text = texts[TranslationsLanguages.ActiveLanguage];
+				text.text = texts[TranslationsLanguages.ActiveLanguage];
 			}
 			else
 			{
 				// At startup, a missing language falls back to the first text.
-				textMesh.text = texts[0];
+				text.text = texts[0];
 			}
 		}
 
@@ -41,12 +41,12 @@ namespace RALBEDOR.Translations
 
 		void Reset()
 		{
-			textMesh = GetComponent<Text>();
+			text = GetComponent<Text>();
 			texts = new string[TranslationsLanguages.LanguagesCount];
 			var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
 			for (int i = 0; i < array.Length; i++)
 			{
-				texts[i] = textMesh.text;
+				texts[i] = text.text;
 			}
 		}
 
@@ -57,7 +57,7 @@ namespace RALBEDOR.Translations
 		{
 			if (texts.Length > TranslationsLanguages.ActiveLanguage)
 			{
-				textMesh.text = texts[TranslationsLanguages.ActiveLanguage];
+				text.text = texts[TranslationsLanguages.ActiveLanguage];
 			}
 		}
 
