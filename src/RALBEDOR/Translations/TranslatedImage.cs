@@ -40,13 +40,13 @@ namespace RALBEDOR.Translations
         {
             image = GetComponent<Image>();
             sprites = new Sprite[TranslationsLanguages.LanguagesCount];
-            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            var languageNames = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
             if (image.sprite)
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < languageNames.Length; i++)
                 {
                     sprites[i] = image.sprite;
-                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                    sprites[i].name = languageNames[i] + " " + sprites[i].texture.name;
                 }
             }
         }
@@ -57,11 +57,11 @@ namespace RALBEDOR.Translations
         /// </summary>
         private void OnValidate()
         {
-            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-            for (int i = 0; i < array.Length && i < sprites.Length; i++)
+            var languageNames = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            for (int i = 0; i < languageNames.Length && i < sprites.Length; i++)
             {
                 if (sprites[i])
-                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                    sprites[i].name = languageNames[i] + " " + sprites[i].texture.name;
             }
         }
 

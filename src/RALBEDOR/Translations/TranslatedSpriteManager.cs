@@ -38,13 +38,13 @@ namespace RALBEDOR.Translations
         {
             spriteRenderer = GetComponent<SpriteRenderer>();
             sprites = new Sprite[TranslationsLanguages.LanguagesCount];
-            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            var languageNames = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
             if (spriteRenderer.sprite)
             {
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < languageNames.Length; i++)
                 {
                     sprites[i] = spriteRenderer.sprite;
-                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                    sprites[i].name = languageNames[i] + " " + sprites[i].texture.name;
                 }
             }
         }
@@ -55,11 +55,11 @@ namespace RALBEDOR.Translations
         /// </summary>
         private void OnValidate()
         {
-            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-            for (int i = 0; i < array.Length && i < sprites.Length; i++)
+            var languageNames = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            for (int i = 0; i < languageNames.Length && i < sprites.Length; i++)
             {
                 if (sprites[i])
-                    sprites[i].name = array[i] + " " + sprites[i].texture.name;
+                    sprites[i].name = languageNames[i] + " " + sprites[i].texture.name;
             }
         }
 

@@ -43,8 +43,8 @@ namespace RALBEDOR.Translations
 		{
 			text = GetComponent<Text>();
 			texts = new string[TranslationsLanguages.LanguagesCount];
-			var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-			for (int i = 0; i < array.Length; i++)
+			var languageNames = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+			for (int i = 0; i < languageNames.Length; i++)
 			{
 				texts[i] = text.text;
 			}

@@ -44,8 +44,8 @@ namespace RALBEDOR.Translations
         {
             textMesh = GetComponent<TextMesh>();
             texts = new string[TranslationsLanguages.LanguagesCount];
-            var array = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
-            for (int i = 0; i < array.Length; i++)
+            var languageNames = System.Enum.GetNames(typeof(TranslationsLanguages.Languages));
+            for (int i = 0; i < languageNames.Length; i++)
             {
                 texts[i] = textMesh.text;
             }
