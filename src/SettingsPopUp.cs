@@ -70,8 +70,8 @@ public class SettingsPopUp : MonoBehaviour
   /// <summary>
   /// Changes to a different screen.
   /// </summary>
-  /// <param name="scr">Scr.</param>
-  public void ChangeScreens(int scr)
+  /// <param name="screen">The index of the panel to show.</param>
+  public void ChangeScreens(int screen)
   {
     for (int i = 0; i < menuPanels.Length; i++)
     {
@@ -89,7 +89,7 @@ public class SettingsPopUp : MonoBehaviour
       screenBefore = Time.timeScale > 0f ? "MAIN MENU" : "PAUSE";
       justOpened = false;
     }
-    if (scr != 0)
+    if (screen != 0)
     {
       // A close on a subpanel goes back to panel 0 instead of closing settings.
       exitMenu = false; // Not Main Page of the Settings scene.
@@ -98,11 +98,11 @@ public class SettingsPopUp : MonoBehaviour
     {
       exitMenu = true;
     }
-    // scr must be a valid index for both menuPanels and menuNamesID; the arrays are paired by
+    // screen must be a valid index for both menuPanels and menuNamesID; the arrays are paired by
     // index.
-    menuPanels[scr].SetActive(true);
-    title.text = ResourcesManager.GetString(menuNamesID[scr]);
-    newScreen = ResourcesManager.GetTerm(menuNamesID[scr]);
+    menuPanels[screen].SetActive(true);
+    title.text = ResourcesManager.GetString(menuNamesID[screen]);
+    newScreen = ResourcesManager.GetTerm(menuNamesID[screen]);
 
 
     GoogleAnalyticsV3.instance.LogScreen(newScreen);
