@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
 using System.Xml.XPath;
@@ -60,7 +59,6 @@ namespace RALBEDOR.Translations
             try
             {
                 var fileContent = Resources.Load<TextAsset>(filename);
-                string msg = UTF8ByteArrayToString(fileContent.bytes);
 
                 return DeserializeObject(fileContent.text);
             }
@@ -89,7 +87,7 @@ namespace RALBEDOR.Translations
                 {
                     xmlTextWriter.Formatting = Formatting.Indented;
                     xs.Serialize(xmlTextWriter, pObject);
-                    return UTF8ByteArrayToString(((MemoryStream)xmlTextWriter.BaseStream).ToArray());
+                    return BytesToString(((MemoryStream)xmlTextWriter.BaseStream).ToArray());
                 }
             }
             catch (Exception ex)
@@ -113,7 +111,7 @@ namespace RALBEDOR.Translations
             {
                 System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
                 XmlSerializer xs = new XmlSerializer(typeof(ResourcesData));
-                using (MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString)))
+                using (MemoryStream memoryStream = new MemoryStream(StringToBytes(pXmlizedString)))
                 {
                     return (ResourcesData)xs.Deserialize(memoryStream);
                 }
@@ -131,8 +129,7 @@ namespace RALBEDOR.Translations
 				listTranslation.Add(new Translation(3, "Coins", new string[] {"Coins", "Moedas" }));
 				if (resources == null) resources = new ResourcesData();
 				resources.Translations = listTranslation;
-                string save = SerializeObject(resources);
-                Debug.LogWarning(save);
+                Debug.LogWarning(SerializeObject(resources));
                 return resources;
             }
         }
@@ -140,19 +137,14 @@ namespace RALBEDOR.Translations
         /// <summary>
         /// Both conversion helpers must use the same encoding so that bytes and strings round-trip.
         /// </summary>
-        static string UTF8ByteArrayToString(byte[] characters)
+        static string BytesToString(byte[] characters)
         {
-
-            Encoding encoding = Encoding.BigEndianUnicode;
-            string constructedString = encoding.GetString(characters, 0, characters.Length);
-            return (constructedString);
+            return Encoding.BigEndianUnicode.GetString(characters, 0, characters.Length);
         }
 
-        static byte[] StringToUTF8ByteArray(string pXmlString)
+        static byte[] StringToBytes(string pXmlString)
         {
-            Encoding encoding = Encoding.BigEndianUnicode;
-            byte[] byteArray = encoding.GetBytes(pXmlString);
-            return byteArray;
+            return Encoding.BigEndianUnicode.GetBytes(pXmlString);
         }
 
         #region Interface
