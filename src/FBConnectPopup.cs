@@ -19,7 +19,7 @@ public class FBConnectPopup : MonoBehaviour {
   /// Set when the popup is opened from the invite button; once login is done the invite flow
   /// continues.
   /// </summary>
-  private FbInviteButton inviteWindow;
+  private FbInviteButton inviteButton;
 
   void OnEnable()
   {
@@ -65,7 +65,7 @@ public class FBConnectPopup : MonoBehaviour {
       signOutBtn.gameObject.SetActive(true);
       FBLoginStatus.text = ResourcesManager.GetString((int)RALBEDORTermsMapping.FBConnected);
       // After login, a pending invite request opens the invite window and this popup closes.
-      if (inviteWindow != null)
+      if (inviteButton != null)
       {
         InviteCallback();
       }
@@ -125,17 +125,17 @@ public class FBConnectPopup : MonoBehaviour {
   void InviteCallback()
   {
     // Cleared first so the invite is only shown once per request.
-    inviteWindow = null;
+    inviteButton = null;
     FbInviteWindow.Show();
     transform.parent.gameObject.SetActive(false);
   }
 
-  public void EnabledFromInvite(FbInviteButton wind)
+  public void EnabledFromInvite(FbInviteButton button)
   {
     transform.parent.gameObject.SetActive(true);
     // The parent is enabled before the field is set, so the OnEnable refresh does not see the
     // invite yet and does not redirect at once.
-    inviteWindow = wind;
+    inviteButton = button;
   }
 
 }
