@@ -72,20 +72,20 @@ public class FBPlayerHeight : MonoBehaviour
 		}
 	}
 
-	int score;
+	int height;
 	public int Height
 	{
 	get
 		{
-			return score;
+			return height;
 		}
 	set
 		{
-			score = value;
+			height = value;
 			// A height of zero or less parks the marker at y = -30.
-			if (score > 0)
+			if (height > 0)
 			{
-				transform.position = new Vector3(0, (float)value, 0);
+				transform.position = new Vector3(0, value, 0);
 			}
 			else
 			{
