@@ -9,7 +9,7 @@ public class FBRanking : MonoBehaviour
 	[HideInInspector]
 	public static List<FBScore> fbScores;
 	public delegate void LoadPictureCallback(FBScore fbScore, Sprite downloadedSprite);
-	public delegate void LoadPictureCallback2(Sprite sprite);
+	public delegate void LoadPlayerPictureCallback(Sprite sprite);
 
 	[SerializeField]
 	Sprite defaultProfilePic;
@@ -207,7 +207,7 @@ public class FBRanking : MonoBehaviour
 		yield return null;
 	}
 
-	public IEnumerator LoadPictureEnumerator(string fbId, LoadPictureCallback2 callback)
+	public IEnumerator LoadPictureEnumerator(string fbId, LoadPlayerPictureCallback callback)
 	{
 		Debug.Log ("Getting player photo");
 		string url = string.Empty;
@@ -231,7 +231,7 @@ public class FBRanking : MonoBehaviour
 		}
 	}
 
-	IEnumerator DownloadPicture (string url, LoadPictureCallback2 callback)
+	IEnumerator DownloadPicture (string url, LoadPlayerPictureCallback callback)
 	{
 		WWW www = new WWW(url);
 		yield return www;
