@@ -121,18 +121,18 @@ public class FbFriendsList : MonoBehaviour
 
     void FriendRequestCallback(IGraphResult result)
     {
-        string FQLQuery = string.Empty;
+        string message = string.Empty;
         if (result != null)
         {
             if (!String.IsNullOrEmpty(result.Error))
             {
-                FQLQuery = "Friend Request Callback: Error Response:\n" + result.Error;
+                message = "Friend Request Callback: Error Response:\n" + result.Error;
             }
             else if (!String.IsNullOrEmpty(result.RawResult))
             {
-                FQLQuery = "Friend Request Callback: Success Response:\n" + result.RawResult;
+                message = "Friend Request Callback: Success Response:\n" + result.RawResult;
             }
-            Debug.Log(FQLQuery);
+            Debug.Log(message);
         }
         else
         {
@@ -282,11 +282,11 @@ public class FbFriendsList : MonoBehaviour
 
         if (result != null && !string.IsNullOrEmpty(result.RawResult))
         {
-            IDictionary<string, object> aux = result.ResultDictionary;
-            var friends = aux["data"] as List<object>;
-            if (aux.ContainsKey("paging"))
+            IDictionary<string, object> response = result.ResultDictionary;
+            var friends = response["data"] as List<object>;
+            if (response.ContainsKey("paging"))
             {
-                var paging = aux["paging"] as Dictionary<string, object>;
+                var paging = response["paging"] as Dictionary<string, object>;
                 object prevPage, nextPage;
                 btnPrevFriendPage.gameObject.SetActive(paging.TryGetValue("Prev", out prevPage));
                 prevFriendPageURL = prevPage as string;
