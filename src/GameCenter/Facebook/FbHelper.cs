@@ -287,8 +287,7 @@ public class FbHelper
         // LastPagingURL keeps the base query so the paging buttons can append "&after=" or
         // "&before=" cursors. It must therefore already contain a '?'. Pages hold 20 entries.
         LastPagingURL = "me/invitable_friends?fields=picture,first_name&limit=20";
-        FacebookDelegate<IGraphResult> GetFriends = callback;
-        CustomGet(LastPagingURL, null, GetFriends);
+        CustomGet(LastPagingURL, null, callback);
     }
 
     /// <summary>
@@ -299,8 +298,7 @@ public class FbHelper
         // This overwrites LastPagingURL too. Paging after this call appends cursors to this query
         // instead of a friends query.
         LastPagingURL = fbId + "?fields=picture{url}";
-        FacebookDelegate<IGraphResult> GetFriends = callback;
-        CustomGet(LastPagingURL, null, GetFriends);
+        CustomGet(LastPagingURL, null, callback);
     }
 
     /// <summary>
@@ -309,8 +307,7 @@ public class FbHelper
     public static void GetFriendsPlaying(FacebookDelegate<IGraphResult> callback)
     {
         LastPagingURL = "me/friends?fields=picture,first_name&limit=20";
-        FacebookDelegate<IGraphResult> GetFriends = callback;
-        CustomGet(LastPagingURL, null, GetFriends);
+        CustomGet(LastPagingURL, null, callback);
     }
 
     #endregion
@@ -324,29 +321,21 @@ public class FbHelper
     public static List<object> DeserializeJSONFriends(string response)
     {
         Dictionary<string, object> responseObject = Json.Deserialize(response) as Dictionary<string, object>;
-        List<object> friendList = new List<object>();
 
-        friendList = (List<object>)responseObject["data"];
-
-        return friendList;
+        return (List<object>)responseObject["data"];
     }
 
     public static List<object> DeserializeJSONAchievements(string response)
     {
         Dictionary<string, object> responseObject = Json.Deserialize(response) as Dictionary<string, object>;
-        List<object> friendList = new List<object>();
 
-        friendList = (List<object>)responseObject["data"];
-
-        return friendList;
+        return (List<object>)responseObject["data"];
     }
 
     public static List<string> DeserializeJSONMyAchievementsIds(string response)
     {
         Dictionary<string, object> responseObject = Json.Deserialize(response) as Dictionary<string, object>;
-        List<object> achievementList = new List<object>();
-
-        achievementList = (List<object>)responseObject["data"];
+        List<object> achievementList = (List<object>)responseObject["data"];
 
         List<string> achievementsIds = new List<string>();
         for(int i = 0; i < achievementList.Count; i++)
@@ -418,9 +407,7 @@ public class FbHelper
 
     public static Dictionary<string, object> DeserializeJSONMe(string response)
     {
-        Dictionary<string, object> responseObject = Json.Deserialize(response) as Dictionary<string, object>;
-
-        return responseObject;
+        return Json.Deserialize(response) as Dictionary<string, object>;
     }
 
     /// <summary>
@@ -478,16 +465,13 @@ public class FbHelper
                 UnityEngine.Debug.LogWarning(score["data"].GetType());
                 List<System.Object> scores = (score["data"] as List<System.Object>);
                 
-                // Only the first entry of score.data is read. Its value is parsed as an int before
-                // being widened to long.
+                // Only the first entry of score.data is read; its value is parsed as an int.
                 var highScore = int.Parse(((Dictionary<string, object>)scores.ToArray()[0])["score"].ToString());
-                
-                long highScoreCloud = highScore ;
 
                 // Take the cloud score if it is greater.
-                if(ApplicationModel.SaveData.HighScore < highScoreCloud)
+                if(ApplicationModel.SaveData.HighScore < highScore)
                 {
-                    ApplicationModel.SaveData.HighScore = (int)highScoreCloud;
+                    ApplicationModel.SaveData.HighScore = highScore;
                     SaveGame<SaveData> saveGame = new SaveGame<SaveData>(ApplicationModel.SaveData);
                     saveGame.Save();
                 }
@@ -511,7 +495,7 @@ public class FbHelper
             // This requires a scene object named "CydenexManager" that carries an CydenexLogin
             // component. Age and gender are passed as strings.
             GameObject.Find("CydenexManager").GetComponent<CydenexLogin>()
-                .FacebookSender(name, email, age.ToString(), gender.ToString());            
+                .FacebookSender(name, email, age.ToString(), gender);            
         }
 
         // This is cleared on every path, including an error result or an empty result, so the
