@@ -447,13 +447,13 @@ public class FbHelper
             int age = 0;
             if (dict.ContainsKey("birthday"))
             {
-                string birthdayS = (string) dict["birthday"];
+                string birthdayText = (string) dict["birthday"];
                 DateTime birthday;
             
                 // Age is whole elapsed days divided by 365 and truncated. For example, 7300 days
                 // gives 20. The birthday is read as Facebook writes it (MM/DD/YYYY) whatever the
                 // device's locale; one without the year, or one that doesn't parse, gives 0.
-                if (DateTime.TryParse(birthdayS, CultureInfo.InvariantCulture, DateTimeStyles.None, out birthday))
+                if (DateTime.TryParse(birthdayText, CultureInfo.InvariantCulture, DateTimeStyles.None, out birthday))
                     age = (int) ((DateTime.Today - birthday).TotalDays / 365.0);
             }
 
