@@ -124,8 +124,7 @@ public class AchievementObject : MonoBehaviour
 			
 			// The Graph response holds a picture description, not image bytes; the URL from it is
 			// then downloaded separately.
-			var url1 = FbHelper.DeserializePictureURLString(result.RawResult);
-			StartCoroutine(LoadPictureEnumerator(url1, callback));
+			StartCoroutine(LoadPictureEnumerator(FbHelper.DeserializePictureURLString(result.RawResult), callback));
 		});
 	}
 	
