@@ -50,6 +50,6 @@ namespace Com.Google.Android.Gms.Common.Api
         /// <summary>
         /// Receives the completed result, typed as R.
         /// </summary>
-        void onResult (R arg_Result_1);
+        void onResult (R result);
     }
 }
