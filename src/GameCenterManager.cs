@@ -219,13 +219,9 @@ public static class GameCenterManager {
 		});
 	}
 
-	/// <summary>
-	/// The second argument is passed to the plugin as a step count, even though it is named
-	/// percentage.
-	/// </summary>
-	public static void IncrementAchievementGPS(string achievementID, int percentage)
+	public static void IncrementAchievementGPS(string achievementID, int steps)
 	{
-		PlayGamesPlatform.Instance.IncrementAchievement(achievementID, percentage, (bool success) => {
+		PlayGamesPlatform.Instance.IncrementAchievement(achievementID, steps, (bool success) => {
 		});
 	}
 
