@@ -181,7 +181,7 @@ public static class GameCenterManager {
 	}
 	
 	/// <summary>
-	/// No shown code passes this as a callback.
+	/// Nothing passes this as a callback.
 	/// </summary>
 	private static void HandleGPSAuthentication( bool success )
 	{
