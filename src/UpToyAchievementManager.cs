@@ -146,13 +146,10 @@ public static class UpToyAchievementManager {
 
 	//Trigger Life insurance ach
 	public static void SetLifeInsurance (int total) {
-		// The computed counter is not used; the increment is always 1.
-		int counter = (total / 50) * 100;
 		GameCenterManager.IncrementAchievementGPS (GameCenterManager.IncAchievementIDs_Google [2], 1);
 	}
 	//Trigger demolition ach
 	public static void SetDemolition (int total){
-		int counter = (total / 100) * 100;
 		GameCenterManager.IncrementAchievementGPS (GameCenterManager.IncAchievementIDs_Google [3], 1);
 	}
 
