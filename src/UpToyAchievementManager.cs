@@ -130,11 +130,11 @@ public static class UpToyAchievementManager {
 
 	public static void SetAroundTheWorld(int collected){
         //Converte distance into m and add to the stored distance
-        int distanceinMeters = Mathf.FloorToInt((collected + ApplicationModel.SaveData.heightRest) / 1000); //1000m == 1 step.
+        int steps = Mathf.FloorToInt((collected + ApplicationModel.SaveData.heightRest) / 1000); //1000m == 1 step.
         // The remainder carries over to the next run, e.g. rest 700 plus 1800 gives 2 steps and
         // rest 500.
         ApplicationModel.SaveData.heightRest = (collected + ApplicationModel.SaveData.heightRest) % 1000; //Store o resto
-        GameCenterManager.IncrementAchievementGPS(GameCenterManager.IncAchievementIDs_Google[0],distanceinMeters);
+        GameCenterManager.IncrementAchievementGPS(GameCenterManager.IncAchievementIDs_Google[0],steps);
 	}
 	public static void SetMillionaire (int collected) {
         // 250 coins with a rest of 80 give 3 steps and a new rest of 30.
