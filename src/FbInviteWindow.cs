@@ -392,7 +392,7 @@ public class FbInviteWindow : MonoBehaviour
             // New rows are created only when the reused pool runs out, under the prefab's parent.
             if (toggledFriends.Count <= counter)
             {
-                toggledFriends.Add(Instantiate(togglePrefab) as FbInviteFriendToggle);
+                toggledFriends.Add(Instantiate(togglePrefab));
                 toggledFriends[counter].transform.SetParent(togglePrefab.transform.parent);
                 toggledFriends[counter].transform.localScale = Vector3.one;
             }

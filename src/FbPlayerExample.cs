@@ -216,7 +216,7 @@ public class FbPlayerExample : MonoBehaviour
             FriendObject friend = friendList.FirstOrDefault(x => x.gameObject.activeSelf == false);
             if (friend == null)
             {
-                friend = Instantiate(friendPrefab) as FriendObject;
+                friend = Instantiate(friendPrefab);
                 friendList.Add(friend);
                 friend.transform.SetParent(friendsConteiner);
                 // SetParent keeps world scale by default, so the local scale is reset.
