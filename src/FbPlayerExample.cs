@@ -60,11 +60,11 @@ public class FbPlayerExample : MonoBehaviour
         friendList = new List<FriendObject>();
         // Friend objects already under the container, including inactive ones, become the pool and
         // start hidden.
-        FriendObject[] fs = friendsConteiner.GetComponentsInChildren<FriendObject>(true);
-        for (int i = 0; i < fs.Length; i++)
+        FriendObject[] friends = friendsConteiner.GetComponentsInChildren<FriendObject>(true);
+        for (int i = 0; i < friends.Length; i++)
         {
-            friendList.Add(fs[i]);
-            fs[i].gameObject.SetActive(false);
+            friendList.Add(friends[i]);
+            friends[i].gameObject.SetActive(false);
         }
 
     }
