@@ -301,10 +301,9 @@ public class FbPlayerExample : MonoBehaviour
     {
         // Empty input posts 0. Non-numeric text throws in int.Parse.
         if (string.IsNullOrEmpty(points.text)) points.text = "0";
-        int mPoints = int.Parse(points.text);
 
         Dictionary<string, string> query = new Dictionary<string, string>();
-        query["score"] = mPoints.ToString();
+        query["score"] = int.Parse(points.text).ToString();
         FB.API("/me/scores", HttpMethod.POST, (r) =>
         {
             Debug.Log("Result: " + r.RawResult);
