@@ -42,13 +42,12 @@ public class FbInviteButton : MonoBehaviour, IPointerClickHandler
     #region Other
     public void Invite()
     {
-        FacebookDelegate<IAppRequestResult> callback = LogCallback;
         string message = "Venha jogar também!" ;
 
         // app_non_users limits the picker to friends who do not use the app.
         var filters = new List<object> { "app_non_users" };
 
-        FB.AppRequest(message, null, filters, null, null, string.Empty, string.Empty, callback);
+        FB.AppRequest(message, null, filters, null, null, string.Empty, string.Empty, LogCallback);
     }
 
     private void LogCallback(IAppRequestResult result)
