@@ -60,11 +60,11 @@ public class FbPlayerExample : MonoBehaviour
         friendList = new List<FriendObject>();
         // Friend objects already under the container, including inactive ones, become the pool and
         // start hidden.
-        FriendObject[] fs = friendsConteiner.GetComponentsInChildren<FriendObject>(true);
-        for (int i = 0; i < fs.Length; i++)
+        FriendObject[] friends = friendsConteiner.GetComponentsInChildren<FriendObject>(true);
+        for (int i = 0; i < friends.Length; i++)
         {
-            friendList.Add(fs[i]);
-            fs[i].gameObject.SetActive(false);
+            friendList.Add(friends[i]);
+            friends[i].gameObject.SetActive(false);
         }
 
     }
@@ -216,7 +216,7 @@ public class FbPlayerExample : MonoBehaviour
             FriendObject friend = friendList.FirstOrDefault(x => x.gameObject.activeSelf == false);
             if (friend == null)
             {
-                friend = Instantiate(friendPrefab) as FriendObject;
+                friend = Instantiate(friendPrefab);
                 friendList.Add(friend);
                 friend.transform.SetParent(friendsConteiner);
                 // SetParent keeps world scale by default, so the local scale is reset.
@@ -301,10 +301,9 @@ public class FbPlayerExample : MonoBehaviour
     {
         // Empty input posts 0. Non-numeric text throws in int.Parse.
         if (string.IsNullOrEmpty(points.text)) points.text = "0";
-        int mPoints = int.Parse(points.text);
 
         Dictionary<string, string> query = new Dictionary<string, string>();
-        query["score"] = mPoints.ToString();
+        query["score"] = int.Parse(points.text).ToString();
         FB.API("/me/scores", HttpMethod.POST, (r) =>
         {
             Debug.Log("Result: " + r.RawResult);
