@@ -95,11 +95,7 @@ public class PlayerMovement : MonoBehaviour {
                 }
             } else {
                 player.horizontal = 0;
-                if (horizontalAccel < 0f) {
-                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 2f);
-                } else if (horizontalAccel > 0f) {
-                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 2f);
-                }
+                horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 2f);
             }
         } else { //Using device accelerometer
             // Tilts within ±0.06 are a dead zone; beyond that speed follows the tilt directly,
@@ -109,11 +105,7 @@ public class PlayerMovement : MonoBehaviour {
                 player.horizontal = Input.acceleration.x;
             } else {
                 player.horizontal = 0;
-                if (horizontalAccel < 0f) {
-                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 3f);
-                } else if (horizontalAccel > 0f) {
-                    horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 3f);
-                }
+                horizontalAccel = Mathf.MoveTowards(horizontalAccel, 0f, 3f);
             }
         }
 
